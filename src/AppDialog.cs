@@ -27,6 +27,13 @@ public class AppDialog : WindowBase
 	public const int NO = 0;
 	public const int CLOSE = 2;
 
+	// ButtonFunction に渡るボタンの値
+	public enum ButtonType { No = NO, Yes = YES, Close = CLOSE }
+	public enum EButtonResult { eNo = NO, eYes = YES, eClose = CLOSE }
+	public enum EButtonType { eOk = YES }
+	public enum EResult { eNo = NO, eYes = YES, eClose = CLOSE }
+	public enum EDialogResult { eNo = NO, eYes = YES, eClose = CLOSE }
+
 	[DisplayName("タイトル")][SerializeField]private UILabel		m_LabelTitle;
 	[DisplayName("メッセージ1")][SerializeField]private UILabel		m_LabelMessage1;
 	[DisplayName("メッセージ2")][SerializeField]private UILabel		m_LabelMessage2;

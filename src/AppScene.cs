@@ -33,7 +33,7 @@ public class AppScene : SceneBase
         public List<WindowBase> lists;
         public CtrlParam param;
 
-        public SceneParam(int _id, CtrlParam _prm)
+        public SceneParam(int _id, CtrlParam _prm = null)
         {
             id = _id;
             backEnable = false;

@@ -136,7 +136,7 @@ public class BattleAutoOrderController : WindowBase, IWindowController {
 				
 				// The balloon style is chosen from the first unit's side only, so the list is
 				// expected to hold units from a single side.
-				GameObject balloonPrefab = BattlePanzer.Group.Left == panzerList[0].group ? leftMessageBallonPrefab : rightMessageBallonPrefab;
+				GameObject balloonPrefab = Group.Left == panzerList[0].group ? leftMessageBallonPrefab : rightMessageBallonPrefab;
 				m_MessageBalloonPool = new ObjectPool<BattleMessageBalloonController>();
 				m_MessageBalloonPool.Initialize(balloonPrefab, messageBallonMax);
 				m_CurrentMessagePanzer = new HashSet<BattlePanzer>();

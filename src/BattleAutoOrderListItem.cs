@@ -2,8 +2,6 @@ using UnityEngine;
 using DrariLia;
 using Battle;
 using LantaTec;
-using LantaTec.Model;
-using LantaTec.Serial;
 
 /// 戦場組キャラアイコン
 public class BattleAutoOrderListCharaIcon : CMNBehaviour
@@ -173,7 +171,7 @@ public class BattleAutoOrderListItem : ListItemGeneric<BattleAutoOrderListItem.D
 		m_OnClickButtonCharaIcon = item.clickCharaIconDelegate;
 		m_OnShowMessageBalloon = item.showMessageDelegate;
 		
-		if(BattlePanzer.Group.Left == m_CurrentPanzer.group){
+		if(Group.Left == m_CurrentPanzer.group){
 			m_ObjGroupLeft.enabled = true;
 			m_ObjGroupRight.enabled = false;
 			m_CurrentObj = m_ObjGroupLeft;

@@ -12,6 +12,8 @@ public class BattleCharaVoiceList : CmnVoiceList
 	public enum EVoiceType
 	{
 		eBattleAll	= 0,
+		PVP_RESULT_WIN	= VoiceType.BATTLE_WIN,
+		PVP_RESULT_LOSE	= VoiceType.BATTLE_LOSE,
 	}
 	
 	[Serializable]

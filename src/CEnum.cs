@@ -310,6 +310,14 @@ public class HashListOrder
 
 public static class StringExtension
 {
+    /// <summary>
+    /// Fills the text's placeholders, as CMNUtil.StrFormat does.
+    /// </summary>
+    public static string StrFormat(this string self, params string[] args)
+    {
+        return CMNUtil.StrFormat(self, args);
+    }
+
     public static string ToUrl(this string self)
     {
         return WWW.EscapeURL(self, System.Text.Encoding.UTF8);

@@ -64,7 +64,7 @@ public abstract class CMNScriptableObject<T> : CMNScriptableObject where T : CMN
         instance = null;
     }
 
-    public static void SetInstance<TT>(T inst)
+    public static void SetInstance(T inst)
     {
         instance = inst;
     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using LantaTec.Web;
 /// <summary>
 /// Plays the awakening animation, lets a tap skip ahead to a set time, and on a later tap returns
 /// to formation with the same control parameters.

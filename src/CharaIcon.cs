@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using LantaTec.Model;
-using LantaTec.Web;
 
 /// <summary>
 /// キャラアイコンの動作

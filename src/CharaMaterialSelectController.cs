@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LantaTec;
-using LantaTec.Model;
 using DrariLia;
 
 /// <summary>

@@ -28,7 +28,7 @@ public class CmnPlatoonInfo : DrariLia.CMNBehaviour
     /// With no platoon array every icon is cleared; an unknown platoon number leaves the display
     /// unchanged.
     /// </summary>
-    public void SetData( PlatoonData[] _platoon, int _select_platoon_no, bool _pveCheck, LantaTec.StageData _stage = null)
+    public void SetData( PlatoonData[] _platoon, int _select_platoon_no, bool _pveCheck = false, LantaTec.StageData _stage = null)
     {
 
         // 選択ボタンのラベル設定

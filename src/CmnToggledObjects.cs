@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using XUnity;
 
 /// <summary>
 /// トグル切り替え時のアクティブ非アクティブ

@@ -1,5 +1,4 @@
 using UnityEngine;
-using XUnity;
 using LantaTec;
 
 public class CmnUnloadListItem<T> : ListItemGeneric<T> where T : struct

@@ -25,6 +25,8 @@ public class CommonCharaVoiceList : CmnVoiceList
 		eAwake,
 		eLevelUp,
 		eExpertUp,
+		QuestArea		= eQuestTop,
+		EventQuestArea	= eEventQuestTop,
 	}
 	
 	[Serializable]

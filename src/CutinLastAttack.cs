@@ -1,5 +1,4 @@
 using DrariLia;
-using System.ComponentModel;
 using UnityEngine;
 using Battle;
 
@@ -77,11 +76,11 @@ public class CutinLastAttack : CMNBehaviour
 		}
 
 		// キャラ情報設定
-		LantaTec.ECharaTextureType charaType = panzer.group == BattlePanzer.Group.ally ? LantaTec.ECharaTextureType.Right : LantaTec.ECharaTextureType.Left;
+		LantaTec.ECharaTextureType charaType = panzer.group == Group.Left ? LantaTec.ECharaTextureType.Right : LantaTec.ECharaTextureType.Left;
 		// Allies use the right-facing portrait and everyone else the left-facing one, so the
 		// cut-in mirrors which side the tank fights on.
 		AppUtil.ChangeCharaTexture(m_CharaTexture, leader.resource, charaType, leader.resource_type);
-		LantaTec.EPanzerTextureType panzerType = panzer.group == BattlePanzer.Group.ally ? LantaTec.EPanzerTextureType.LargeRight : LantaTec.EPanzerTextureType.LargeLeft;
+		LantaTec.EPanzerTextureType panzerType = panzer.group == Group.Left ? LantaTec.EPanzerTextureType.LargeRight : LantaTec.EPanzerTextureType.LargeLeft;
 		AppUtil.ChangePanzerTexture(m_PanzerTexture, panzer.data.resource, panzerType);
 
 		// セリフ設定

@@ -65,7 +65,7 @@ public class CutinLeaderSkill : CMNBehaviour
 		}
 
 		// キャラ情報設定
-		LantaTec.ECharaTextureType charaType = panzer.group == Battle.BattlePanzer.Group.ally ? LantaTec.ECharaTextureType.Right : LantaTec.ECharaTextureType.Left;
+		LantaTec.ECharaTextureType charaType = panzer.group == Battle.Group.Left ? LantaTec.ECharaTextureType.Right : LantaTec.ECharaTextureType.Left;
 		// The portrait faces right for allies and left for everyone else.
 		AppUtil.ChangeCharaTexture(m_CharaTexture, leader.resource, charaType, leader.resource_type);
 

@@ -1,5 +1,3 @@
-using LantaTec.Model;
-using LantaTec.Web;
 
 /// <summary>
 /// キャラクターステータスの表示

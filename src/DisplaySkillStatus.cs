@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using LantaTec.Web;
 
 /// <summary>
 /// スキル表示

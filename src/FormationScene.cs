@@ -158,7 +158,7 @@ public class FormationScene : AppScene
             m_ReloadPlatoon = false;
 		}
 
-		public void SetDetailChara(CharaData data, bool active, int mode)
+		public void SetDetailChara(CharaData data, bool active, int mode = 0)
 		{
 			m_DetailChara = data;
 			m_DetailCharaButtonActive = active;
@@ -367,6 +367,26 @@ public class FormationScene : AppScene
 		eAttackRange,
 		ePanzerComposition,
 		eCharaComposition,
+		eSpecificDetail		= eCharaDetail,
+		eSkillUp			= eCharaSkillUp,
+		eAwake				= eCharaAwake,
+		PanzerRepairSelect	= ePanzerRepairSelect,
+	}
+
+	/// <summary>
+	/// Menu ids under the names some windows use for them.
+	/// </summary>
+	public static class ECreateMenuType
+	{
+		public const int eFormationCharaDetail = (int)EMenu.eCharaDetail;
+	}
+	public static class EFORMATION_TAB
+	{
+		public const int TANK_EQUIPMENT = (int)EMenu.ePanzerDetail;
+	}
+	public static class FormationMenu
+	{
+		public const int ePanzerGears = (int)EMenu.ePanzer;
 	}
 
 	public FormationCtrlParam			m_CtrlParam;
@@ -679,7 +699,7 @@ public class FormationScene : AppScene
 	* 攻撃範囲
 	*/
     //--------------------------------------------------------------------------------------
-	public WindowBase OpenAttackRange(string attack_range, string resource)
+	public CmnPanzerAttackRangeController OpenAttackRange(string attack_range, string resource)
 	{
 		if (m_CtrlAttackRange == null) {
 			LinkPrefab prefab = GetLinkPrefab("CmnPanzerAttackRange");

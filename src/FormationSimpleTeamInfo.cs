@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using DrariLia;
 using LantaTec;
-using AppCommon;
 
 /// <summary>
 /// 編成シーン用の簡易チーム情報

@@ -1,5 +1,4 @@
 using DrariLia;
-using P31.Extension;
 using System;
 using System.Collections;
 using UnityEngine;

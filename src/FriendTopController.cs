@@ -1,5 +1,4 @@
 using DrariLia;
-using P31.Extension;
 using UnityEngine;
 using LantaTec;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using DrariLia;
 using LantaTec;
-using LantaTec.Model;
 
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using DrariLia;
 using LantaTec;
-using LantaTec.Model;
 
 /// <summary>
 /// ガチャの受け答えウィンドウコントローラ.

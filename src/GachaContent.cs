@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DrariLia;
 using LantaTec;
-using LantaTec.Model;
 
 /// <summary>
 /// ガチャコンテンツ

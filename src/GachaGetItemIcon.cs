@@ -2,9 +2,6 @@ using System ;
 using UnityEngine;
 using DrariLia;
 using LantaTec;
-using LantaTec.Model;
-using LantaTec.Serialize;
-using LantaTec.Entity;
 
 /// <summary>
 /// Icon cell for one drawn character in the multi-draw grid; clicking it hands the stored character

@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using DrariLia;
 using LantaTec;
-using LantaTec.Serialize;
-using LantaTec.Model;
-using LantaTec.Entity;
 
 /// <summary>
 /// List row for the draw page; only the first linked content is filled, and data2 is not shown

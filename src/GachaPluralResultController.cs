@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using DrariLia;
 using LantaTec;
-using LantaTec.Serialize;
-using LantaTec.Model;
-using LantaTec.Entity;
 
 /// <summary>
 /// Multi-draw result window: lays out one icon per drawn item and forwards retry, return and

@@ -1,8 +1,5 @@
 using UnityEngine;
 using LantaTec;
-using LantaTec.Serialize;
-using LantaTec.Model;
-using LantaTec.Entity;
 using DrariLia;
 using System.Collections.Generic;
 

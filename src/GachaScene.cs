@@ -31,7 +31,7 @@ public class GachaScene : AppScene
         public GachaData.Gacha m_PlayGacha;
         public EGachaCategory m_PlayCategory;
         public EGachaCategory m_InitCategory;
-        public GachaMovie.GachaMovieWordData m_CharaVoice;
+        public LantaTec.GachaMovie.GachaMovieWordData m_CharaVoice;
         public int m_TutorialType;
         public VoiceDataGroup m_TopVoice;
         public bool m_PlayTopVoice;

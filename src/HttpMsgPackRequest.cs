@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using MsgPack;
-using MsgPack.Serialization;
 using DrariLia;
 
 /// <summary>
@@ -231,7 +230,7 @@ public class HttpMsgPackRequest
 	/// <summary>
 	/// HTTP Request先
 	/// </summary>
-	public static string GetRequestUrl(string i_action, int use_server_index)
+	public static string GetRequestUrl(string i_action, int use_server_index = 0)
 	{
 		// With no active network info the URL is empty.
 		if(CMNScriptableObject<NetworkSetting>.Instance.useNetworkInfo != null)

@@ -1,9 +1,5 @@
 using UnityEngine;
 using System;
-using App;
-using Message;
-using Network;
-using UI.PlayerInfo;
 using LantaTec;
 /* ==========================================================================
  * ログインスタンプウィンドウ
@@ -70,6 +66,12 @@ public class MypageLoginStampController : WindowBase, IWindowController
 	public void Disable()
 	{
 		base.gameObject.SetActive(false);
+	}
+
+	/// <summary>Close as a plain callback (another window's CloseFunction).</summary>
+	public void Close()
+	{
+		Close(false);
 	}
 	
 	/// <summary>

@@ -1,9 +1,5 @@
 using UnityEngine;
 using System;
-using App;
-using Message;
-using Network;
-using UI.PlayerInfo;
 using LantaTec;
 
 /* ==========================================================================

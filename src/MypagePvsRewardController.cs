@@ -1,7 +1,3 @@
-using App;
-using Message;
-using Network;
-using UI.PlayerInfo;
 using LantaTec;
 using UnityEngine;
 /*=========================================================================*/

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using LantaTec;
 
-using HTTP;
 
 using DrariLia;
 

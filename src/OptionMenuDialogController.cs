@@ -1,12 +1,11 @@
 using UnityEngine;
 using DrariLia;
-using SaveData;
 
 /// <summary>
 /// Options window for BGM, SE and voice volume plus one toggle. In battle the toggle is the effect
 /// flag; on the home menu it is push. Values are saved to SDUserData only on OK.
 /// </summary>
-public class OptionMenuDialogController : DrariLia.WindowBase , DrariLia.IWindowController {
+public class OptionMenuDialogController : DrariLia.WindowBase , LantaTec.IWindowController {
 	
 	public enum eOptionType{
 		eBattle,

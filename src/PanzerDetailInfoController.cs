@@ -1,13 +1,8 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Wasabi.ToolExtension;
 using DrariLia;
-using DrariLia.WindowAnimation;
-using DrariLia.WindowAnimation.DelegateList;
 using LantaTec;
-using LantaTec.Model;
-using LantaTec.Serial;
 
 /// <summary>
 /// 戦車詳細情報.

@@ -2,18 +2,10 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using KnowledgeNote.KVS;
 
 using LantaTec;
-using LantaTec.Model;
 
-using LantaTec.RestKit;
-using LantaTec.RestKit.Request;
-using LantaTec.RestKit.Response;
 
-using LantaTec.Protocols.Normal;
-using LantaTec.Protocols.Normal.Request;
-using LantaTec.Protocols.Normal.Response;
 
 using DrariLia;
 

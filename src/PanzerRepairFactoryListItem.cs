@@ -1,6 +1,5 @@
 using System;
 
-using KnowledgeNote.KVS;
 
 using UnityEngine;
 

@@ -3,16 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Screens;
-using Server.Common;
-using Server.Protocol;
 using DrariLia;
-using DrariLia.NetWork;
-using DrariLia.NetWork.MsgPack;
-using DrariLia.NetWork.RestKit;
-using RestKit.StandardApi.ServiceParameter;
-using RestKit.StandardApi.PostBackParameter;
-using RestKit.StandardApi.PostBackData;
 
 // *********************************************************************
 // ウィンドウコントローラー

@@ -1,16 +1,7 @@
 using UnityEngine;
 using System;
 
-using Screens;
-using Server.Common;
-using Server.Protocol;
 using DrariLia;
-using DrariLia.NetWork;
-using DrariLia.NetWork.MsgPack;
-using DrariLia.NetWork.RestKit;
-using RestKit.StandardApi.ServiceParameter;
-using RestKit.StandardApi.PostBackParameter;
-using RestKit.StandardApi.PostBackData;
 
 // *********************************************************************
 // ウィンドウコントローラー

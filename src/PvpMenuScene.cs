@@ -120,6 +120,8 @@ public class PvpMenuScene : AppScene
 		ePvs,
 		ePvd_Host,
 		ePvd_Guest,
+		eJoin		= eGuest,
+		eJoinDummy	= ePvd_Guest,
 	}
 
 	#endregion
@@ -148,6 +150,42 @@ public class PvpMenuScene : AppScene
 		ePvsConsumeMunition,		// 3050 挑戦回数変更
 		ePvsVS,						// 3060 フェスタイメンVS
 		ePvdVS,						// 攻防CPU戦
+		eNationalBattle			= eSelectNational,
+		eNationalBattlePublic	= eSelectRival,
+		ePersonalBattle			= eSelectPersonal,
+		eRivalLog				= eLog,
+		eDummyBattleSetting		= ePvdVS,
+	}
+
+	/// <summary>Menu ids under the names the event windows use.</summary>
+	public enum Menu
+	{
+		eBattle			= (int)EMenu.ePvsVS,
+		eRanking		= (int)EMenu.ePvsRank,
+		eRankingReward	= (int)EMenu.ePvsRankReward,
+		eGradeReward	= (int)EMenu.ePvsGradeReward,
+		ePreTest		= (int)EMenu.ePvsConsumeMunition,
+	}
+
+	/// <summary>Menu ids of the reward and ranking windows, passed as ints.</summary>
+	public static class PvpMenuIndex
+	{
+		public const int GradeList			= (int)EMenu.ePvsRankReward;
+		public const int SeasonRewardChart	= (int)EMenu.ePvsGradeReward;
+		public const int EventRanking		= (int)EMenu.ePvsRankBorder;
+	}
+
+	/// <summary>Menu ids of the top window's two ways in: practice (free) and event battles.</summary>
+	public enum DisplayMode
+	{
+		ePractice	= (int)EMenu.eSelectType,
+		eEvent		= (int)EMenu.ePvsEntrance,
+	}
+
+	/// <summary>Menu ids that other scenes open this scene with.</summary>
+	public enum EParam
+	{
+		eBattleResult	= (int)EMenu.ePvsEntrance,
 	}
 
 
@@ -486,7 +524,7 @@ public class PvpMenuScene : AppScene
 		if (m_ServerData.m_Response.isSuccess == false)
 		{
 			DrariLia.SceneBase.HistoryData histData = GetHistory();
-			AppScene.SceneParam scene_param = histData.param as AppScene.SceneParam;
+			AppScene.SceneParam scene_param = (AppScene.SceneParam)histData.param;
 			int menu_id = scene_param.id;
 			switch (menu_id)
 			{

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using DrariLia;
 using LantaTec;
-using LantaTec.Model;
 
 /// <summary>
 /// Lobby window for a versus match: shows both profiles, rule, stage and password, and drives a

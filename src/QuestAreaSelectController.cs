@@ -1,9 +1,6 @@
 using UnityEngine;
 using DrariLia;
-using LantaTec.Model;
-using P31RestKit;
 using LantaTec;
-using LantaTec.MiscUI;
 
 /// <summary>
 /// Quest area list; builds one list item per area and starts area tutorials.

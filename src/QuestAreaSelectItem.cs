@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using LantaTec;
-using LantaTec.Model;
 
 /// <summary>
 /// One row of the quest area list, showing name, campaign text, time limit and clear status.

@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using DrariLia;
 using LantaTec;
-using VLib;
-using LantaTec.Model;
 
 /// <summary>
 /// 獲得部隊情報のCtrl

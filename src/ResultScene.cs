@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Battle;
 using LantaTec;
-using LantaTec.Model;
 
 /// <summary>
 /// Drives one result scene: it requests the battle outcome, preloads level-up icons and voices,
@@ -226,7 +225,7 @@ public class ResultScene : AppScene {
     }
 
     //--------
-    public override void OpenMenu( int menuId, AppScene.CtrlParam ctrlParam = null, bool historyEnable = true, bool closeEnable = true )
+    public override void OpenMenu( int menuId, AppScene.CtrlParam ctrlParam, bool historyEnable = true, bool closeEnable = true )
     {
         // The base call runs first so that MenuId already holds the new id when later OpenNextMenu
         // calls compare against it.

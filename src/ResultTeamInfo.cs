@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DrariLia;
-using LantaTec.Model;
 
 /// <summary>
 /// ReusultSceneでの獲得チーム情報

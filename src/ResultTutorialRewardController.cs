@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using DrariLia;
 using LantaTec;
-using LantaTec.Model;
 
 /// <summary>
 /// チュートリアル報酬のCtrl

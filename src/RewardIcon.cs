@@ -1,6 +1,5 @@
 using UnityEngine;
 using LantaTec;
-using LantaTec.Model;
 
 /// <summary>
 /// 報酬アイテムのアイコン

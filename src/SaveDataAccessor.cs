@@ -59,7 +59,7 @@ public class SaveDataAccessor
 		if(json != null)
 		{
 			// A JSON null literal stores a null entry, yet this still returns true.
-			savedata[type] = (SaveDataBase)JsonMapper.ToObject(type, json);
+			savedata[type] = (SaveDataBase)JsonMapper.ToObject(json, type);
 			return true;
 		}
 		return false;

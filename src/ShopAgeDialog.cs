@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using LantaTec.Menu.Shop;
 
 /// <summary>
 /// Asks an age question before a shop purchase. If the answer is no, it asks about guardian

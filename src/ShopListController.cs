@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DrariLia;
-using RestSdk;
 using LantaTec;
 
 /// <summary>

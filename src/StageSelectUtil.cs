@@ -180,7 +180,7 @@ public class StageSelectUtil
     /// Silent form of the check with no dialog. Status, boarding and tank limits apply only when
     /// _pveCheck is set; cost and completeness always apply.
     /// </summary>
-    public static bool CheckPlatoon (PlatoonData _platoon, bool _pveCheck, StageData _stage, int _cost_limit)
+    public static bool CheckPlatoon (PlatoonData _platoon, bool _pveCheck = false, StageData _stage = null, int _cost_limit = 0)
     {
         PlatoonData platoon = _platoon;
         if (_cost_limit > 0 && platoon.Cost > _cost_limit) return false;

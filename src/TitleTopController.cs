@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DrariLia;
 using LantaTec;
-using AssetBundles;
 using LitJson;
 using SelriTec;
 

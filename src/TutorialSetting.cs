@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SelriTec;
 using DrariLia;
 
 [ElementGuide("3002_Tutorial_設定データ", "チュートリアル動作定義")]

@@ -1,7 +1,5 @@
 using UnityEngine;
 using DrariLia;
-using DrariLia.Battle;
-using SelriTec;
 
 /// <summary>
 /// 説明付き矢印

@@ -4,7 +4,6 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using DrariLia;
-using LantaTec.MsgPack;
 
 /// <summary>
 /// TutorialTopController.cs

@@ -21,6 +21,14 @@ public class ZalvanorFeatures : CMNBehaviour<ZalvanorFeatures>
 	// SHOW/HIDE the the introduction.
 	public const int FEATURE_ID_REDEEM = 6;
 	// SHOW/HIDE the "REDEEM!" button.
+
+	// アプリメニューのボタンごとの機能ID
+	public enum eFeatureType {
+		LogOut = FEATURE_ID_SERVICE,
+		GMSupport = FEATURE_ID_FACEBOOK,
+		PromoPage = FEATURE_ID_INTRODUCTION,
+		Redeem = FEATURE_ID_REDEEM,
+	}
 #endregion
 
 #region Private members
@@ -36,6 +44,11 @@ public class ZalvanorFeatures : CMNBehaviour<ZalvanorFeatures>
 		int flagValue = 0;
 		this.featureFlags.TryGetValue(featureId, out flagValue);
 		return flagValue != 0;
+	}
+
+	public bool IsFeatureEnabled(eFeatureType featureType)
+	{
+		return IsFeatureEnabled((int)featureType);
 	}
 
 	public void RequestSwitchInfo(Action onResponse = null)

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using LantaTec;
-using LantaTec.Model;
 using DrariLia;
 
 namespace Battle

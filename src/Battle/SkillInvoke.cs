@@ -5,7 +5,6 @@ using System.Collections.Generic ;
 using UnityEngine ;
 using LantaTec ;
 using DrariLia ;
-using BattleCommon ;
 
 namespace Battle
 {

@@ -72,7 +72,7 @@ namespace DrariLia
             return instance;
         }
 
-        public static T LoadInstance(string name, string path, Transform parent)
+        public static T LoadInstance(string name, string path, Transform parent = null)
         {
             if (!Application.isPlaying || isApplicationQuit)
                 return null;

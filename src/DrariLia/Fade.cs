@@ -26,7 +26,7 @@ namespace DrariLia
         private System.Action                                                           m_Function                      ;
 
         public void FadeOut(System.Action act)                                      {        FadeOut(m_FadeOutTime, act) ; }
-        public void FadeOut(float requestTime, System.Action act)
+        public void FadeOut(float requestTime, System.Action act = null)
         {
             // True drives alpha up to 1, so FadeOut covers the screen with the overlay; FadeIn
             // below clears it.

@@ -15,7 +15,7 @@ namespace DrariLia
 		/// </summary>
 		public int use_server_index;
 
-		public HttpRequest(string _action, bool _indicator, bool _retry, int _use_server_index)
+		public HttpRequest(string _action, bool _indicator, bool _retry, int _use_server_index = 0)
 		{
 			action = _action;
 			indicator = _indicator;

@@ -5,6 +5,9 @@ namespace LantaTec
     /// </summary>
     public enum ItemCategory
     {
+        // 無効(カテゴリ指定なし)
+        eInvalid = 0,
+
         // ベースユーザー
         eBaseUser = 100,
 
@@ -27,6 +30,7 @@ namespace LantaTec
         /// </summary>
         ePossession = 302,     /// 期限付所有物
         eGachaTicket,    /// ガチャチケット
+        ePiece,          /// ピース(フレンドガチャで使用)
 
         // キャラ
         eBaseChara = 400,

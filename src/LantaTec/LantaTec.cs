@@ -247,6 +247,38 @@ namespace LantaTec
 		public const int TIMING_EVASION_SUCCESS = 6;
 		public const int TIMING_EVASION_FAILED  = 7;
 
+		//! 効果パラメータ種別(SpecialEffectParamData.param_type)
+		public enum Effect_Type
+		{
+			UNIT_ATTACK_UP = 1,					// 攻撃力増加
+			UNIT_ATTACK_DOWN,					// 攻撃力減少
+			UNIT_DIFENCE_UP,					// 防御力増加
+			UNIT_DIFENCE_DOWN,					// 防御力減少
+			UNIT_AGILITY_UP,					// 機動力増加
+			UNIT_AGILITY_DOWN,					// 機動力減少
+			UNIT_SUBJECTIVE_SKILL_UP,			// 操作錬度増加
+			UNIT_SUBJECTIVE_SKILL_DOWN,			// 操作錬度減少
+			SPEED_UP,							// 移動速度増加
+			SPEED_DOWN,							// 移動速度減少
+			ATTACK_FREQUENCY_UP,				// 装填速度増加
+			ATTACK_FREQUENCY_DOWN,				// 装填速度減少
+			CONTINUOUS_DAMAGE_FIXED,			// 継続ダメージ固定値
+			CONTINUOUS_DAMAGE_PERCENT,			// 継続ダメージ割合値
+			CONTINUOUS_RECOVERY_FIXED,			// 継続回復固定値
+			CONTINUOUS_RECOVERY_PERCENT,		// 継続回復割合値
+			ATTRIBUTE,							// 属性
+			FIXED_ATTACK_DAMAGE,				// 攻撃ダメージ固定
+			EVASION_FIX,						// 回避率固定
+			ACTION_LOCK_ATTACK,					// アクションLOCK(射撃)
+			ACTION_LOCK_MOVE,					// アクションLOCK(移動)
+			ACTION_LOCK_LEADER_SKILL,			// アクションLOCK(リーダースキル)
+			ACTION_LOCK_TEAM_SKILL,				// アクションLOCK(チームスキル)
+			UNIT_SCHOOL_ATTACK_UP,				// 所属別与ダメージ増加
+			UNIT_SCHOOL_DIFENCE_UP,				// 所属別被ダメージ減少
+			UNIT_SCHOOL_AGILITY_UP,				// 所属別機動力増加
+			UNIT_SCHOOL_SUBJECTIVE_SKILL_UP,	// 所属別操作錬度増加
+		}
+
 		public int				    effect_id;	  //! 効果管理ID
 		public int				    effect_type;  //! 効果種別
 		public string				name;		  //! 効果名

@@ -14,6 +14,13 @@ namespace LantaTec
 			text = _text;
 		}
 
+		// TextData から引くタイトルに設定
+		public void SetTitle(string _textType, int _textID) {
+			text = string.Empty;
+			textType = _textType;
+			textID = _textID;
+		}
+
 		/// <summary>
 		/// A non-empty text wins; otherwise the title is looked up from text data by textType and
 		/// textID.

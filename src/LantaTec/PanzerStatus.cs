@@ -36,6 +36,16 @@ namespace LantaTec
         eRepairComplete,
 
         /// <summary>
+        /// 修理中(修理時間が残っている): eRepair と同じ値
+        /// </summary>
+        eUnderRepair = eRepair,
+
+        /// <summary>
+        /// 修理時間を過ぎたが受け取っていない: eRepairComplete と同じ値
+        /// </summary>
+        eIncomplete = eRepairComplete,
+
+        /// <summary>
         /// 戦車ステータスの合計値
         /// </summary>
         NUM,

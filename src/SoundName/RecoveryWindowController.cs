@@ -1,6 +1,5 @@
 using UnityEngine;
 using DrariLia;
-using RestSdk;
 using LantaTec;
 
 namespace SoundName {

@@ -1,0 +1,14 @@
+namespace DrariLia
+{
+	/// <summary>
+	/// サウンドの種類
+	/// </summary>
+	public enum SoundType
+	{
+		Unknown,
+		BGM,
+		SE,
+		VOICE,
+		OneShot,
+	}
+}

@@ -15,6 +15,7 @@ namespace LantaTec
 		/** @{ */
 		public int			card_id;				// キャラカードID.
 		public int			character_id;			// キャラID.
+		public int			school_id;				// 学校ID.
 		public int			level_real;				// 実レベル.
 		public int			level_max;				// 最大レベル.
 		public int			exp;					// 現在の経験値.

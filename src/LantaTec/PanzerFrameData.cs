@@ -20,13 +20,12 @@ namespace LantaTec
 		public int			cost;				// 発進コスト.
 		public int			hp;					// HP.
 		public int			sell_price;			// 売値.
+		public string		model_resource;		// モデルのリソース名.
 		public SeatData[]	crew;				// 搭乗席.
 		/** @} */
 
 		public string ModelResource {
-			// The frame's own resource is its model; the attack range view draws it as the
-			// battle texture.
-			get{ return this.resource; }
+			get{ return this.model_resource; }
 		}
 	}
 }

@@ -125,6 +125,8 @@ namespace GameServer
 				Room room = NewRoom(u, RoomType.Quest_Single, stage.battle, r.select_platoon_no);
 				room.stage = stage;
 				room.friend = friend;
+				// The first quest after the first tutorial battle is the second tutorial battle.
+				room.tutorial = u.tutorial_state.Contains(TutorialType.BATTLE_FIRST) && !u.tutorial_state.Contains(TutorialType.BATTLE_SECOND);
 				return new ResponseData_QuestCreateRoom { battle_id = room.battle_id };
 			});
 		}

@@ -50,6 +50,8 @@ namespace GameServer
 		/// <summary>Friend points a quest companion brings: a friend, another player.</summary>
 		public int companion_point_friend;
 		public int companion_point_other;
+		/// <summary>How long a friend request stays open, in seconds.</summary>
+		public int friend_request_valid_sec;
 		/// <summary>The user level table (exp_from..exp_to per level, and what the level gives).</summary>
 		public UserLevelData[] user_levels = new UserLevelData[0];
 
@@ -137,6 +139,13 @@ namespace GameServer
 		}
 	}
 
+	/// <summary>A friend request: from whom, and when it was sent (Seed.Now()).</summary>
+	public class FriendRequest
+	{
+		public int user_id;
+		public int time;
+	}
+
 	/// <summary>A user's record of one stage.</summary>
 	public class StageProgress
 	{
@@ -180,8 +189,10 @@ namespace GameServer
 		public ItemData[] items = new ItemData[0];
 		public int[] events_done = new int[0];
 		public int[] friends = new int[0];
-		/// <summary>Users who asked this one to be friends.</summary>
-		public int[] friend_requests = new int[0];
+		/// <summary>Requests from users who asked this one to be friends, and whether any are unseen / a friend is new.</summary>
+		public FriendRequest[] friend_requests = new FriendRequest[0];
+		public bool friend_request_new;
+		public bool friend_new;
 		public StageProgress[] stage_progress = new StageProgress[0];
 		/// <summary>The day (Now()/86400) of the last login stamp, and its number (1..).</summary>
 		public int login_day;

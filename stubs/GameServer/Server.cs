@@ -48,6 +48,9 @@ namespace GameServer
 			Port = port;
 			RegisterTitle();
 			RegisterMypage();
+			RegisterQuest();
+			RegisterBattle();
+			RegisterFriend();
 			m_Listener = new HttpListener();
 			m_Listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			m_Listener.Start();

@@ -162,7 +162,7 @@ namespace GameServer
 			user.tutorial_state = new int[0];
 			user.presents = new PresentBoxData[0];
 			user.friends = new int[0];
-			user.friend_requests = new int[0];
+			user.friend_requests = new FriendRequest[0];
 			user.login_day = 0;
 			user.login_stamp_num = 0;
 			return user;

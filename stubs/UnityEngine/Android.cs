@@ -162,12 +162,11 @@ namespace UnityEngine
 		{
 			readonly List<string> m_History = new List<string>();
 			int m_Index = -1;
-			bool m_Visible;
 
 			void Init(string gameObjectName) { }
 			void Destroy() { m_History.Clear(); m_Index = -1; }
 			void SetMargins(int left, int top, int right, int bottom) { }
-			void SetVisibility(bool visible) { m_Visible = visible; }
+			void SetVisibility(bool visible) { }
 			void LoadURL(string url)
 			{
 				if (m_Index + 1 < m_History.Count) m_History.RemoveRange(m_Index + 1, m_History.Count - m_Index - 1);

@@ -9,12 +9,9 @@ namespace UnityEngine
 		static string s_DataPath = Path.Combine(Directory.GetCurrentDirectory(), "run", "data");
 
 		public static bool isPlaying => true;
-		public static bool isEditor => false;
 		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static string loadedLevelName { get; private set; } = "";
 		public static string persistentDataPath => s_DataPath;
-		public static string temporaryCachePath => Path.Combine(s_DataPath, "cache");
-		public static string version => "1.0";
 
 		internal static void SetDataPath(string path)
 		{

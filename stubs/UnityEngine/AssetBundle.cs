@@ -19,7 +19,6 @@ namespace UnityEngine
 			catch (InvalidDataException e) { Debug.LogError("Failed to decompress data for the AssetBundle: " + e.Message); }
 			return req;
 		}
-		public static AssetBundle LoadFromMemory(byte[] binary) => FromZip(binary);
 
 		static AssetBundle FromZip(byte[] binary)
 		{

@@ -37,7 +37,7 @@ namespace UnityEngine
 
 		static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
 		{
-			var dst = new GameObject(src.name, false) { layer = src.layer, tag = src.tag };
+			var dst = new GameObject(src.name, false) { layer = src.layer };
 			dst.m_ActiveSelf = src.m_ActiveSelf;
 			Transform st = src.transform, dt = dst.transform;
 			dt.localPosition = st.localPosition; dt.localRotation = st.localRotation; dt.localScale = st.localScale;

@@ -13,8 +13,6 @@ namespace UnityEngine
 		public GameObject gameObject => m_GameObject;
 		public Transform transform => m_GameObject?.m_Transform;
 		public override string name { get => m_GameObject != null ? m_GameObject.name : base.name; set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; } }
-		public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
-		public bool CompareTag(string t) => m_GameObject.tag == t;
 
 		public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
 		public T GetComponent<T>() => m_GameObject.GetComponent<T>();
@@ -30,7 +28,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
 		public Component GetComponentInParent(Type type) => m_GameObject.GetComponentInParent(type);
 		public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_GameObject.GetComponentsInParent<T>(includeInactive);
 
 		public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
@@ -64,7 +61,6 @@ namespace UnityEngine
 	{
 		internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
 		internal bool m_Started;
-		public bool useGUILayout { get; set; } = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
 		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -84,9 +80,5 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
 		public void CancelInvoke() => Engine.CancelInvoke(this, null);
 		public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-		public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-		public bool IsInvoking() => Engine.IsInvoking(this, null);
-
-		public static void print(object message) => Debug.Log(message);
 	}
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
 		public float orthographicSize = 1f;
 		public bool orthographic = true;
 		public float depth;
-		public int cullingMask = -1;
 		public Rect rect = new Rect(0, 0, 1, 1);
 
 		public static Camera[] allCameras
@@ -22,21 +21,12 @@ namespace UnityEngine
 				return list.ToArray();
 			}
 		}
-		public static Camera main
-		{
-			get
-			{
-				foreach (Camera c in allCameras) if (c.CompareTag("MainCamera")) return c;
-				return null;
-			}
-		}
 		// No screen here: screen and world coordinates are the same.
 		public Vector3 ScreenToWorldPoint(Vector3 position) => position;
 		public Vector3 WorldToScreenPoint(Vector3 position) => position;
 	}
 
 	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
 	/// <summary>A named clip's playing state; its time runs with Time.time while it plays.</summary>
@@ -57,7 +47,6 @@ namespace UnityEngine
 			get => m_Playing ? (Time.time - m_StartTime) * speed : 0f;
 			set => m_StartTime = speed != 0f ? Time.time - value / speed : Time.time;
 		}
-		public float normalizedTime { get => length > 0f ? time / length : 1f; set => time = value * length; }
 		internal void Start() { m_Playing = true; m_StartTime = Time.time; }
 		internal bool Running
 		{
@@ -77,7 +66,6 @@ namespace UnityEngine
 	{
 		public AnimationClip clip;
 		public bool playAutomatically = true;
-		public WrapMode wrapMode;
 		readonly List<AnimationState> m_States = new List<AnimationState>();
 
 		void Awake() { if (playAutomatically && clip != null) Play(); }
@@ -104,7 +92,6 @@ namespace UnityEngine
 			foreach (AnimationState s in m_States) if (s.name == newName) { s.clip = c; return; }
 			AddState(c, newName);
 		}
-		public int GetClipCount() => m_States.Count;
 		public IEnumerator GetEnumerator()
 		{
 			if (clip != null) { AnimationState unused = this[clip.name]; }
@@ -115,7 +102,6 @@ namespace UnityEngine
 		public bool IsPlaying(string name) { foreach (AnimationState s in m_States) if (s.name == name) return s.Running; return false; }
 
 		public bool Play() => clip != null && Play(clip.name);
-		public bool Play(PlayMode mode) => Play();
 		public bool Play(string name) => Play(name, PlayMode.StopSameLayer);
 		public bool Play(string name, PlayMode mode)
 		{
@@ -124,8 +110,7 @@ namespace UnityEngine
 			st.Start();
 			return true;
 		}
-		public AnimationState PlayQueued(string name) => PlayQueued(name, QueueMode.CompleteOthers);
-		public AnimationState PlayQueued(string name, QueueMode mode)
+		public AnimationState PlayQueued(string name)
 		{
 			// Queued after the clips playing now: with no frames of art to wait on, it starts when asked.
 			AnimationState st = this[name];
@@ -134,7 +119,6 @@ namespace UnityEngine
 		}
 		public void Blend(string name) => this[name].Start();
 		public void Blend(string name, float targetWeight) => Blend(name);
-		public void CrossFade(string name) => Play(name);
 		public void Stop() { foreach (AnimationState s in m_States) s.m_Playing = false; }
 		public void Stop(string name) { foreach (AnimationState s in m_States) if (s.name == name) s.m_Playing = false; }
 		public void Rewind() { foreach (AnimationState s in m_States) s.time = 0f; }
@@ -156,7 +140,6 @@ namespace UnityEngine
 		public float pitch = 1f;
 		public bool loop;
 		public bool playOnAwake = true;
-		public bool mute;
 		public int priority = 128;
 		public float spatialBlend;
 		bool m_Playing;
@@ -183,7 +166,6 @@ namespace UnityEngine
 		public void Play() { m_Playing = true; m_PausedAt = -1f; m_StartTime = Time.time; }
 		public void Stop() { m_Playing = false; m_PausedAt = -1f; }
 		public void Pause() { if (m_Playing && m_PausedAt < 0f) m_PausedAt = Time.time - m_StartTime; }
-		public void UnPause() { if (m_PausedAt >= 0f) { m_StartTime = Time.time - m_PausedAt; m_PausedAt = -1f; } }
 		public void PlayOneShot(AudioClip c) { }
 		public void PlayOneShot(AudioClip c, float volumeScale) { }
 	}
@@ -200,8 +182,6 @@ namespace UnityEngine
 		void Awake() { if (playOnAwake) Play(); }
 
 		public bool isPlaying => m_Playing && !m_Paused && (loop || Time.time - m_StartTime < duration);
-		public bool isPaused => m_Paused;
-		public bool isStopped => !IsAlive();
 		public void Play() => Play(true);
 		public void Play(bool withChildren) { if (!m_Paused) m_StartTime = Time.time; m_Playing = true; m_Paused = false; Children(withChildren, p => p.Play(false)); }
 		public void Stop() => Stop(true);
@@ -229,7 +209,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 		public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
 	}
@@ -244,7 +223,6 @@ namespace UnityEngine
 	public class Collider2D : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 	}
 
 	public class Renderer : Component
@@ -259,8 +237,6 @@ namespace UnityEngine
 			set { m_Instance = value; sharedMaterial = value; }
 		}
 	}
-
-	public class MeshRenderer : Renderer { }
 
 	public class MeshFilter : Component
 	{

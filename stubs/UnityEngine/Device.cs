@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		public static int width => 1136;
 		public static int height => 640;
-		public static float dpi => 326f;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 	}
 
@@ -42,8 +41,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) => false;
 		public static float GetAxis(string axisName) => 0f;
 		public static bool GetKey(KeyCode key) => false;
-		public static bool GetKeyDown(KeyCode key) => false;
-		public static bool multiTouchEnabled { get; set; }
 	}
 
 	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, RightShift = 303, LeftShift = 304 }
@@ -65,7 +62,6 @@ namespace UnityEngine
 		}
 		public static string operatingSystem => "Android OS (" + Environment.OSVersion.VersionString + ")";
 		public static string deviceModel => "Player (" + Environment.MachineName + ")";
-		public static string deviceName => Environment.MachineName;
 	}
 
 	/// <summary>The downloaded-bundle cache: the Cache folder under the data folder.</summary>
@@ -107,7 +103,6 @@ namespace UnityEngine
 			s_Names.Add(layerName);
 			return s_Names.Count - 1;
 		}
-		public static string LayerToName(int layer) => layer >= 0 && layer < s_Names.Count ? s_Names[layer] : "";
 	}
 }
 

@@ -14,12 +14,11 @@ namespace UnityEngine
 		public string name = "";
 		public int fontSize;
 		public TextAnchor alignment;
-		public bool wordWrap;
 		public GUIStyleState normal = new GUIStyleState();
 		public GUIStyle() { }
 		public GUIStyle(GUIStyle other)
 		{
-			name = other.name; fontSize = other.fontSize; alignment = other.alignment; wordWrap = other.wordWrap;
+			name = other.name; fontSize = other.fontSize; alignment = other.alignment;
 			normal = new GUIStyleState { background = other.normal.background, textColor = other.normal.textColor };
 		}
 		public static implicit operator GUIStyle(string styleName) => GUI.skin.Find(styleName);
@@ -30,14 +29,12 @@ namespace UnityEngine
 		public GUIStyle box = new GUIStyle { name = "box" };
 		public GUIStyle button = new GUIStyle { name = "button" };
 		public GUIStyle label = new GUIStyle { name = "label" };
-		public GUIStyle textField = new GUIStyle { name = "textfield" };
 		internal GUIStyle Find(string styleName)
 		{
 			switch ((styleName ?? "").ToLowerInvariant())
 			{
 				case "box": return box;
 				case "button": return button;
-				case "textfield": return textField;
 				default: return label;
 			}
 		}

@@ -33,11 +33,8 @@ namespace UnityEngine
 		public Transform transform => m_Transform;
 		public GameObject gameObject => this;
 		public int layer { get; set; }
-		public string tag { get; set; } = "Untagged";
-		public bool CompareTag(string t) => tag == t;
 		public bool activeSelf => m_ActiveSelf;
 		public bool activeInHierarchy => m_ActiveSelf && (m_Transform.m_Parent == null || m_Transform.m_Parent.gameObject.activeInHierarchy);
-		public bool isStatic { get; set; }
 
 		public void SetActive(bool value)
 		{
@@ -112,13 +109,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			var list = new List<Component>();
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents(typeof(T)));
-			return Cast<T>(list.ToArray());
-		}
 
 		static T[] Cast<T>(Component[] a)
 		{
@@ -155,13 +145,6 @@ namespace UnityEngine
 				GameObject found = FindActive(child.gameObject, name);
 				if (found != null) return found;
 			}
-			return null;
-		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (Object o in Engine.LiveObjectsOfType(typeof(Transform)))
-				if (((Transform)o).gameObject.tag == tag && ((Transform)o).gameObject.activeInHierarchy) return ((Transform)o).gameObject;
 			return null;
 		}
 

@@ -12,7 +12,6 @@ namespace UnityEngine
 		internal bool m_Destroyed;
 
 		public virtual string name { get => m_Name ?? ""; set => m_Name = value; }
-		public HideFlags hideFlags { get; set; }
 		public int GetInstanceID() => m_InstanceID;
 		internal Object CloneObject() { var o = (Object)MemberwiseClone(); o.m_InstanceID = ++s_NextId; return o; }
 
@@ -67,10 +66,5 @@ namespace UnityEngine
 			foreach (Object o in Engine.LiveObjectsOfType(type)) return o;
 			return null;
 		}
-		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static Object[] FindObjectsOfType(Type type) => new List<Object>(Engine.LiveObjectsOfType(type)).ToArray();
 	}
-
-	[Flags]
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 }

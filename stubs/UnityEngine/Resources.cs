@@ -29,7 +29,6 @@ namespace UnityEngine
 		public static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest { m_Asset = Load(path, type) };
 		public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
-		public static void UnloadAsset(Object assetToUnload) { }
 
 		/// <summary>The files named path.* (any extension; case is ignored), by extension.</summary>
 		static IEnumerable<(string ext, Func<byte[]> read)> FindFile(string path)

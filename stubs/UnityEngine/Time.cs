@@ -7,8 +7,6 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float deltaTime => Engine.FixedStep * s_TimeScale;
-		public static float unscaledDeltaTime => Engine.FixedStep;
-		public static float fixedDeltaTime => Engine.FixedStep;
 		/// <summary>Unscaled seconds of game time (frames times the fixed step), so runs are repeatable.</summary>
 		public static float realtimeSinceStartup => unscaledTime;
 		public static float timeScale { get => s_TimeScale; set => s_TimeScale = value < 0f ? 0f : value; }

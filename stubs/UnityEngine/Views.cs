@@ -37,7 +37,6 @@ namespace UnityEngine
 			if (node.TryGetProperty("name", out JsonElement name)) go.name = name.GetString();
 			if (node.TryGetProperty("active", out JsonElement active)) go.m_ActiveSelf = active.GetBoolean();
 			if (node.TryGetProperty("layer", out JsonElement layer)) go.layer = layer.ValueKind == JsonValueKind.String ? LayerMask.NameToLayer(layer.GetString()) : layer.GetInt32();
-			if (node.TryGetProperty("tag", out JsonElement tag)) go.tag = tag.GetString();
 			if (node.TryGetProperty("components", out JsonElement comps))
 				foreach (JsonElement ce in comps.EnumerateArray())
 				{

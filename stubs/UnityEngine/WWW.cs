@@ -108,7 +108,6 @@ namespace UnityEngine
 
 		public static string EscapeURL(string s) => EscapeURL(s, Encoding.UTF8);
 		public static string EscapeURL(string s, Encoding e) => s == null ? null : System.Web.HttpUtility.UrlEncode(s, e);
-		public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
 	}
 
 	public class WWWForm

@@ -29,7 +29,7 @@ public class FileAccessor
 	public static void SaveString(string path, string text)
 	{
 		CreateDirectory(path);
-		File.WriteAllText(path, text ?? string.Empty, Encoding.UTF8);
+		File.WriteAllText(path, text ?? string.Empty);
 	}
 
 	public static void SaveBytes(string path, byte[] bytes)

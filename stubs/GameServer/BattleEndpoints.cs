@@ -10,7 +10,7 @@ namespace GameServer
 	public partial class Server
 	{
 		/// <summary>The user id of the computer's side in a battle against the AI.</summary>
-		public const uint EnemyUserId = 99999999;
+		public const uint EnemyUserId = 0;
 
 		/// <summary>One battle: who plays it with what, and what came of it.</summary>
 		private class Room

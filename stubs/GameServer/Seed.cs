@@ -87,6 +87,17 @@ namespace GameServer
 			public DropItemData[] drops = new DropItemData[0];
 		}
 
+		/// <summary>The gacha groups as the gacha screen lists them, and each gacha's prizes by weight.</summary>
+		public GachaData[] gacha = new GachaData[0];
+		public SeedPrize[] gacha_prizes = new SeedPrize[0];
+
+		public class SeedPrize
+		{
+			public int gacha_id;
+			public ItemData item;
+			public int weight;
+		}
+
 		public class SeedEvent
 		{
 			public int event_id;
@@ -107,7 +118,21 @@ namespace GameServer
 		public static Seed Load(string path, ObjectPacker packer)
 		{
 			byte[] bytes = MessagePack.MessagePackSerializer.ConvertFromJson(File.ReadAllText(path));
-			return packer.Unpack<Seed>(bytes);
+			Seed seed = packer.Unpack<Seed>(bytes);
+			// A time of 0 in the seed means "when the server started".
+			foreach (SeedUser u in seed.users)
+			{
+				u.last_access = u.last_access == 0 ? Now() : u.last_access;
+				foreach (FriendRequest r in u.friend_requests.Where(r => r.time == 0))
+				{
+					r.time = Now();
+				}
+				foreach (PresentBoxData m in u.presents.Where(m => m.sent_date == 0))
+				{
+					m.sent_date = Now();
+				}
+			}
+			return seed;
 		}
 
 		/// <summary>The user named by the User-Id header when the Auth-Token header is its token.</summary>
@@ -188,6 +213,8 @@ namespace GameServer
 		/// <summary>Consumables (tickets, pieces...) by item_id.</summary>
 		public ItemData[] items = new ItemData[0];
 		public int[] events_done = new int[0];
+		/// <summary>The gacha buttons this user has drawn with, once per draw (for their play limits).</summary>
+		public int[] gacha_played = new int[0];
 		public int[] friends = new int[0];
 		/// <summary>Requests from users who asked this one to be friends, and whether any are unseen / a friend is new.</summary>
 		public FriendRequest[] friend_requests = new FriendRequest[0];

@@ -25,6 +25,7 @@ namespace GameServer
 		{
 			public Handler handler;
 			public bool open;       // answered without a logged-in user
+			public bool always;     // answered during maintenance too
 		}
 
 		private readonly Dictionary<string, Route> m_Routes = new Dictionary<string, Route>();
@@ -51,6 +52,7 @@ namespace GameServer
 			RegisterQuest();
 			RegisterBattle();
 			RegisterFriend();
+			RegisterGacha();
 			m_Listener = new HttpListener();
 			m_Listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			m_Listener.Start();
@@ -67,10 +69,11 @@ namespace GameServer
 		}
 
 		/// <summary>Registers a handler for one entry of HttpRequestDefine; the body is unpacked as TReq.</summary>
-		private void On<TReq>(HttpRequest define, Func<Call, TReq, ResponseData_Base> handler, bool open = false)
+		private void On<TReq>(HttpRequest define, Func<Call, TReq, ResponseData_Base> handler, bool open = false, bool always = false)
 		{
 			m_Routes[define.use_server_index + ":" + define.action] = new Route {
 				open = open,
+				always = always,
 				handler = (call, body) => handler(call, ReadBody<TReq>(body)),
 			};
 		}
@@ -149,7 +152,7 @@ namespace GameServer
 				{
 					res = Fail(HttpResponse.CODE_UNKNOWN_ERROR);
 				}
-				else if (State.maintenance.enable && !route.open)
+				else if (State.maintenance.enable && !route.always)
 				{
 					res = Fail(HttpResponseDefine.CODE_MAINTENANCE);
 				}

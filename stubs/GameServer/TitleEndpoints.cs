@@ -20,13 +20,13 @@ namespace GameServer
 				app = c.Root + "app/",
 				pvp = c.Root + "pvp/",
 				res = c.Root,
-			}, true);
+			}, true, true);
 
 			On<RequestData_TitleCheckMaintenance>(HttpRequestDefine.TITLE_CHECK_MAINTENANCE, (c, r) => new ResponseData_TitleCheckMaintenance {
 				play_enable = !State.maintenance.enable,
 				message = State.maintenance.enable ? State.maintenance.message : string.Empty,
 				type = State.maintenance.type,
-			}, true);
+			}, true, true);
 
 			On<RequestData_TitleInit>(HttpRequestDefine.FILELIST_ANDROID, FileList, true);
 			On<RequestData_TitleInit>(HttpRequestDefine.FILELIST_IPHONE, FileList, true);
@@ -163,6 +163,9 @@ namespace GameServer
 			user.presents = new PresentBoxData[0];
 			user.friends = new int[0];
 			user.friend_requests = new FriendRequest[0];
+			user.stage_progress = new StageProgress[0];
+			user.events_done = new int[0];
+			user.gacha_played = new int[0];
 			user.login_day = 0;
 			user.login_stamp_num = 0;
 			return user;

@@ -22,10 +22,11 @@ namespace Player
 		public string Scene { get; private set; }
 		public bool Quit => Engine.QuitRequested;
 
-		/// <summary>Points the engine at the Resources folder (default: beside the program) and the data folder, then builds the level "Title".</summary>
+		/// <summary>Points the engine at the Resources folder (default: beside the program) and the data folder (default: run/data), then builds the level "Title".</summary>
 		public void Start(string resourcesDir, string dataDir)
 		{
-			Engine.Start(resourcesDir ?? Path.Combine(AppContext.BaseDirectory, "Resources"), dataDir);
+			Engine.Reset();
+			Engine.Start(resourcesDir ?? Path.Combine(AppContext.BaseDirectory, "Resources"), dataDir ?? Path.Combine("run", "data"));
 			Assembly.Load("Game");
 			Engine.SceneChanged = name => Report(name);
 			Application.LoadLevel(FirstLevel);
@@ -74,7 +75,8 @@ namespace Player
 					default: m_Out.WriteLine("[player] unknown command: " + words[0] + " (wait N, call <Component> <Method> [args], scene, labels, quit)"); break;
 				}
 			}
-			catch (Exception e) { m_Out.WriteLine("[player] " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e)); }
+			catch (TargetInvocationException e) { m_Out.WriteLine("[exception] " + e.InnerException); }
+			catch (Exception e) { m_Out.WriteLine("[player] " + e.Message); }
 			return !Engine.QuitRequested;
 		}
 

@@ -55,15 +55,15 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go == null) return;
-			if (go.transform.parent != null) Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
-			else go.m_DontDestroy = true;
+			// Only a root object is kept (a child goes with its root).
+			if (go != null && go.transform.parent == null) go.m_DontDestroy = true;
 		}
 
 		// ---- search ----
 		public static Object FindObjectOfType(Type type)
 		{
-			foreach (Object o in Engine.LiveObjectsOfType(type)) return o;
+			foreach (Object o in Engine.LiveObjectsOfType(type))
+				if ((o as GameObject ?? ((Component)o).gameObject).activeInHierarchy) return o;
 			return null;
 		}
 	}

@@ -12,10 +12,10 @@ namespace UnityEngine
 		static readonly Dictionary<(string, Type), Object> s_Cache = new Dictionary<(string, Type), Object>();
 
 		/// <summary>The Resources folder (default: Resources/ beside the program).</summary>
-		public static string Root { get => s_Root; set { s_Root = Path.GetFullPath(value); s_Cache.Clear(); } }
+		public static string Root { get => s_Root; set { s_Root = Path.GetFullPath(value); ClearCache(); } }
 
-		public static Object Load(string path) => Load(path, typeof(Object));
-		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+		internal static void ClearCache() => s_Cache.Clear();
+
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			Type type = systemTypeInstance ?? typeof(Object);
@@ -27,7 +27,6 @@ namespace UnityEngine
 		}
 
 		public static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest { m_Asset = Load(path, type) };
-		public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
 
 		/// <summary>The files named path.* (any extension; case is ignored), by extension.</summary>

@@ -12,6 +12,8 @@ namespace UnityEngine
 		public static float timeScale { get => s_TimeScale; set => s_TimeScale = value < 0f ? 0f : value; }
 		public static int frameCount { get; private set; }
 
+		internal static void Reset() { frameCount = 0; time = unscaledTime = 0f; s_TimeScale = 1f; }
+
 		internal static void Advance(float step)
 		{
 			frameCount++;

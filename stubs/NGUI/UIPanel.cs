@@ -9,7 +9,7 @@ public class UIPanel : UIRect
 	public Vector2 clipOffset = Vector2.zero;
 	public Vector2 clipSoftness = new Vector2(4f, 4f);
 
-	private float mAlpha = 1f;
+	[SerializeField] private float mAlpha = 1f;
 
 	public override float alpha
 	{

@@ -1,0 +1,88 @@
+// Test helper: one run of the program as its start joins it: the server stand-in (in process, on the
+// port the NetworkSetting asset names) and the player host on a fresh data folder, driven by the
+// player's own typed commands.
+using System;
+using System.IO;
+using GameServer;
+using Player;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The engine stand-in is one per process: sessions run one at a time.</summary>
+	[CollectionDefinition("game", DisableParallelization = true)]
+	public class GameCollection
+	{
+	}
+
+	public sealed class GameSession : IDisposable
+	{
+		public readonly Server Server = new Server();
+		public readonly StringWriter Output = new StringWriter();
+		public readonly PlayerHost Player;
+		public readonly string DataDir;
+
+		/// <param name="serverUp">false: no server answers (the network error path)</param>
+		/// <param name="seed">changes to the server's seed state before the game starts</param>
+		/// <param name="dataDir">an existing data folder (a save from an earlier session)</param>
+		public GameSession(bool serverUp = true, Action<Seed> seed = null, string dataDir = null)
+		{
+			DataDir = dataDir ?? Directory.CreateTempSubdirectory("game-data-").FullName;
+			if (serverUp)
+			{
+				string baseDir = AppContext.BaseDirectory;
+				Server.Start(GameServer.Program.DefaultPort(Path.Combine(baseDir, "Resources", "Settings", "NetworkSetting.json")), Path.Combine(baseDir, "seed.json"));
+				if (seed != null)
+				{
+					seed(Server.State);
+				}
+			}
+			Player = new PlayerHost(Output);
+			Player.Start(null, DataDir);
+		}
+
+		/// <summary>Runs the player's typed commands, one a line; returns what they printed.</summary>
+		public string Run(string commands)
+		{
+			int start = Output.GetStringBuilder().Length;
+			foreach (string line in commands.Split('\n'))
+			{
+				if (line.Trim().Length > 0)
+				{
+					Player.Execute(line.Trim());
+				}
+			}
+			return Output.GetStringBuilder().ToString(start, Output.GetStringBuilder().Length - start);
+		}
+
+		/// <summary>Runs frames until the condition holds (true) or maxFrames pass (false).</summary>
+		public bool WaitFor(Func<bool> condition, int maxFrames = 900)
+		{
+			for (int i = 0; i < maxFrames; i++)
+			{
+				if (condition())
+				{
+					return true;
+				}
+				Player.RunFrames(1);
+			}
+			return condition();
+		}
+
+		public bool WaitForScene(string scene, int maxFrames = 900)
+		{
+			return WaitFor(() => Player.Scene == scene, maxFrames);
+		}
+
+		/// <summary>The text of every active label (the player's `labels`).</summary>
+		public string Labels()
+		{
+			return Run("labels");
+		}
+
+		public void Dispose()
+		{
+			Server.Stop();
+		}
+	}
+}

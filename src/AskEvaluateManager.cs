@@ -27,7 +27,8 @@ public class AskEvaluateManager : CMNBehaviour<AskEvaluateManager>
 	{
 		if (!m_Ask)
 		{
-			if (onEnd != null) onEnd();
+			// On the next frame: MypageScene.NextPopup counts a popup as shown only once its open call has returned.
+			if (onEnd != null) StartCoroutine(yieldEnd(onEnd));
 			return;
 		}
 		m_Ask = false;
@@ -45,5 +46,11 @@ public class AskEvaluateManager : CMNBehaviour<AskEvaluateManager>
 			if (onEnd != null) onEnd();
 		};
 		dialog.Open();
+	}
+
+	private System.Collections.IEnumerator yieldEnd(Action onEnd)
+	{
+		yield return null;
+		onEnd();
 	}
 }

@@ -22,10 +22,20 @@ namespace GameServer
 			public Seed.SeedStage stage;
 			public Seed.SeedBattle battle;
 			public SeedUser friend;
+			/// <summary>The other side in a PvP battle (a player), or the user a PvD battle copies (the CPU plays it).</summary>
+			public SeedUser rival;
+			public int rival_platoon_no;
+			public int rule_type;
 			public bool tutorial;
 			public ResponseData_BattleInit init;
 			public bool started;
-			public ResponseData_ResultInit result;
+			/// <summary>Each side's settled result (RESULT_INIT), by user id.</summary>
+			public Dictionary<int, ResponseData_ResultInit> results = new Dictionary<int, ResponseData_ResultInit>();
+
+			public ResponseData_ResultInit Result(SeedUser u)
+			{
+				return results.TryGetValue(u.param.user_id, out var r) ? r : null;
+			}
 		}
 
 		private readonly Dictionary<int, Room> m_Rooms = new Dictionary<int, Room>();
@@ -41,7 +51,7 @@ namespace GameServer
 		/// <summary>The room of a battle id, when it is the user's.</summary>
 		private Room FindRoom(SeedUser u, int battleId)
 		{
-			return (u != null && m_Rooms.TryGetValue(battleId, out Room room) && (room.user == u || room.friend == u)) ? room : null;
+			return (u != null && m_Rooms.TryGetValue(battleId, out Room room) && (room.user == u || room.rival == u)) ? room : null;
 		}
 
 		private void RegisterBattle()
@@ -57,8 +67,9 @@ namespace GameServer
 				return new ResponseData_TutorialCreateRoom { battle_id = room.battle_id };
 			});
 
+			// The quest paths (APP server) and the PvP ones (PVP server) act alike: the room knows its kind.
 			// The demo battle of the first start comes before any account: no token is asked for it.
-			On<RequestData_BattleInit>(HttpRequestDefine.BATTLE_INIT, (c, r) => {
+			Func<Call, RequestData_BattleInit, ResponseData_Base> init = (c, r) => {
 				if (r.is_demo)
 				{
 					if (State.demo_battle == null)
@@ -74,23 +85,31 @@ namespace GameServer
 					return Fail(HttpResponseDefine.CODE_FAILED_AUTH_USER);
 				}
 				return room == null ? Fail(HttpResponseDefine.CODE_FAILED_INVALID_BATTLE_ID) : BattleInit(room, (uint)room.user.param.user_id);
-			}, true);
+			};
+			On(HttpRequestDefine.BATTLE_INIT, init, true);
+			On(HttpRequestDefine.BATTLE_PVP_INIT, init, true);
 
-			On<RequestData_BattleReady>(HttpRequestDefine.BATTLE_READY, (c, r) => {
+			Func<Call, RequestData_BattleReady, ResponseData_Base> ready = (c, r) => {
 				if (r.is_demo)
 				{
 					return new ResponseData_BattleReady();
 				}
 				Room room = FindRoom(c.User, r.battle_id);
-				if (room == null || room.init == null || room.result != null)
+				if (room == null || room.init == null || room.Result(c.User) != null)
 				{
 					return Fail(c.User == null ? HttpResponseDefine.CODE_FAILED_AUTH_USER : HttpResponseDefine.CODE_FAILED_INVALID_BATTLE_ID);
 				}
 				room.started = true;
+				if (m_Relays.TryGetValue(room.battle_id, out Relay relay))
+				{
+					relay.ready.Add(c.User);
+				}
 				return new ResponseData_BattleReady();
-			}, true);
+			};
+			On(HttpRequestDefine.BATTLE_READY, ready, true);
+			On(HttpRequestDefine.BATTLE_PVP_READY, ready, true);
 
-			On<RequestData_BattleResult>(HttpRequestDefine.BATTLE_RESULT, (c, r) => {
+			Func<Call, RequestData_BattleResult, ResponseData_Base> result = (c, r) => {
 				if (r.battle_id == 0 && c.User == null)
 				{
 					return new ResponseData_BattleResult(); // the demo battle: nothing to settle
@@ -100,47 +119,53 @@ namespace GameServer
 				{
 					return Fail(c.User == null ? HttpResponseDefine.CODE_FAILED_AUTH_USER : HttpResponseDefine.CODE_FAILED_INVALID_BATTLE_ID);
 				}
-				if (room.result != null)
+				if (room.Result(c.User) != null)
 				{
 					return Fail(HttpResponseDefine.CODE_FAILED_BATTLE_ALREADY_RECEIVED_REWARD);
 				}
-				Settle(room, r);
+				Settle(room, c.User, r);
 				return new ResponseData_BattleResult();
-			}, true);
+			};
+			On(HttpRequestDefine.BATTLE_RESULT, result, true);
+			On(HttpRequestDefine.BATTLE_PVP_RESULT, result, true);
 
 			// A continue costs soul; the battle then goes on from where it was lost.
-			On<RequestData_BattleContinue>(HttpRequestDefine.BATTLE_CONTINUE, (c, r) => {
+			Func<Call, RequestData_BattleContinue, ResponseData_Base> cont = (c, r) => {
 				Room room = FindRoom(c.User, r.battle_id);
-				if (room == null || room.init == null || !room.init.continue_enable || room.result != null)
+				if (room == null || room.init == null || !room.init.continue_enable || room.Result(c.User) != null)
 				{
 					return Fail(HttpResponseDefine.CODE_FAILED_INVALID_BATTLE_ID);
 				}
-				if (!Pay(c.User, (int)ItemCategory.eFreeStone, 0, room.init.continue_price))
+				if (!Pay(c.User, (int)ItemCategory.eBasseStone, 0, room.init.continue_price))
 				{
 					return Fail(HttpResponseDefine.CODE_FAILED_VMONEY_SHORTAGE);
 				}
 				return new ResponseData_BattleContinue { virtual_money = c.User.param.real_money };
-			});
+			};
+			On(HttpRequestDefine.BATTLE_CONTINUE, cont);
+			On(HttpRequestDefine.BATTLE_PVP_CONTINUE, cont);
 
 			// A battle can be resumed while it is started and unsettled, from the same setup.
-			On<RequestData_BattleResume>(HttpRequestDefine.BATTLE_RESUME, (c, r) => {
+			Func<Call, RequestData_BattleResume, ResponseData_Base> resume = (c, r) => {
 				Room room = FindRoom(c.User, r.battle_id);
-				bool ok = room != null && room.started && room.result == null;
+				bool ok = room != null && room.started && room.Result(c.User) == null;
 				if (ok)
 				{
 					var saved = new SDBattleInitData { initData = Copy(room.init) };
 					ok = saved.CreateHash1() == r.hash1 && saved.CreateHash2() == r.hash2;
 				}
 				return new ResponseData_BattleResume { resume_enable = ok };
-			});
+			};
+			On(HttpRequestDefine.BATTLE_RESUME, resume);
+			On(HttpRequestDefine.BATTLE_PVP_RESUME, resume);
 
 			On<RequestData_ResultInit>(HttpRequestDefine.RESULT_INIT, (c, r) => {
 				Room room = FindRoom(c.User, r.battle_id);
-				if (room == null || room.result == null)
+				if (room == null || room.Result(c.User) == null)
 				{
 					return Fail(HttpResponseDefine.CODE_FAILED_INVALID_BATTLE_ID);
 				}
-				return room.result;
+				return room.Result(c.User);
 			});
 
 			On<RequestData_FriendSendRequest>(HttpRequestDefine.RESULT_SEND_REQUEST, (c, r) => SendFriendRequest(c.User, r.target_user_id));
@@ -173,8 +198,19 @@ namespace GameServer
 			{
 				mine.ForEach(p => p.user_id = userId);
 			}
-			List<BattlePanzerData> enemy = b.enemy.Select(Copy).ToList();
-			enemy.ForEach(p => p.user_id = EnemyUserId);
+			// A PvP rival plays its own platoon; in PvD the CPU plays a copy of the rival's.
+			uint enemyId = room.room_type == RoomType.PvP_Rating ? (uint)room.rival.param.user_id : EnemyUserId;
+			List<BattlePanzerData> enemy = (room.rival != null ? BattlePlatoon(room.rival, room.rival_platoon_no) : b.enemy.Select(Copy)).ToList();
+			foreach (BattlePanzerData p in enemy)
+			{
+				p.user_id = enemyId;
+				if (room.room_type == RoomType.PvP_Dummy)
+				{
+					PlatoonServerData rp = room.rival.platoons.First(x => x.platoon_no == room.rival_platoon_no);
+					p.ai_type = rp.pvp_ai_type != 0 ? rp.pvp_ai_type : (int)StrategyType.Attack;
+					p.ai_resource = State.pvp_ai_resource;
+				}
+			}
 			foreach (BattlePanzerData p in mine.Concat(enemy))
 			{
 				p.crew_data = p.crew_data ?? new BattleCrewData[0];
@@ -183,7 +219,7 @@ namespace GameServer
 			ResponseData_BattleInit init = new ResponseData_BattleInit {
 				battle_id = room.battle_id,
 				room_type = (int)room.room_type,
-				rule_type = stage != null ? stage.rule_type : b.rule_type,
+				rule_type = stage != null ? stage.rule_type : room.rule_type != 0 ? room.rule_type : b.rule_type,
 				turn_limit = b.turn_limit,
 				random_seed = (uint)s_Random.Next(),
 				stage_name = stage != null ? stage.stage_name : b.stage_name,
@@ -192,13 +228,13 @@ namespace GameServer
 				const_values = State.battle_const,
 				entry_users = new[] {
 					new BattleEntryUserData { user_id = userId, group_no = (int)Group.Left, user_name = room.user != null ? room.user.param.name : string.Empty, platoon_data = mine.ToArray() },
-					new BattleEntryUserData { user_id = EnemyUserId, group_no = (int)Group.Right, user_name = b.enemy_name, platoon_data = enemy.ToArray() },
+					new BattleEntryUserData { user_id = enemyId, group_no = (int)Group.Right, user_name = room.rival != null ? room.rival.param.name : b.enemy_name, platoon_data = enemy.ToArray() },
 				},
 				team_skill_param = State.team_skill_param,
 				drop_items = b.drops.Length == 0 ? new BattleDropItemData[0] : enemy.Where(p => s_Random.Next(1000) < b.drop_rate)
 					.Select(p => new BattleDropItemData { user_id = EnemyUserId, tank_id = p.tank_id, rarity = DropRarity(b) }).ToArray(),
 				mission_data = room.stage != null ? NextMission(room.stage, room.user.Progress(room.stage.stage.stage_id)) : null,
-				continue_enable = !room.tutorial && State.continue_price > 0,
+				continue_enable = !room.tutorial && room.room_type == RoomType.Quest_Single && State.continue_price > 0,
 				continue_price = State.continue_price,
 				virtual_money = room.user != null ? room.user.param.real_money : 0,
 				situation_bgm = State.situation_bgm,

@@ -42,6 +42,7 @@ namespace GameServer
 					c.card_id = u.characters.Select(x => x.card_id).DefaultIfEmpty(0).Max() + 1;
 					c.new_registered = true;
 					u.characters = u.characters.Append(c).ToArray();
+					u.album = u.album.Append(c.character_id).Distinct().ToArray();
 				}
 				return true;
 			case ItemCategory.ePanzerBody:
@@ -85,7 +86,10 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>How much of a currency (by item category, or an item by id) the user holds.</summary>
+		/// <summary>
+		/// How much of a currency (by item category, or an item by id) the user holds. Soul: the
+		/// base category is all of it, charge the paid part, free the rest.
+		/// </summary>
 		private int Held(SeedUser u, int category, int itemId)
 		{
 			switch ((ItemCategory)category)
@@ -96,8 +100,9 @@ namespace GameServer
 				return u.param.friend_point;
 			case ItemCategory.eChargeStone:
 				return u.paid_money;
-			case ItemCategory.eBasseStone:
 			case ItemCategory.eFreeStone:
+				return u.param.real_money - u.paid_money;
+			case ItemCategory.eBasseStone:
 				return u.param.real_money;
 			default:
 				ItemData held = u.items.FirstOrDefault(x => x.item_id == itemId);
@@ -124,8 +129,10 @@ namespace GameServer
 				u.paid_money -= price;
 				u.param.real_money -= price;
 				break;
-			case ItemCategory.eBasseStone:
 			case ItemCategory.eFreeStone:
+				u.param.real_money -= price;
+				break;
+			case ItemCategory.eBasseStone:
 				// Free soul is spent first, then the paid part.
 				u.param.real_money -= price;
 				u.paid_money = Math.Min(u.paid_money, u.param.real_money);

@@ -71,7 +71,7 @@ namespace GameServer
 					return Fail(HttpResponseDefine.CODE_FAILED_USER_STAMINA_FULL);
 				}
 				var res = new ResponseData_QuestRecoverStamina { vmoney_before = p.real_money, stamina_before = p.stamina };
-				if (!Pay(u, (int)ItemCategory.eFreeStone, 0, State.stamina_vmoney_value))
+				if (!Pay(u, (int)ItemCategory.eBasseStone, 0, State.stamina_vmoney_value))
 				{
 					return Fail(HttpResponseDefine.CODE_FAILED_VMONEY_SHORTAGE);
 				}
@@ -202,8 +202,10 @@ namespace GameServer
 		{
 			MapData map = Copy(limited ? State.limited_map : State.quest_map);
 			List<Seed.SeedStage> open = OpenStages(u, limited).ToList();
-			map.areaArray = (map.areaArray ?? new AreaData[0]).Select(a => {
+			// A timed area (valid_to) shows the seconds it has left, and goes once they are over.
+			map.areaArray = (map.areaArray ?? new AreaData[0]).Where(a => a.valid_to == 0 || a.valid_to > Seed.Now()).Select(a => {
 				a.stageArray = open.Where(s => s.area_id == a.area_id).Select(s => StageView(u, s)).ToArray();
+				a.valid_to = a.valid_to > 0 ? a.valid_to - Seed.Now() : 0;
 				return a;
 			}).Where(a => a.stageArray.Length > 0).ToArray();
 			return map;

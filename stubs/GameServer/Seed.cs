@@ -52,6 +52,43 @@ namespace GameServer
 		public int companion_point_other;
 		/// <summary>How long a friend request stays open, in seconds.</summary>
 		public int friend_request_valid_sec;
+		/// <summary>The repair garage: slots a user can have, the soul price of one more, of a quick repair.</summary>
+		public int garage_num_max;
+		public int garage_price;
+		public int quick_repair_price;
+		/// <summary>Team skill levels by experience; the same-character bonus (1/10000); the level cap an awakening adds.</summary>
+		public ExpTableData[] skill_levels = new ExpTableData[0];
+		public int skill_exp_same_chara_ratio = 10000;
+		public int awaken_level_up;
+		/// <summary>Tank frames for sale.</summary>
+		public SeedFrameGoods[] frame_shop = new SeedFrameGoods[0];
+
+		public class SeedFrameGoods
+		{
+			public int tank_shop_id;
+			/// <summary>The catalog tank sold (without parts), and its price (category, item_id, num).</summary>
+			public int item_id;
+			public ItemData pay_item;
+		}
+
+		/// <summary>Inventory extensions in the shop: soul price, how many times, slots each adds.</summary>
+		public int extend_price;
+		public int extend_max;
+		public int extend_step;
+		/// <summary>Item packs (valid_to: seconds after the server starts, 0 = always), and the soul products of the store with what each gives.</summary>
+		public ShopItemPackData[] item_packs = new ShopItemPackData[0];
+		public ShopStoneProduct[] stone_products = new ShopStoneProduct[0];
+		public ShopStoneItem[] stone_items = new ShopStoneItem[0];
+
+		/// <summary>PvP: the field and rewards of its battles, the default rule, the AI file the CPU side of a PvD plays by, polling and waiting times.</summary>
+		public SeedBattle pvp_battle = new SeedBattle();
+		public int pvp_rule_type;
+		public string pvp_ai_resource;
+		public string pvp_topographical_icon;
+		public float pvp_request_interval_sec;
+		public int pvp_wait_sec;
+		public int pvp_end_wait_sec;
+
 		/// <summary>The user level table (exp_from..exp_to per level, and what the level gives).</summary>
 		public UserLevelData[] user_levels = new UserLevelData[0];
 
@@ -119,6 +156,15 @@ namespace GameServer
 		{
 			byte[] bytes = MessagePack.MessagePackSerializer.ConvertFromJson(File.ReadAllText(path));
 			Seed seed = packer.Unpack<Seed>(bytes);
+			// Periods in the seed count from the server's start.
+			foreach (ShopItemPackData p in seed.item_packs.Where(p => p.valid_to > 0))
+			{
+				p.valid_to += Now();
+			}
+			foreach (AreaData a in (seed.limited_map.areaArray ?? new AreaData[0]).Concat(seed.quest_map.areaArray ?? new AreaData[0]).Where(a => a.valid_to > 0))
+			{
+				a.valid_to += Now();
+			}
 			// A time of 0 in the seed means "when the server started".
 			foreach (SeedUser u in seed.users)
 			{
@@ -171,6 +217,30 @@ namespace GameServer
 		public int time;
 	}
 
+	/// <summary>One purchase of something with a limit (an item pack): its id and when (Seed.Now()).</summary>
+	public class Purchase
+	{
+		public int id;
+		public int time;
+	}
+
+	/// <summary>A PvP or PvD battle played: against whom, its result (1 win, 2 draw, 3 lose, 4 retire), when.</summary>
+	public class PvpHistory
+	{
+		public int battle_id;
+		public int result;
+		public int rival_user_id;
+		public int time;
+	}
+
+	/// <summary>A tank in a repair slot until a time (Seed.Now()).</summary>
+	public class Repair
+	{
+		public int slot_no;
+		public int tank_id;
+		public int complete;
+	}
+
 	/// <summary>A user's record of one stage.</summary>
 	public class StageProgress
 	{
@@ -205,6 +275,15 @@ namespace GameServer
 		public PanzerPartsData[] parts = new PanzerPartsData[0];
 		public PlatoonServerData[] platoons = new PlatoonServerData[0];
 		public FormationServerSetting setting = new FormationServerSetting();
+		/// <summary>Repair slots bought, and the repairs in them.</summary>
+		public int garage_num;
+		public Repair[] repairs = new Repair[0];
+		/// <summary>Characters ever owned (the album).</summary>
+		public int[] album = new int[0];
+		public int card_extend_num;
+		public int tank_extend_num;
+		public int parts_extend_num;
+		public Purchase[] packs_bought = new Purchase[0];
 		public int card_num_max;
 		public int tank_num_max;
 		public int parts_num_max;
@@ -221,6 +300,7 @@ namespace GameServer
 		public bool friend_request_new;
 		public bool friend_new;
 		public StageProgress[] stage_progress = new StageProgress[0];
+		public PvpHistory[] pvp_history = new PvpHistory[0];
 		/// <summary>The day (Now()/86400) of the last login stamp, and its number (1..).</summary>
 		public int login_day;
 		public int login_stamp_num;
@@ -259,8 +339,12 @@ namespace GameServer
 			{
 				p.equip_tank_id = 0;
 			}
+			int now = Seed.Now();
 			foreach (PanzerData t in tanks)
 			{
+				Repair job = repairs.FirstOrDefault(x => x.tank_id == t.tank_id);
+				t.in_warehouse = job != null;
+				t.repair_time = job != null ? Math.Max(0, job.complete - now) : 0;
 				t.parts_weapon = Part(t.parts_id_weapon, t.tank_id);
 				t.parts_armor = Part(t.parts_id_armor, t.tank_id);
 				t.parts_drive = Part(t.parts_id_drive, t.tank_id);

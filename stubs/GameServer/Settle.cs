@@ -15,15 +15,16 @@ namespace GameServer
 		/// boxes of the enemy tanks defeated; experience for the user and the crew, money, and the
 		/// companion's friend points.
 		/// </summary>
-		private void Settle(Room room, RequestData_BattleResult r)
+		private void Settle(Room room, SeedUser u, RequestData_BattleResult r)
 		{
-			SeedUser u = room.user;
 			Seed.SeedBattle b = room.battle;
 			bool win = r.result == (int)ResultType.Win;
-			PlatoonData platoon = u.Platoon(room.platoon_no);
+			int platoonNo = u == room.user ? room.platoon_no : room.rival_platoon_no;
+			SeedUser other = room.room_type == RoomType.Quest_Single ? room.friend : (u == room.user ? room.rival : room.user);
+			PlatoonData platoon = u.Platoon(platoonNo);
 			int[] tankIds = platoon == null ? new int[0] : platoon.teamArray.Where(t => !t.IsEmpty).Select(t => t.panzer.data.tank_id).ToArray();
 			int[] cardIds = platoon == null ? new int[0] : platoon.teamArray.SelectMany(t => t.charaArray).Where(c => !c.IsEmpty).Select(c => c.data.card_id).ToArray();
-			PlatoonServerData platoonServer = u.platoons.FirstOrDefault(p => p.platoon_no == room.platoon_no);
+			PlatoonServerData platoonServer = u.platoons.FirstOrDefault(p => p.platoon_no == platoonNo);
 			UserLevelData levelBefore = UserLevel(u);
 			var res = new ResponseData_ResultInit {
 				before_platoon_data = Copy(platoonServer),
@@ -31,8 +32,8 @@ namespace GameServer
 				before_panzer_data = u.Tanks().Where(t => tankIds.Contains(t.tank_id)).Select(Copy).ToArray(),
 			};
 
-			// Damage: the tanks that came back keep their hp, the others are wrecked.
-			if (b.player == null)
+			// Damage (quests only): the tanks that came back keep their hp, the others are wrecked.
+			if (b.player == null && room.room_type == RoomType.Quest_Single)
 			{
 				foreach (PanzerData t in u.tanks.Where(t => tankIds.Contains(t.tank_id)))
 				{
@@ -43,7 +44,7 @@ namespace GameServer
 
 			var common = new ResultCMNData {
 				result_type = (int)room.room_type,
-				select_platoon_no = room.platoon_no,
+				select_platoon_no = platoonNo,
 				user_exp = b.user_exp,
 				chara_exp = b.chara_exp,
 				money = win ? b.money : 0,
@@ -88,7 +89,7 @@ namespace GameServer
 					}
 				}
 				u.param.game_money += common.money;
-				if (room.friend != null)
+				if (room.friend != null && other == room.friend)
 				{
 					common.friend_point = CompanionPoint(u, room.friend);
 					u.param.friend_point += common.friend_point;
@@ -101,10 +102,14 @@ namespace GameServer
 				AddCharaExp(c, common.chara_exp);
 			}
 			common.after_user_data = UserLevel(u);
-			if (room.friend != null)
+			if (other != null)
 			{
-				common.friend_data = FriendProfile<FriendProfileInfoData>(room.friend);
-				common.friend_data.is_friend = u.friends.Contains(room.friend.param.user_id);
+				common.friend_data = FriendProfile<FriendProfileInfoData>(other);
+				common.friend_data.is_friend = u.friends.Contains(other.param.user_id);
+			}
+			if (room.room_type != RoomType.Quest_Single && other != null)
+			{
+				u.pvp_history = u.pvp_history.Append(new PvpHistory { battle_id = room.battle_id, result = r.result, rival_user_id = other.param.user_id, time = Seed.Now() }).ToArray();
 			}
 			if (room.battle == State.tutorial_battle)
 			{
@@ -121,7 +126,7 @@ namespace GameServer
 			res.after_panzer_data = res.before_panzer_data.Select(x => Copy(u.tanks.First(t => t.tank_id == x.tank_id))).ToArray();
 			res.common_data = common;
 			res.single_data = room.room_type == RoomType.Quest_Single ? single : null;
-			room.result = res;
+			room.results[u.param.user_id] = res;
 		}
 
 		/// <summary>An item given: straight into the inventory, or to the present box when it has no room.</summary>

@@ -164,6 +164,10 @@ namespace GameServer
 			user.friends = new int[0];
 			user.friend_requests = new FriendRequest[0];
 			user.stage_progress = new StageProgress[0];
+			user.pvp_history = new PvpHistory[0];
+			user.repairs = new Repair[0];
+			user.packs_bought = new Purchase[0];
+			user.album = new int[0];
 			user.events_done = new int[0];
 			user.gacha_played = new int[0];
 			user.login_day = 0;

@@ -69,10 +69,11 @@ namespace Player
 				{
 					case "wait": RunFrames(words.Count > 1 ? int.Parse(words[1]) : 1); break;
 					case "call": Call(words); break;
+					case "tap": Engine.Tap(); RunFrames(1); break;
 					case "scene": m_Out.WriteLine("[scene] " + ActiveSceneName() + " (level " + Application.loadedLevelName + ")"); break;
 					case "labels": Labels(); break;
 					case "quit": return false;
-					default: m_Out.WriteLine("[player] unknown command: " + words[0] + " (wait N, call <Component> <Method> [args], scene, labels, quit)"); break;
+					default: m_Out.WriteLine("[player] unknown command: " + words[0] + " (wait N, call <Component> <Method> [args], tap, scene, labels, quit)"); break;
 				}
 			}
 			catch (TargetInvocationException e) { m_Out.WriteLine("[exception] " + e.InnerException); }

@@ -36,8 +36,10 @@ namespace UnityEngine
 		public static int touchCount => 0;
 		public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
 		public static Vector3 mousePosition => Vector3.zero;
-		public static bool GetMouseButton(int button) => false;
-		public static bool GetMouseButtonDown(int button) => false;
+		/// <summary>The frame of the player's `tap` (one touch anywhere on the screen): the first button is down in that frame only.</summary>
+		internal static int s_TapFrame = -1;
+		public static bool GetMouseButton(int button) => button == 0 && Time.frameCount == s_TapFrame;
+		public static bool GetMouseButtonDown(int button) => button == 0 && Time.frameCount == s_TapFrame;
 		public static bool GetMouseButtonUp(int button) => false;
 		public static float GetAxis(string axisName) => 0f;
 		public static bool GetKey(KeyCode key) => false;

@@ -26,6 +26,8 @@ namespace GameServer
 			public SeedUser rival;
 			public int rival_platoon_no;
 			public int rule_type;
+			/// <summary>The points a PvS win gives.</summary>
+			public int pvs_points;
 			public bool tutorial;
 			public ResponseData_BattleInit init;
 			public bool started;
@@ -204,7 +206,7 @@ namespace GameServer
 			foreach (BattlePanzerData p in enemy)
 			{
 				p.user_id = enemyId;
-				if (room.room_type == RoomType.PvP_Dummy)
+				if (room.room_type != RoomType.PvP_Rating && room.rival != null)
 				{
 					PlatoonServerData rp = room.rival.platoons.First(x => x.platoon_no == room.rival_platoon_no);
 					p.ai_type = rp.pvp_ai_type != 0 ? rp.pvp_ai_type : (int)StrategyType.Attack;

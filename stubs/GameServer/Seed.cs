@@ -89,6 +89,27 @@ namespace GameServer
 		public int pvp_wait_sec;
 		public int pvp_end_wait_sec;
 
+		/// <summary>The PvP event tournament (null: none). Schedule days count in seconds from the server's start.</summary>
+		public SeedPvs pvs_event;
+
+		public class SeedPvs
+		{
+			public PvSEventData data = new PvSEventData();
+			/// <summary>By stage: its number, stamina cost, points a win gives, the text of the points.</summary>
+			public int[] stage_no = new int[0];
+			public int[] costs = new int[0];
+			public int[] win_points = new int[0];
+			public string[] event_point_str = new string[0];
+			public PvSRewardData[] reward_rankings = new PvSRewardData[0];
+			/// <summary>Grade rewards: given once a user's points reach point.</summary>
+			public PvSRewardData[] reward_grades = new PvSRewardData[0];
+			/// <summary>The grades by the points they start at, lowest first.</summary>
+			public EventRankTableData[] grade_table = new EventRankTableData[0];
+			public int[] border_list = new int[0];
+			public int ranking_size;
+			public SeedBattle battle = new SeedBattle();
+		}
+
 		/// <summary>The user level table (exp_from..exp_to per level, and what the level gives).</summary>
 		public UserLevelData[] user_levels = new UserLevelData[0];
 
@@ -157,6 +178,11 @@ namespace GameServer
 			byte[] bytes = MessagePack.MessagePackSerializer.ConvertFromJson(File.ReadAllText(path));
 			Seed seed = packer.Unpack<Seed>(bytes);
 			// Periods in the seed count from the server's start.
+			foreach (PvSEventScheduleData d in seed.pvs_event?.data.schedule ?? new PvSEventScheduleData[0])
+			{
+				d.day_start += Now();
+				d.day_end += Now();
+			}
 			foreach (ShopItemPackData p in seed.item_packs.Where(p => p.valid_to > 0))
 			{
 				p.valid_to += Now();
@@ -301,6 +327,10 @@ namespace GameServer
 		public bool friend_new;
 		public StageProgress[] stage_progress = new StageProgress[0];
 		public PvpHistory[] pvp_history = new PvpHistory[0];
+		/// <summary>The event tournament: points, battles, wins.</summary>
+		public int pvs_point;
+		public int pvs_battle_count;
+		public int pvs_win_count;
 		/// <summary>The day (Now()/86400) of the last login stamp, and its number (1..).</summary>
 		public int login_day;
 		public int login_stamp_num;

@@ -57,6 +57,7 @@ namespace GameServer
 			RegisterShop();
 			RegisterMenu();
 			RegisterPvp();
+			RegisterPvs();
 			m_Listener = new HttpListener();
 			m_Listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			m_Listener.Start();

@@ -126,6 +126,7 @@ namespace GameServer
 			res.after_panzer_data = res.before_panzer_data.Select(x => Copy(u.tanks.First(t => t.tank_id == x.tank_id))).ToArray();
 			res.common_data = common;
 			res.single_data = room.room_type == RoomType.Quest_Single ? single : null;
+			res.shadow_data = room.room_type == RoomType.PvP_Shadow ? SettlePvs(room, u, win) : null;
 			room.results[u.param.user_id] = res;
 		}
 

@@ -165,6 +165,7 @@ namespace GameServer
 			user.friend_requests = new FriendRequest[0];
 			user.stage_progress = new StageProgress[0];
 			user.pvp_history = new PvpHistory[0];
+			user.pvs_point = user.pvs_battle_count = user.pvs_win_count = 0;
 			user.repairs = new Repair[0];
 			user.packs_bought = new Purchase[0];
 			user.album = new int[0];

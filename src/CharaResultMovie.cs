@@ -24,11 +24,15 @@ namespace LantaTec.GachaMovie
 			}
 			CMNUtil.SetTexture(m_MainTexture, m_Data.mainTex);
 			m_ObjNew.SafeActive(m_Data.isNew);
-			if (m_Rarity != null)
+			m_ObjRarityPopup.SafeActive(false);
+		}
+
+		protected override void OnPlay()
+		{
+			if (m_Data != null && m_Rarity != null)
 			{
 				m_Rarity.SetRarity(m_Data.rarity);
 			}
-			m_ObjRarityPopup.SafeActive(false);
 		}
 
 		public override void PlayAction()

@@ -41,6 +41,12 @@ namespace LantaTec.GachaMovie
 			m_Playing = true;
 			m_Pausing = false;
 			m_Acted = false;
+			OnPlay();
+		}
+
+		/// <summary>Puts on the art what needs the movie shown (its parts wake when it is first shown).</summary>
+		protected virtual void OnPlay()
+		{
 		}
 
 		public void Stop()

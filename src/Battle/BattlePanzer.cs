@@ -600,7 +600,6 @@ namespace Battle
 		void Awake()
 		{
 			m_UISpriteList = GetComponentsInChildren<UISprite>(true);
-			Debug.Log("DBG Awake " + name + " up=" + (m_ParamUpIcon != null) + " sel=" + (m_SelectedObj != null) + " ghost=" + (ghostPanzerPrefab != null));
 			m_SelectedObj.SafeActive(false);
 			m_Animation = GetComponent<Animation>();
 			if (null != m_DamageAnimation)

@@ -1,6 +1,5 @@
 // Stand-in of the game's server: formation (platoons), selling, parts, repair garage, frame shop, skill-up, awakening, protection, album.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using LantaTec;
 

@@ -1,5 +1,4 @@
 // Stand-in of the game's server: friends, friend search by code, and friend requests.
-using System;
 using System.Linq;
 using LantaTec;
 

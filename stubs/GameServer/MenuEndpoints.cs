@@ -1,5 +1,4 @@
 // Stand-in of the game's server: the app menu (user name, support, transfer code) and the push option.
-using System;
 using LantaTec;
 
 namespace GameServer

@@ -1,5 +1,4 @@
 // Stand-in of the game's server: My Page, the present box, the front menu and the platform switches.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using LantaTec;

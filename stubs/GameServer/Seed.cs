@@ -71,10 +71,14 @@ namespace GameServer
 			public ItemData pay_item;
 		}
 
-		/// <summary>Inventory extensions in the shop: soul price, how many times, slots each adds.</summary>
+		/// <summary>Inventory extensions in the shop: soul price, slots each adds, the highest each inventory can reach.</summary>
 		public int extend_price;
-		public int extend_max;
 		public int extend_step;
+		public int card_num_limit;
+		public int tank_num_limit;
+		public int parts_num_limit;
+		/// <summary>The store's public key that signs purchase receipts (base64); none: no receipt verifies.</summary>
+		public string store_public_key;
 		/// <summary>Item packs (valid_to: seconds after the server starts, 0 = always), and the soul products of the store with what each gives.</summary>
 		public ShopItemPackData[] item_packs = new ShopItemPackData[0];
 		public ShopStoneProduct[] stone_products = new ShopStoneProduct[0];
@@ -306,10 +310,9 @@ namespace GameServer
 		public Repair[] repairs = new Repair[0];
 		/// <summary>Characters ever owned (the album).</summary>
 		public int[] album = new int[0];
-		public int card_extend_num;
-		public int tank_extend_num;
-		public int parts_extend_num;
 		public Purchase[] packs_bought = new Purchase[0];
+		/// <summary>Store orders whose receipts were verified (each gives its soul once).</summary>
+		public string[] verified_orders = new string[0];
 		public int card_num_max;
 		public int tank_num_max;
 		public int parts_num_max;

@@ -1,6 +1,9 @@
 // Stand-in of the game's server: the shop (stamina, inventory extensions, item packs) and soul purchases, which stay unpaid.
 using System;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
 using LantaTec;
 
 namespace GameServer
@@ -22,13 +25,13 @@ namespace GameServer
 					tank_extend_vmoney_value = State.extend_price,
 					tank_parts_extend_vmoney_value = State.extend_price,
 					tank_repair_extend_vmoney_value = State.garage_price,
-					card_extend_max = State.extend_max,
-					tank_extend_max = State.extend_max,
-					tank_parts_extend_max = State.extend_max,
+					card_extend_max = State.card_num_limit,
+					tank_extend_max = State.tank_num_limit,
+					tank_parts_extend_max = State.parts_num_limit,
 					tank_repair_extend_max = State.garage_num_max,
-					card_extend_num = u.card_extend_num,
-					tank_extend_num = u.tank_extend_num,
-					tank_parts_extend_num = u.parts_extend_num,
+					card_extend_num = State.extend_step,
+					tank_extend_num = State.extend_step,
+					tank_parts_extend_num = State.extend_step,
 					shop_list = ItemPacks(u),
 				};
 			});
@@ -53,36 +56,36 @@ namespace GameServer
 			On<RequestData_ShopExtendCharaInventory>(HttpRequestDefine.SHOP_EXTEND_CHARA_INVENTORY, (c, r) => {
 				SeedUser u = c.User;
 				int before = u.card_num_max;
-				int code = Extend(u, ref u.card_extend_num, HttpResponseDefine.CODE_FAILED_CARD_INVENTORY_EXTEND_LIMIT);
+				int code = Extend(u, before, State.card_num_limit, HttpResponseDefine.CODE_FAILED_CARD_INVENTORY_EXTEND_LIMIT);
 				if (code != 0)
 				{
 					return Fail(code);
 				}
-				u.card_num_max += State.extend_step;
+				u.card_num_max = Math.Min(State.card_num_limit, before + State.extend_step);
 				return new ResponseData_ShopExtendCharaInventory { card_num_max_before = before, card_num_max_after = u.card_num_max, vmoney_data = VMoney(u) };
 			});
 
 			On<RequestData_ShopExtendTankInventory>(HttpRequestDefine.SHOP_EXTEND_TANK_INVENTORY, (c, r) => {
 				SeedUser u = c.User;
 				int before = u.tank_num_max;
-				int code = Extend(u, ref u.tank_extend_num, HttpResponseDefine.CODE_FAILED_TANK_INVENTORY_EXTEND_LIMIT);
+				int code = Extend(u, before, State.tank_num_limit, HttpResponseDefine.CODE_FAILED_TANK_INVENTORY_EXTEND_LIMIT);
 				if (code != 0)
 				{
 					return Fail(code);
 				}
-				u.tank_num_max += State.extend_step;
+				u.tank_num_max = Math.Min(State.tank_num_limit, before + State.extend_step);
 				return new ResponseData_ShopExtendTankInventory { tank_num_max_before = before, tank_num_max_after = u.tank_num_max, vmoney_data = VMoney(u) };
 			});
 
 			On<RequestData_ShopExtendTankPartsInventory>(HttpRequestDefine.SHOP_EXTEND_PARTS_INVENTORY, (c, r) => {
 				SeedUser u = c.User;
 				int before = u.parts_num_max;
-				int code = Extend(u, ref u.parts_extend_num, HttpResponseDefine.CODE_FAILED_TANK_PARTS_INVENTORY_EXTEND_LIMIT);
+				int code = Extend(u, before, State.parts_num_limit, HttpResponseDefine.CODE_FAILED_TANK_PARTS_INVENTORY_EXTEND_LIMIT);
 				if (code != 0)
 				{
 					return Fail(code);
 				}
-				u.parts_num_max += State.extend_step;
+				u.parts_num_max = Math.Min(State.parts_num_limit, before + State.extend_step);
 				return new ResponseData_ShopExtendTankPartsInventory { parts_num_max_before = before, parts_num_max_after = u.parts_num_max, vmoney_data = VMoney(u) };
 			});
 
@@ -137,33 +140,74 @@ namespace GameServer
 				itemList = State.stone_items,
 			});
 
-			// Billing stays unpaid: a receipt can't be verified here (no store key), so none gives soul.
+			// A purchase gives soul only for a receipt signed with the store's key (seed store_public_key,
+			// none by default): the billing stand-in signs nothing, so billing stays unpaid.
 			On<RequestData_BuyStone>(HttpRequestDefine.SHOP_BUY_STONE, (c, r) => {
+				SeedUser u = c.User;
 				if (string.IsNullOrEmpty(r.receipt))
 				{
 					return Fail(HttpResponseDefine.CODE_FAILED_PAYMENT_RECEIPT_STRING_EMPTY);
 				}
-				if (string.IsNullOrEmpty(r.signature))
+				if (!VerifyReceipt(r))
 				{
-					return Fail(HttpResponseDefine.CODE_FAILED_PAYMENT_SIGNATURE_STRING_EMPTY);
+					return Fail(ResponseCode.ITEM_BUY_VALID_VERIFY_SIGNITURE);
 				}
-				return Fail(ResponseCode.ITEM_BUY_VALID_VERIFY_SIGNITURE);
+				ShopStoneProduct product = State.stone_products.FirstOrDefault(x => x.product_id == r.productId);
+				if (product == null)
+				{
+					return Fail(ResponseCode.ITEM_BUY_VALID_SHOP_ITEM_NOT_FOUND);
+				}
+				if (State.users.Any(x => x.verified_orders.Contains(r.orderId)))
+				{
+					return Fail(ResponseCode.ITEM_BUY_VALID_ALREADY_STORE);
+				}
+				u.verified_orders = u.verified_orders.Append(r.orderId).ToArray();
+				ShopStoneItem[] items = State.stone_items.Where(x => x.shop_goods_id == product.shop_goods_id).ToArray();
+				foreach (ShopStoneItem item in items)
+				{
+					Grant(u, new ItemData { item_id = item.item_id, category = (int)(item.is_free ? ItemCategory.eFreeStone : ItemCategory.eChargeStone), num = item.num });
+				}
+				return new ResponseData_BuyStone { item_list = items };
 			});
 		}
 
-		/// <summary>Pays one inventory extension if the user has not reached the limit; 0 or the error.</summary>
-		private int Extend(SeedUser u, ref int count, int limitCode)
+		/// <summary>Pays one inventory extension while the inventory is below its limit; 0 or the error.</summary>
+		private int Extend(SeedUser u, int max, int limit, int limitCode)
 		{
-			if (count >= State.extend_max)
+			if (max >= limit)
 			{
 				return limitCode;
 			}
-			if (!Pay(u, (int)ItemCategory.eBasseStone, 0, State.extend_price))
+			return Pay(u, (int)ItemCategory.eBasseStone, 0, State.extend_price) ? 0 : HttpResponseDefine.CODE_FAILED_VMONEY_SHORTAGE;
+		}
+
+		/// <summary>
+		/// A store receipt as the platform signs it: RSA (PKCS#1, SHA-1) over the receipt JSON with the
+		/// store's public key (base64 SubjectPublicKeyInfo), and naming the order and product asked for.
+		/// </summary>
+		private bool VerifyReceipt(RequestData_BuyStone r)
+		{
+			if (string.IsNullOrEmpty(State.store_public_key) || string.IsNullOrEmpty(r.signature))
 			{
-				return HttpResponseDefine.CODE_FAILED_VMONEY_SHORTAGE;
+				return false;
 			}
-			count++;
-			return 0;
+			try
+			{
+				using (RSA rsa = RSA.Create())
+				{
+					rsa.ImportSubjectPublicKeyInfo(Convert.FromBase64String(State.store_public_key), out _);
+					if (!rsa.VerifyData(Encoding.UTF8.GetBytes(r.receipt), Convert.FromBase64String(r.signature), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1))
+					{
+						return false;
+					}
+				}
+				JsonElement json = JsonDocument.Parse(r.receipt).RootElement;
+				return json.GetProperty("orderId").GetString() == r.orderId && json.GetProperty("productId").GetString() == r.productId;
+			}
+			catch (Exception)
+			{
+				return false;
+			}
 		}
 
 		/// <summary>The item packs on sale now, with the user's purchase counts (in all, and today).</summary>

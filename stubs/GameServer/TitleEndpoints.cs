@@ -168,6 +168,7 @@ namespace GameServer
 			user.pvs_point = user.pvs_battle_count = user.pvs_win_count = 0;
 			user.repairs = new Repair[0];
 			user.packs_bought = new Purchase[0];
+			user.verified_orders = new string[0];
 			user.album = new int[0];
 			user.events_done = new int[0];
 			user.gacha_played = new int[0];

@@ -1,6 +1,5 @@
 // Stand-in of the game's server: a user's platoon as battle units and as a profile, worked out with the client's own team classes.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using LantaTec;
 

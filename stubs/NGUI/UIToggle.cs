@@ -1,6 +1,5 @@
 // Stand-in for NGUI's UIToggle: an on/off value that runs onChange when it changes; in a group, turning one on turns the others off.
 using System.Collections.Generic;
-using UnityEngine;
 
 public class UIToggle : UIWidgetContainer
 {
@@ -58,7 +57,7 @@ public class UIToggle : UIWidgetContainer
 		{
 			foreach (UIToggle tog in list.ToArray())
 			{
-				if (tog != this && tog.group == group) tog.Set(false);
+				if (tog != null && tog != this && tog.group == group) tog.Set(false);
 			}
 		}
 		mIsActive = state;

@@ -1,5 +1,4 @@
 // Stand-in for the old MsgPack plug-in's BoxingPacker: packs and unpacks plain boxed values (maps, arrays, primitives) through the MessagePack package.
-using System;
 using MessagePack;
 
 namespace MsgPack

@@ -1,5 +1,4 @@
 // Stand-in for the old MsgPack plug-in's ObjectPacker: packs a class's public members as a map keyed by name, through the MessagePack package.
-using System;
 using MessagePack;
 using MessagePack.Resolvers;
 

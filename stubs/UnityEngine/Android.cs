@@ -149,11 +149,11 @@ namespace UnityEngine
 			static void CancelNotification(int id) => s_Scheduled.Remove(id);
 			static void ClearAllNotifications() => s_Scheduled.Clear();
 			static void Initialize(string senderId, string receiverObject) => s_Receiver = receiverObject;
-			/// <summary>There is no push service here: the device gets no registration id (the receiver is told null).</summary>
+			/// <summary>No push service here: the registration id is a token made on this machine.</summary>
 			static void RegisterDevice()
 			{
 				GameObject go = s_Receiver != null ? GameObject.Find(s_Receiver) : null;
-				if (go != null) go.SendMessage("OnRegisterDevice", null, SendMessageOptions.DontRequireReceiver);
+				if (go != null) go.SendMessage("OnRegisterDevice", "local-push-" + System.Guid.NewGuid().ToString("N"), SendMessageOptions.DontRequireReceiver);
 			}
 		}
 

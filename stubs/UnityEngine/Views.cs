@@ -100,6 +100,7 @@ namespace UnityEngine
 			{
 				Type t = f.FieldType;
 				if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t.ContainsGenericParameters) continue;
+				if (f.IsDefined(typeof(HideInInspector), false)) continue; // not wired in the inspector: stays null, as the code sets it
 				if ((Object)f.GetValue(c) != null) continue;
 				var child = new GameObject(f.Name, false);
 				Cloner.Link(child, c.gameObject);

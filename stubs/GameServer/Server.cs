@@ -61,7 +61,7 @@ namespace GameServer
 			m_Listener = new HttpListener();
 			m_Listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			m_Listener.Start();
-			m_Listener.BeginGetContext(OnContext, null);
+			m_Listener.BeginGetContext(OnContext, m_Listener);
 		}
 
 		public void Stop()
@@ -119,11 +119,12 @@ namespace GameServer
 
 		private void OnContext(IAsyncResult ar)
 		{
+			HttpListener listener = (HttpListener)ar.AsyncState;
 			HttpListenerContext ctx;
 			try
 			{
-				ctx = m_Listener.EndGetContext(ar);
-				m_Listener.BeginGetContext(OnContext, null);
+				ctx = listener.EndGetContext(ar);
+				listener.BeginGetContext(OnContext, listener);
 			}
 			catch (Exception)
 			{

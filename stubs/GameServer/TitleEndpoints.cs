@@ -118,6 +118,7 @@ namespace GameServer
 			user.pass_phrase = r.pass_phrase;
 			user.device_id = r.device_id;
 			user.zalvanor_user_id = r.userId;
+			user.AddTutorial(TutorialType.BATTLE_DEMO); // an account is made after the demo battle
 			return new ResponseData_LoginStartup {
 				user_id = (uint)user.param.user_id,
 				auth_token = user.auth_token,

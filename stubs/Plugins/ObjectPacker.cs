@@ -6,8 +6,10 @@ namespace MsgPack
 {
 	public class ObjectPacker
 	{
-		// Contractless: [Serializable] classes without attributes, members keyed by their names.
-		internal static readonly MessagePackSerializerOptions Options = ContractlessStandardResolver.Options;
+		// Contractless: [Serializable] classes without attributes, members keyed by their names; classes without a
+		// parameterless constructor are made without one (FieldMapResolver).
+		internal static readonly MessagePackSerializerOptions Options = ContractlessStandardResolver.Options.WithResolver(
+			CompositeResolver.Create(FieldMapResolver.Instance, ContractlessStandardResolver.Instance));
 
 		public byte[] Pack(object o)
 		{

@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameServer;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The gacha (J13): draw, movie, results; the inventory and currency checks before a draw.</summary>
+	[Collection("game")]
+	public class GachaTests
+	{
+		/// <summary>The seed's player logged in to My Page, then footer 4 (Gacha) with the gacha list shown.</summary>
+		static GameSession ToGacha(Action<Seed> seed = null)
+		{
+			string dir = Directory.CreateTempSubdirectory("game-data-").FullName;
+			File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"Zalvanor.UserId\":\"local-0001\",\"Zalvanor.Key\":\"00112233445566778899aabbccddeeff\"}");
+			var game = new GameSession(seed: seed, dataDir: dir);
+			game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300);
+			game.Run("call TitleTopController OnClickButton");
+			Assert.True(game.WaitForScene("Mypage", 1800));
+			OpenGacha(game);
+			return game;
+		}
+
+		/// <summary>Footer 4: a new Gacha scene with its list (also from the Gacha scene itself, which reloads).</summary>
+		static void OpenGacha(GameSession game)
+		{
+			object before = DrariLia.SceneBase.Instance;
+			game.Run("call FooterController OnClickButton 4");
+			Assert.True(game.WaitFor(() => DrariLia.SceneBase.Instance != before && DrariLia.SceneBase.Instance is GachaScene
+				&& game.Labels().Contains("GachaContent/Name: Crew Recruitment"), 600));
+		}
+
+		[Fact]
+		public void DrawIsPaidPlaysTheMovieAndShowsTheDrawnCharacter()
+		{
+			using (GameSession game = ToGacha())
+			{
+				SeedUser user = game.Server.State.users[0];
+				int characters = user.characters.Length;
+				int soul = user.param.real_money;
+
+				game.Run("call GachaContent#1 OnClickButtonSingle\nwait 5");
+				Assert.Contains("GachaWindowAccept/Price/Value: 50", game.Labels());
+				game.Run("call GachaAcceptController OnClickButtonDecide");
+				Assert.True(game.WaitForScene("GachaMovie", 300));
+
+				// The opening goes on by itself; the drawn character's movie waits for a tap, the next tap returns.
+				Assert.True(game.WaitFor(() => { game.Run("tap"); return game.Player.Scene == "Gacha"; }, 300));
+				Assert.True(game.WaitFor(() => game.Labels().Contains("CmnChrDetailInfo/Name"), 300));
+
+				Assert.Equal(characters + 1, user.characters.Length);
+				Assert.Equal(soul - 50, user.param.real_money);
+				string labels = game.Labels();
+				Assert.Contains("CmnChrDetailInfo/Name: " + user.characters.Last().name, labels);
+				Assert.Contains("UserInfo/RealMoney: " + (soul - 50), labels);
+			}
+		}
+
+		[Fact]
+		public void FullInventoryAndShortCurrencyTakeTheirRoutes()
+		{
+			using (GameSession game = ToGacha(s => s.users[0].card_num_max = s.users[0].characters.Length))
+			{
+				SeedUser user = game.Server.State.users[0];
+				int characters = user.characters.Length;
+
+				// A full character inventory shows the over-limit dialog in place of the accept window.
+				game.Run("call GachaContent#1 OnClickButtonSingle\nwait 5");
+				string labels = game.Labels();
+				Assert.Contains("キャラクターの所持数が上限です。（" + characters + "/" + characters + "）", labels);
+				Assert.DoesNotContain("GachaWindowAccept", labels);
+				game.Run("call AppDialog OnClickButtonYes\nwait 5");
+
+				// Too little soul: the shortage caution, and deciding opens the soul price list, with nothing drawn.
+				user.card_num_max = characters + 10;
+				user.param.real_money = 20;
+				user.paid_money = 0;
+				OpenGacha(game);
+				game.Run("call GachaContent#1 OnClickButtonSingle\nwait 5");
+				Assert.Contains("GachaWindowAccept/Caution: Panzer Soulが足りません。", game.Labels());
+				game.Run("call GachaAcceptController OnClickButtonDecide");
+				Assert.True(game.WaitFor(() => game.Labels().Contains("CmnShopPanzerSoul/List/ShopPriceListItem0"), 300));
+				Assert.Equal(characters, user.characters.Length);
+				game.Run("call ShopListController OnClickClose\nwait 5");
+
+				// Too few friend points: deciding goes to the quests to earn them.
+				user.param.friend_point = 100;
+				OpenGacha(game);
+				game.Run("call GachaContent#2 OnClickButtonSingle\nwait 5\ncall GachaAcceptController OnClickButtonDecide");
+				Assert.True(game.WaitForScene("Quest", 600));
+				Assert.Equal(characters, user.characters.Length);
+			}
+		}
+	}
+}

@@ -360,33 +360,33 @@ namespace GameServer
 				return new ResponseData_FormationAwake { srcCardID = src.card_id, dstCardID = r.dstCardID, resultChara = src, awaken_step = src.awaken_step, level_max = src.level_max };
 			});
 
-			OnMap(HttpRequestDefine.FORMATION_PROTECT_CHARA, (c, m) => {
-				CharaData x = c.User.characters.FirstOrDefault(y => y.card_id == MapInt(m, "card_id"));
+			On<RequestData_FormationProtectChara>(HttpRequestDefine.FORMATION_PROTECT_CHARA, (c, r) => {
+				CharaData x = c.User.characters.FirstOrDefault(y => y.card_id == r.card_id);
 				if (x == null)
 				{
 					return Fail(HttpResponseDefine.CODE_FAILED_CARD_INVENTORY_NOTFOUND);
 				}
-				x.protect = MapBool(m, "protect");
+				x.protect = r.protect;
 				return new ResponseData_FormationProtectChara { card_id = x.card_id };
 			});
 
-			OnMap(HttpRequestDefine.FORMATION_PROTECT_PANZER, (c, m) => {
-				PanzerData x = c.User.tanks.FirstOrDefault(y => y.tank_id == MapInt(m, "tank_id"));
+			On<RequestData_FormationProtectPanzer>(HttpRequestDefine.FORMATION_PROTECT_PANZER, (c, r) => {
+				PanzerData x = c.User.tanks.FirstOrDefault(y => y.tank_id == r.tank_id);
 				if (x == null)
 				{
 					return Fail(HttpResponseDefine.CODE_FAILED_TANK_SLOT_NOTFOUND);
 				}
-				x.protect = MapBool(m, "protect");
+				x.protect = r.protect;
 				return new ResponseData_FormationProtectPanzer { tank_id = x.tank_id };
 			});
 
-			OnMap(HttpRequestDefine.FORMATION_PROTECT_PARTS, (c, m) => {
-				PanzerPartsData x = c.User.parts.FirstOrDefault(y => y.parts_id == MapInt(m, "parts_id"));
+			On<RequestData_FormationProtectParts>(HttpRequestDefine.FORMATION_PROTECT_PARTS, (c, r) => {
+				PanzerPartsData x = c.User.parts.FirstOrDefault(y => y.parts_id == r.parts_id);
 				if (x == null)
 				{
 					return Fail(HttpResponseDefine.CODE_FAILED_TANK_PARTS_SLOT_NOTFOUND);
 				}
-				x.protect = MapBool(m, "protect");
+				x.protect = r.protect;
 				return new ResponseData_FormationProtectParts { parts_id = x.parts_id };
 			});
 

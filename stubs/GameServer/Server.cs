@@ -83,24 +83,6 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>Registers a handler that reads the body as a plain map (request classes the packer cannot build).</summary>
-		private void OnMap(HttpRequest define, Func<Call, IDictionary<object, object>, ResponseData_Base> handler)
-		{
-			m_Routes[define.use_server_index + ":" + define.action] = new Route {
-				handler = (call, body) => handler(call, (body.Length > 1 ? new BoxingPacker().Unpack(body) : null) as IDictionary<object, object> ?? new Dictionary<object, object>()),
-			};
-		}
-
-		private static int MapInt(IDictionary<object, object> map, string key)
-		{
-			return map.TryGetValue(key, out object v) && v != null ? Convert.ToInt32(v) : 0;
-		}
-
-		private static bool MapBool(IDictionary<object, object> map, string key)
-		{
-			return map.TryGetValue(key, out object v) && v is bool b && b;
-		}
-
 		/// <summary>An empty body, or the single byte the client sends for a null parameter, gives a blank request.</summary>
 		private TReq ReadBody<TReq>(byte[] body)
 		{

@@ -11,6 +11,8 @@ public static class GoogleIAB
 
 	// Off by default; only a test's own code may set it. No start, setting or game code does.
 	public static bool CompletePurchasesForTest;
+	// The store's signing key a test gives (as the platform signs receipts); null: receipts go unsigned.
+	public static System.Security.Cryptography.RSA SigningKeyForTest;
 
 	// Bought and not yet consumed, as the store keeps them for the account.
 	private static readonly List<GooglePurchase> s_Owned = new List<GooglePurchase>();
@@ -53,7 +55,9 @@ public static class GoogleIAB
 		p.productId = sku;
 		p.purchaseToken = token;
 		p.originalJson = "{\"orderId\":\"" + p.orderId + "\",\"productId\":\"" + sku + "\",\"purchaseTime\":" + DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + ",\"purchaseToken\":\"" + token + "\"}";
-		p.signature = string.Empty;		// no signing key on this machine
+		// RSA PKCS#1 SHA-1 over the receipt JSON, base64, as the platform signs; no key on this machine unless a test gives one.
+		p.signature = SigningKeyForTest == null ? string.Empty : Convert.ToBase64String(SigningKeyForTest.SignData(
+			System.Text.Encoding.UTF8.GetBytes(p.originalJson), System.Security.Cryptography.HashAlgorithmName.SHA1, System.Security.Cryptography.RSASignaturePadding.Pkcs1));
 		s_Owned.Add(p);
 		succeeded(p);
 	}

@@ -26,9 +26,9 @@ namespace Game.Tests
 		/// <summary>Footer 4: a new Gacha scene with its list (also from the Gacha scene itself, which reloads).</summary>
 		static void OpenGacha(GameSession game)
 		{
-			object before = DrariLia.SceneBase.Instance;
+			DrariLia.SceneBase before = DrariLia.SceneBase.Instance;
 			game.Run("call FooterController OnClickButton 4");
-			Assert.True(game.WaitFor(() => DrariLia.SceneBase.Instance != before && DrariLia.SceneBase.Instance is GachaScene
+			Assert.True(game.WaitFor(() => !ReferenceEquals(DrariLia.SceneBase.Instance, before) && DrariLia.SceneBase.Instance is GachaScene
 				&& game.Labels().Contains("GachaContent/Name: Crew Recruitment"), 600));
 		}
 

@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>My Page (J4) and the present box (J5), reached from the start as the seed's player.</summary>
+	[Collection("game")]
+	public class MypageTests
+	{
+		/// <summary>Starts with the sign-in account the seed's player is linked to and waits for My Page's labels.</summary>
+		internal static GameSession ToMypage(Action<Seed> seed = null)
+		{
+			string dir = Directory.CreateTempSubdirectory("game-data-").FullName;
+			File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"Zalvanor.UserId\":\"local-0001\",\"Zalvanor.Key\":\"00112233445566778899aabbccddeeff\"}");
+			var game = new GameSession(seed: seed, dataDir: dir);
+			game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300);
+			game.Run("call TitleTopController OnClickButton");
+			Assert.True(game.WaitForScene("Mypage", 1800));
+			Assert.True(game.WaitFor(() => Live<MypageLoginStampController>() != null || Live<WebViewDialog>() != null, 600));
+			return game;
+		}
+
+		/// <summary>The first live component of a type on an active object, or null.</summary>
+		internal static T Live<T>(Func<T, bool> where = null) where T : Component
+		{
+			return Engine.LiveObjectsOfType(typeof(T)).Cast<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy && (where == null || where(c)));
+		}
+
+		/// <summary>Taps the active button on the object of that name (its UIButton, as NGUI would).</summary>
+		internal static void Click(GameSession game, string objectName, int frames = 30)
+		{
+			UIButton button = Live<UIButton>(b => b.gameObject.name == objectName);
+			Assert.NotNull(button);
+			button.OnClick();
+			game.Player.RunFrames(frames);
+		}
+
+		[Fact]
+		public void MypageShowsTheUserAndRunsItsPopupsInOrder()
+		{
+			using (GameSession game = ToMypage(s => { s.users[0].param.stamina = 30; s.users[0].stamina_time = Seed.Now() - 10; }))
+			{
+				string labels = game.Labels();
+				Assert.Contains("UserInfo/Name: Commander", labels);
+				Assert.Contains("UserInfo/Level: 5", labels);
+				Assert.Contains("UserInfo/GameMoney: 12000", labels);
+				Assert.Contains("UserInfo/RealMoney: 300", labels);
+				Assert.Contains("UserInfo/AP/Value: 30", labels);
+
+				// The stamina timer counts down from the server's next recovery (300 s interval, 10 s gone).
+				UILabel recovery = Live<UILabel>(l => l.gameObject.name == "Recovery");
+				game.Player.RunFrames(31);
+				TimeSpan first = TimeSpan.ParseExact(recovery.text, @"mm\:ss", null);
+				Assert.InRange(first.TotalSeconds, 280, 291);
+				game.Player.RunFrames(90);
+				Assert.True(TimeSpan.ParseExact(recovery.text, @"mm\:ss", null) < first);
+
+				// Login stamp, a tap opens the bonus, OK closes both; then the news page (from the title).
+				Assert.NotNull(Live<MypageLoginStampController>());
+				Assert.Null(Live<WebViewDialog>());
+				game.Run("tap\nwait 10");
+				Assert.Contains("CmnLoginBonus/ItemName: 資金 × 1000", game.Labels());
+				game.Run("call MypageLoginBonusController OnClickOKButton\nwait 30");
+				Assert.Null(Live<MypageLoginStampController>());
+				WebViewDialog news = Live<WebViewDialog>();
+				Assert.EndsWith("app/info/Index/", news.GetComponentInChildren<WebView>().Url);
+
+				// The forced tutorials are done; the pending one (114) ends the queue with the page invitation,
+				// whose OK gives the event's reward once (into the present box) and reloads My Page.
+				game.Run("call WebViewDialog OnClickButtonClose\nwait 60");
+				Assert.Contains("m_LabelMessage1: [414141FF]公式ページで最新情報をお届けしています。", game.Labels());
+				int mails = game.Server.State.users[0].presents.Length;
+				game.Run("call AppDialog OnClickButtonYes\nwait 60");
+				Assert.Equal(new[] { 1 }, game.Server.State.users[0].events_done);
+				Assert.Equal(mails + 1, game.Server.State.users[0].presents.Length);
+				Assert.True(game.WaitFor(() => Live<MypageTopController>() != null, 300));
+
+				game.Run("call FooterController OnClickButton 1");
+				Assert.True(game.WaitForScene("Quest", 600));
+			}
+		}
+
+		[Fact]
+		public void PresentBoxReceivesOneThenAllAndRefusesAnEmptyBox()
+		{
+			// The box holds 50 soul, a character and the login bonus (1000 funds); no room for another character.
+			using (GameSession game = ToMypage(s => s.users[0].card_num_max = s.users[0].characters.Length))
+			{
+				SeedUser user = game.Server.State.users[0];
+				game.Run("call MypageGadget OnPressBox\nwait 30");
+				Assert.Equal(3, Engine.LiveObjectsOfType(typeof(MypagePresentBoxItem)).Count());
+
+				Live<MypagePresentBoxItem>(i => i.ItemData.data.mail_id == 1).OnClickButton();
+				game.Player.RunFrames(30);
+				Assert.DoesNotContain(user.presents, m => m.mail_id == 1);
+				Assert.Equal(350, user.param.real_money);
+				string labels = game.Labels();
+				Assert.Contains("UserInfo/RealMoney: 350", labels);
+				Assert.Contains("m_LabelMessage1: [414141FF]戦車魂 × 50[-]", labels);
+				Assert.Equal(2, Engine.LiveObjectsOfType(typeof(MypagePresentBoxItem)).Count(i => ((Component)i).gameObject.activeInHierarchy));
+				game.Run("call AppDialog OnClickButtonYes\nwait 20");
+
+				// All: the funds come, the character does not fit and stays; the dialog says some were not received.
+				Click(game, "ReceiveAll");
+				Assert.Equal(13000, user.param.game_money);
+				Assert.Single(user.presents);
+				labels = game.Labels();
+				Assert.Contains("UserInfo/GameMoney: 13000", labels);
+				Assert.Contains("m_LabelMessage1: [414141FF]資金 × 1000[-]", labels);
+				Assert.Contains("受け取れなかったプレゼントがあります。", labels);
+				game.Run("call AppDialog OnClickButtonYes\nwait 20");
+
+				user.card_num_max += 5;
+				Click(game, "ReceiveAll");
+				Assert.Empty(user.presents);
+				labels = game.Labels();
+				Assert.Contains("m_LabelMessage1: [414141FF]キャラクター × 1[-]", labels);
+				Assert.Contains("MypageWindowPresentBox/Nothing: プレゼントはありません", labels);
+				game.Run("call AppDialog OnClickButtonYes\nwait 20");
+
+				// An empty box disables receive-all: its tap sends nothing and opens no dialog.
+				UIButton all = Live<UIButton>(b => b.gameObject.name == "ReceiveAll");
+				Assert.False(all.isEnabled);
+				all.OnClick();
+				game.Player.RunFrames(30);
+				Assert.Null(Live<AppDialog>());
+			}
+		}
+	}
+}

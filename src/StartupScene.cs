@@ -33,7 +33,11 @@ public class StartupScene : AppScene
         CMNDebug.Log("Startup Start");
        
         // The save data must be loaded before CheckFirstStart reads the pass phrase.
-        SaveDataAccessor<SDUserData>.Load();
+        // Loaded data is kept: the demo battle marks tutorial 1000 finished without saving it.
+        if (!SaveDataAccessor<SDUserData>.IsLoaded)
+        {
+            SaveDataAccessor<SDUserData>.Load();
+        }
         m_UserData = SaveDataAccessor<SDUserData>.Data;
 
         if (!m_isDebugDisplay)

@@ -41,6 +41,24 @@ namespace Game.Tests
 			Player.Start(null, DataDir);
 		}
 
+		/// <summary>A data folder whose sign-in account is the one the seed's player (Commander) is linked to.</summary>
+		public static string SeedAccountData()
+		{
+			string dir = Directory.CreateTempSubdirectory("game-data-").FullName;
+			File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"Zalvanor.UserId\":\"local-0001\",\"Zalvanor.Key\":\"00112233445566778899aabbccddeeff\"}");
+			return dir;
+		}
+
+		/// <summary>The seed's player started from the title and logged in to My Page, as a user would.</summary>
+		public static GameSession AtMypage(Action<Seed> seed = null)
+		{
+			var game = new GameSession(seed: seed, dataDir: SeedAccountData());
+			game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300);
+			game.Run("call TitleTopController OnClickButton");
+			Assert.True(game.WaitForScene("Mypage", 1800));
+			return game;
+		}
+
 		/// <summary>Runs the player's typed commands, one a line; returns what they printed.</summary>
 		public string Run(string commands)
 		{

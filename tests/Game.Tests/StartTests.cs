@@ -9,14 +9,6 @@ namespace Game.Tests
 	[Collection("game")]
 	public class StartTests
 	{
-		/// <summary>A data folder whose sign-in account is the one the seed's player is linked to.</summary>
-		static string SeedAccountData()
-		{
-			string dir = Directory.CreateTempSubdirectory("game-data-").FullName;
-			File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"Zalvanor.UserId\":\"local-0001\",\"Zalvanor.Key\":\"00112233445566778899aabbccddeeff\"}");
-			return dir;
-		}
-
 		[Fact]
 		public void LaunchOpensTitleAndDownloadsTheBundlesBeforeStartup()
 		{
@@ -32,7 +24,7 @@ namespace Game.Tests
 		[Fact]
 		public void SavedAccountLogsInToMypageAndItsSaveIsEncrypted()
 		{
-			using (var game = new GameSession(dataDir: SeedAccountData()))
+			using (var game = new GameSession(dataDir: GameSession.SeedAccountData()))
 			{
 				game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300);
 				game.Run("call TitleTopController OnClickButton");

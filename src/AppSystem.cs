@@ -772,6 +772,7 @@ public class AppSystem : CMNBehaviour<AppSystem> {
         switch( response.ResponseCode ) {
         // These codes end the receipt for good, so its saved copy is dropped and it is not resent.
         // Other failure codes keep it for the next retry.
+        case HttpResponse.CODE_SUCCESS: // 送信成功: 保存したレシートも使用済み
         case ResponseCode.ITEM_BUY_VALID_PRODUCTS_SALE: // オーダーチケット紛失防止
         case ResponseCode.ITEM_BUY_VALID_ALREADY_STORE:
         case ResponseCode.ITEM_BUY_VALID_VERIFY_SIGNITURE:

@@ -258,6 +258,10 @@ public class TutorialTopController : AppWindowBase, IWindowController
                     }
                     strErrorInfo += TextData.GetText("Tutorial", 400050);   // 使用できない名前
                 }
+                if (!string.IsNullOrEmpty(strErrorInfo))
+                {
+                    m_uiInfoUserName.SafeText(strErrorInfo);
+                }
             }
             break;
         }

@@ -20,6 +20,9 @@ namespace Battle
 		// 大破演出を待つ最大時間(秒)
 		private const float DESTROY_WAIT_MAX = 5.0f;
 
+		// カメラの移動を待つ最大時間(秒)
+		private const float FOCUS_WAIT_MAX = 1.5f;
+
 		public IEnumerator Play(BattlePanzer target, BattlePanzer attacker, BattleHeaderController header)
 		{
 			if (null == target) yield break;
@@ -36,7 +39,15 @@ namespace Battle
 				}
 			}
 
-			BattleManager.mapControl.SetMoving(target.transform.localPosition, BattleData.doubleSpeed ? 16.0f : (BattleData.slowSpeed ? 4.0f : 8.0f));
+			// カメラが撃破された戦車に着くのを待つ(最大待ち時間あり)
+			bool focusFinished = false;
+			float focusStart = Time.time;
+			BattleManager.mapControl.SetMoving(target.transform.localPosition, BattleData.doubleSpeed ? 16.0f : (BattleData.slowSpeed ? 4.0f : 8.0f), () => { focusFinished = true; });
+			do
+			{
+				yield return null;
+			}
+			while (!focusFinished && Time.time - focusStart < FOCUS_WAIT_MAX);
 
 			// 撃破された戦車と撃破した戦車のボイス
 			BattleVoiceData voice = target.PlayVoice(VoiceType.BATTLE_PANZER_DESTROY_MY, BattleCharaVoiceList.EVoicePriority.ePhase);

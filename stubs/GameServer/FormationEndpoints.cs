@@ -256,12 +256,20 @@ namespace GameServer
 				return new ResponseData_FormationRepairQuick { tank_id = t.tank_id };
 			});
 
-			On<RequestData_FormationGetFrameShop>(HttpRequestDefine.FORMATION_GET_FRAME_SHOP, (c, r) => new ResponseData_FormationGetFrameShop {
-				goodsList = State.frame_shop.Select(g => new FrameShopGoodsData {
-					tank_shop_id = g.tank_shop_id,
-					tank_item = As<PanzerFrameData>(State.catalog_tanks.First(t => t.item_id == g.item_id)),
-					pay_item = g.pay_item,
-				}).ToArray(),
+			// parts_*: the user has a spare part of that kind for the frame's model (a frame is built with them).
+			On<RequestData_FormationGetFrameShop>(HttpRequestDefine.FORMATION_GET_FRAME_SHOP, (c, r) => {
+				c.User.Tanks();
+				Func<PanzerData, ItemCategory, bool> spare = (t, k) => c.User.parts.Any(p => p.category == (int)k && p.model_id == t.model_id && !p.IsEquip);
+				return new ResponseData_FormationGetFrameShop {
+					goodsList = State.frame_shop.Select(g => State.catalog_tanks.First(t => t.item_id == g.item_id)).Zip(State.frame_shop, (t, g) => new FrameShopGoodsData {
+						tank_shop_id = g.tank_shop_id,
+						tank_item = As<PanzerFrameData>(t),
+						pay_item = g.pay_item,
+						parts_weapon = spare(t, ItemCategory.ePartsWeapon),
+						parts_armor = spare(t, ItemCategory.ePartsArmor),
+						parts_drive = spare(t, ItemCategory.ePartsDrive),
+					}).ToArray(),
+				};
 			});
 
 			On<RequestData_FormationBuyFrame>(HttpRequestDefine.FORMATION_BUY_FRAME, (c, r) => {

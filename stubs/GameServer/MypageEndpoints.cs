@@ -29,7 +29,7 @@ namespace GameServer
 					} },
 					loginBonusData = bonus,
 					bannerData = State.banners,
-					pvsResultData = null,
+					pvsResultData = PvsResult(u),
 					tutorial_state = u.tutorial_state,
 					telop_text = State.telop_text,
 					limited_quest_enable = LimitedQuestEnable(),
@@ -41,7 +41,8 @@ namespace GameServer
 				};
 			});
 
-			On<RequestData_FrontMenuInit>(HttpRequestDefine.FRONTMENU_INIT, (c, r) => new ResponseData_FrontMenuInit {
+			// The first start's demo battle asks for it before any account exists (no token): a blank front menu then.
+			On<RequestData_FrontMenuInit>(HttpRequestDefine.FRONTMENU_INIT, (c, r) => c.User == null ? (string.IsNullOrEmpty(c.Http.Headers["Auth-Token"]) ? new ResponseData_FrontMenuInit { userData = new UserParamData() } : Fail(HttpResponseDefine.CODE_FAILED_AUTH_USER)) : new ResponseData_FrontMenuInit {
 				userData = c.User.Param(),
 				limited_quest_enable = LimitedQuestEnable(),
 				quest_new_enable = QuestNewEnable(c.User),
@@ -49,7 +50,7 @@ namespace GameServer
 				competition_enable = State.competition_enable,
 				gacha_badge_data = GachaBadge(c.User),
 				formation_badge_data = null,
-			});
+			}, true);
 
 			On<RequestData_MypageGetPresentList>(HttpRequestDefine.MYPAGE_GET_PRESENT_LIST, (c, r) => new ResponseData_MypageGetPresentList {
 				presentData = c.User.presents,

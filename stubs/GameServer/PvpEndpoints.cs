@@ -20,6 +20,8 @@ namespace GameServer
 			public string password;
 			public int expire;
 			public HashSet<SeedUser> ready = new HashSet<SeedUser>();
+			/// <summary>The stand-in opponent that joins the room at the host's next entry poll, ready at once.</summary>
+			public SeedUser standin;
 		}
 
 		private readonly List<PvpRoom> m_PvpRooms = new List<PvpRoom>();
@@ -31,6 +33,8 @@ namespace GameServer
 			public int turn;
 			public Dictionary<SeedUser, int> completed = new Dictionary<SeedUser, int>();
 			public HashSet<SeedUser> ready = new HashSet<SeedUser>();
+			/// <summary>The stand-in side: ready, holding still each turn (a command with no moves) and completing each turn with the player.</summary>
+			public SeedUser standin;
 		}
 
 		private readonly Dictionary<int, Relay> m_Relays = new Dictionary<int, Relay>();
@@ -60,11 +64,11 @@ namespace GameServer
 
 			// Open rooms of other players, then the users one can fight as a CPU copy (enemy_id).
 			On<RequestData_PvPGetRoomList>(HttpRequestDefine.PVP_GET_ROOM_LIST, (c, r) => new ResponseData_PvPGetRoomList {
-				room_list = OpenRooms(c.User).Where(x => string.IsNullOrEmpty(x.password) && (r.rule_type == 0 || x.rule_type == r.rule_type) && (r.recruit_type == 0 || x.recruit_type == r.recruit_type))
+				room_list = OpenRooms(c.User).Where(x => string.IsNullOrEmpty(x.password) && (r.rule_type == 0 || r.rule_type == 3 || x.rule_type == r.rule_type) && (r.recruit_type == 0 || x.recruit_type == r.recruit_type))
 					.Select(RoomData).Concat(State.users.Where(x => x != c.User && x.platoons.Length > 0).Select(x => new BattleRoomData {
 						enemy_id = x.param.user_id,
 						room_type = (int)RoomType.PvP_Dummy,
-						rule_type = r.rule_type != 0 ? r.rule_type : State.pvp_rule_type,
+						rule_type = r.rule_type == 1 || r.rule_type == 2 ? r.rule_type : State.pvp_rule_type,
 						recruit_type = r.recruit_type,
 						owner_user_id = x.param.user_id,
 						cur_member_num = 1,
@@ -83,6 +87,8 @@ namespace GameServer
 					battle_id = ++m_NextBattleId, owner = c.User, rule_type = r.rule_type, recruit_type = r.recruit_type,
 					password = r.password, expire = Seed.Now() + State.pvp_wait_sec + State.pvp_end_wait_sec,
 				};
+				SeedUser[] others = State.users.Where(x => x != c.User && x.platoons.Length > 0).ToArray();
+				room.standin = others.Length > 0 ? others[s_Random.Next(others.Length)] : null;
 				m_PvpRooms.Add(room);
 				return new ResponseData_PvPCreateRoom { room_data = RoomData(room) };
 			});
@@ -107,6 +113,11 @@ namespace GameServer
 				if (room == null)
 				{
 					return Fail(HttpResponseDefine.CODE_FAILED_PVP_ENTRY_EXPIRED_ROOM);
+				}
+				if (room.guest == null && room.standin != null)
+				{
+					room.guest = room.standin;
+					room.ready.Add(room.standin);
 				}
 				return new ResponseData_PvPWaitRoomEntryPolling { is_gather_member = room.guest != null, entry_users = Members(room) };
 			});
@@ -142,7 +153,13 @@ namespace GameServer
 					user = room.owner, platoon_no = PvpPlatoon(room.owner), rival = room.guest, rival_platoon_no = PvpPlatoon(room.guest),
 				};
 				m_Rooms[battle.battle_id] = battle;
-				m_Relays[battle.battle_id] = new Relay();
+				Relay relay = new Relay();
+				if (room.standin != null && room.guest == room.standin)
+				{
+					relay.standin = room.standin;
+					relay.ready.Add(room.standin);
+				}
+				m_Relays[battle.battle_id] = relay;
 				return new ResponseData_PvPWaitRoomReadyPolling { is_start = true };
 			});
 
@@ -204,6 +221,10 @@ namespace GameServer
 					relay.commands.Clear();
 				}
 				relay.commands[c.User] = r.command;
+				if (relay.standin != null)
+				{
+					relay.commands[relay.standin] = new BattleCommandData { user_id = (uint)relay.standin.param.user_id, move_data = new BattleMoveData[0] };
+				}
 				return new ResponseData_BattleSendCommand();
 			});
 
@@ -234,6 +255,10 @@ namespace GameServer
 					return Fail(HttpResponseDefine.CODE_FAILED_INVALID_BATTLE_ID);
 				}
 				relay.completed[c.User] = r.current_turn;
+				if (relay.standin != null)
+				{
+					relay.completed[relay.standin] = r.current_turn;
+				}
 				return new ResponseData_BattleCompleteTurn();
 			});
 

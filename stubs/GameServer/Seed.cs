@@ -29,6 +29,8 @@ namespace GameServer
 		/// <summary>The platform switches (ZALVANOR_SWITCH_INFO) and the events that give a reward once.</summary>
 		public SwitchInfoData[] switches = new SwitchInfoData[0];
 		public SeedEvent[] events = new SeedEvent[0];
+		/// <summary>Serial codes of the redeem form; each gives its reward once per user, into the present box.</summary>
+		public SeedSerialCode[] serial_codes = new SeedSerialCode[0];
 		/// <summary>What a character, tank or part item is when given (by item_id).</summary>
 		public CharaData[] catalog_characters = new CharaData[0];
 		public PanzerData[] catalog_tanks = new PanzerData[0];
@@ -165,6 +167,13 @@ namespace GameServer
 			public int event_id;
 			/// <summary>The switch that offers the event; it reads off for a user who has done it.</summary>
 			public int feature_id;
+			public string subject;
+			public PresentAttachmentData[] reward;
+		}
+
+		public class SeedSerialCode
+		{
+			public string code;
 			public string subject;
 			public PresentAttachmentData[] reward;
 		}
@@ -321,6 +330,9 @@ namespace GameServer
 		/// <summary>Consumables (tickets, pieces...) by item_id.</summary>
 		public ItemData[] items = new ItemData[0];
 		public int[] events_done = new int[0];
+		public string[] serial_codes_used = new string[0];
+		/// <summary>The PvS season result My Page shows once (MYPAGE_INIT), then cleared.</summary>
+		public PvSResultData pvs_result;
 		/// <summary>The gacha buttons this user has drawn with, once per draw (for their play limits).</summary>
 		public int[] gacha_played = new int[0];
 		public int[] friends = new int[0];

@@ -29,6 +29,8 @@ namespace GameServer
 		}
 
 		private readonly Dictionary<string, Route> m_Routes = new Dictionary<string, Route>();
+		/// <summary>Plain form POSTs (not MessagePack) by path, answered with the text the handler gives.</summary>
+		private readonly Dictionary<string, Func<System.Collections.Specialized.NameValueCollection, string>> m_FormRoutes = new Dictionary<string, Func<System.Collections.Specialized.NameValueCollection, string>>();
 		private readonly ObjectPacker m_Packer = new ObjectPacker();
 		private readonly object m_Lock = new object();
 		private HttpListener m_Listener;
@@ -56,6 +58,7 @@ namespace GameServer
 			RegisterFormation();
 			RegisterShop();
 			RegisterMenu();
+			RegisterRedeem();
 			RegisterPvp();
 			RegisterPvs();
 			m_Listener = new HttpListener();
@@ -146,6 +149,18 @@ namespace GameServer
 			{
 				byte[] file = m_Bundles.GetFile(path.StartsWith("resource/") ? path.Substring("resource/".Length) : path);
 				Send(ctx, file == null ? 404 : 200, file ?? new byte[0], null);
+				return;
+			}
+
+			if (m_FormRoutes.TryGetValue(path, out var form))
+			{
+				string text;
+				lock (m_Lock)
+				{
+					text = form(System.Web.HttpUtility.ParseQueryString(System.Text.Encoding.UTF8.GetString(body)));
+				}
+				Console.WriteLine("GameServer: " + path + " -> " + text);
+				Send(ctx, 200, System.Text.Encoding.UTF8.GetBytes(text), null);
 				return;
 			}
 

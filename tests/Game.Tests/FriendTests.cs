@@ -9,23 +9,22 @@ namespace Game.Tests
 	[Collection("game")]
 	public class FriendTests
 	{
-		/// <summary>Two more players: Osprey has asked the seed's player to be friends, Heron is a stranger.</summary>
-		static void TwoMorePlayers(Seed s)
+		/// <summary>One more player, a stranger (the seed's Kestrel is a friend, Marten and Osprey have sent requests).</summary>
+		static void AStranger(Seed s)
 		{
-			s.AddUser(new SeedUser { friend_code = "200000004", param = new UserParamData { user_id = 10004, name = "Osprey", level = 3, friend_max = 25 } });
 			s.AddUser(new SeedUser { friend_code = "200000005", param = new UserParamData { user_id = 10005, name = "Heron", level = 4, friend_max = 25 } });
-			s.users[0].friend_requests = s.users[0].friend_requests.Append(new FriendRequest { user_id = 10004, time = Seed.Now() - 60 }).ToArray();
 		}
 
 		static GameSession ToFriend()
 		{
-			GameSession game = ToMypage(TwoMorePlayers);
+			GameSession game = ToMypage(AStranger);
 			game.Run("call FooterController OnClickButton 6");
 			Assert.True(game.WaitForScene("AppMenu", 600));
-			Assert.True(game.WaitFor(() => Live<AppMenuTopController>() != null, 300));
+			WaitInput(game);
 			Click(game, "01_AppMenuButton");
 			Assert.True(game.WaitForScene("Friend", 600));
-			Assert.True(game.WaitFor(() => game.Labels().Contains("FriendTop/Code/Value: 100000001"), 300));
+			WaitInput(game);
+			Assert.Contains("FriendTop/Code/Value: 100000001", game.Labels());
 			return game;
 		}
 

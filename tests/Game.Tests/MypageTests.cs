@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using GameServer;
 using UnityEngine;
@@ -11,15 +10,10 @@ namespace Game.Tests
 	[Collection("game")]
 	public class MypageTests
 	{
-		/// <summary>Starts with the sign-in account the seed's player is linked to and waits for My Page's labels.</summary>
+		/// <summary>My Page from the start (GameSession.AtMypage), once its first popup is up.</summary>
 		internal static GameSession ToMypage(Action<Seed> seed = null)
 		{
-			string dir = Directory.CreateTempSubdirectory("game-data-").FullName;
-			File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"Zalvanor.UserId\":\"local-0001\",\"Zalvanor.Key\":\"00112233445566778899aabbccddeeff\"}");
-			var game = new GameSession(seed: seed, dataDir: dir);
-			game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300);
-			game.Run("call TitleTopController OnClickButton");
-			Assert.True(game.WaitForScene("Mypage", 1800));
+			GameSession game = GameSession.AtMypage(seed);
 			Assert.True(game.WaitFor(() => Live<MypageLoginStampController>() != null || Live<WebViewDialog>() != null, 600));
 			return game;
 		}
@@ -28,6 +22,12 @@ namespace Game.Tests
 		internal static T Live<T>(Func<T, bool> where = null) where T : Component
 		{
 			return Engine.LiveObjectsOfType(typeof(T)).Cast<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy && (where == null || where(c)));
+		}
+
+		/// <summary>Waits until the scene takes input again (its start or a menu change has ended).</summary>
+		internal static void WaitInput(GameSession game)
+		{
+			Assert.True(game.WaitFor(() => SceneBase.Instance is AppScene scene && !scene.IsLockInput(), 600));
 		}
 
 		/// <summary>Taps the active button on the object of that name (its UIButton, as NGUI would).</summary>

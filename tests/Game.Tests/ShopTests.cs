@@ -21,7 +21,7 @@ namespace Game.Tests
 			game.Run("call TitleTopController OnClickButton");
 			Assert.True(game.WaitForScene("Mypage", 1800));
 			game.Run("call FooterController OnClickButton 5");
-			Assert.True(game.WaitFor(() => game.Player.Scene == "Shop" && game.Labels().Contains("ShopTop/ChargeBullet/Label"), 600));
+			Assert.True(game.WaitFor(() => game.Player.Scene == "Shop" && !((AppScene)DrariLia.SceneBase.Instance).IsLockInput(), 600));
 			return game;
 		}
 
@@ -44,12 +44,12 @@ namespace Game.Tests
 				Assert.Contains("戦車魂を" + game.Server.State.stamina_vmoney_value + "個使って弾薬を全回復しますか？", game.Labels());
 				Yes(game);
 				Assert.True(game.WaitFor(() => game.Labels().Contains("弾薬を全回復しました。"), 300));
+				// The header's gauge follows at its next second's tick.
+				Assert.True(game.WaitFor(() => game.Labels().Contains("UserInfo/AP/Value: " + user.param.stamina_max), 60));
 
 				Assert.Equal(user.param.stamina_max, user.param.stamina);
 				Assert.Equal(soul - game.Server.State.stamina_vmoney_value, user.param.real_money);
-				string labels = game.Labels();
-				Assert.Contains("UserInfo/AP/Value: " + user.param.stamina_max, labels);
-				Assert.Contains("UserInfo/RealMoney: " + user.param.real_money, labels);
+				Assert.Contains("UserInfo/RealMoney: " + user.param.real_money, game.Labels());
 			}
 		}
 
@@ -97,42 +97,65 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void UnpaidPurchaseFailsAndATestCompletedOneIsVerifiedSavedAndResent()
+		public void UnpaidPurchaseFailsAndATestCompletedOneIsSavedResentAndVerified()
 		{
 			using (RSA key = RSA.Create(2048))
-			using (GameSession game = ToShop(s => s.store_public_key = Convert.ToBase64String(key.ExportSubjectPublicKeyInfo())))
 			{
-				SeedUser user = game.Server.State.users[0];
-				int soul = user.param.real_money;
-				var dbg0 = new StringWriter(); Console.SetOut(dbg0);
-				game.Run("wait 60\ncall ShopTopController OnClickButton_PanzerSoul");
-				game.WaitFor(() => game.Labels().Contains("CmnShopPanzerSoul/List/ShopPriceListItem0"), 300);
-				File.WriteAllText("/tmp/shoptest0.txt", dbg0.ToString() + game.Output.ToString());
-				Assert.True(game.WaitFor(() => game.Labels().Contains("CmnShopPanzerSoul/List/ShopPriceListItem0"), 300));
-
-				// The billing stand-in answers unpaid: the failed dialog, nothing granted.
-				game.Run("call ShopPriceListItem#1 OnClickButton\nwait 10");
-				Assert.Contains("購入に失敗しました。", game.Labels());
-				Yes(game);
-				Assert.Equal(soul, user.param.real_money);
-				Assert.Empty(user.verified_orders);
-
+				string storeKey = Convert.ToBase64String(key.ExportSubjectPublicKeyInfo());
+				string dataDir, passPhrase, orderId;
+				int soul;
 				try
 				{
-					var dbg = new StringWriter(); Console.SetOut(dbg);
-					GoogleIAB.CompletePurchasesForTest = true;
-					GoogleIAB.SigningKeyForTest = key;
-					game.Run("call ShopPriceListItem#1 OnClickButton");
+					using (GameSession game = ToShop(s => s.store_public_key = storeKey))
+					{
+						SeedUser user = game.Server.State.users[0];
+						soul = user.param.real_money;
+						game.Run("call ShopTopController OnClickButton_PanzerSoul");
+						Assert.True(game.WaitFor(() => game.Labels().Contains("CmnShopPanzerSoul/List/ShopPriceListItem0"), 300));
 
-					// The receipt is saved before it is sent.
-					OrderReceipt saved = SaveDataAccessor<SDPurchase>.Data.restore.Values.Single();
-					Assert.Equal("com.example.game.soul100", saved.productId);
-					game.WaitFor(() => user.verified_orders.Length == 1, 300);
-					File.WriteAllText("/tmp/shoptest.txt", dbg.ToString() + game.Output.ToString());
-					Assert.True(game.WaitFor(() => user.verified_orders.Length == 1, 300));
-					Assert.Equal(saved.orderId, user.verified_orders[0]);
-					game.Run("wait 60");
-					File.WriteAllText("/tmp/shoptest.txt", game.Output.ToString());
+						// The billing stand-in answers unpaid: the failed dialog, nothing granted.
+						game.Run("call ShopPriceListItem#1 OnClickButton\nwait 10");
+						Assert.Contains("購入に失敗しました。", game.Labels());
+						Yes(game);
+						Assert.Equal(soul, user.param.real_money);
+
+						// A purchase the test completes: its receipt is saved before it is sent; the app stops
+						// before the answer comes.
+						GoogleIAB.CompletePurchasesForTest = true;
+						GoogleIAB.SigningKeyForTest = key;
+						game.Run("call ShopPriceListItem#1 OnClickButton");
+						OrderReceipt saved = SaveDataAccessor<SDPurchase>.Data.restore.Values.Single();
+						Assert.Equal("com.example.game.soul100", saved.productId);
+						orderId = saved.orderId;
+						dataDir = game.DataDir;
+						passPhrase = SaveDataAccessor<SDUserData>.Data.user.passPhrase;
+					}
+
+					// The next start's store restore resends it: verified once, granted once, the saved copy dropped.
+					using (GameSession game = new GameSession(seed: s => { s.store_public_key = storeKey; s.users[0].pass_phrase = passPhrase; }, dataDir: dataDir))
+					{
+						SeedUser user = game.Server.State.users[0];
+						game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300);
+						game.Run("call TitleTopController OnClickButton");
+						Assert.True(game.WaitForScene("Mypage", 1800));
+						int granted = game.Server.State.stone_items.Where(i => i.shop_goods_id == 1).Sum(i => i.num);
+						Assert.Equal(new[] { orderId }, user.verified_orders);
+						Assert.Equal(soul + granted, user.param.real_money);
+						Assert.Empty(SaveDataAccessor<SDPurchase>.Data.restore);
+						Assert.True(game.WaitFor(() => game.Labels().Contains("UserInfo/RealMoney: " + (soul + granted)), 300));
+
+						// A purchase answered at once: granted, shown, and its saved copy dropped with no error after.
+						game.Run("call FooterController OnClickButton 5");
+						Assert.True(game.WaitFor(() => game.Player.Scene == "Shop" && !((AppScene)DrariLia.SceneBase.Instance).IsLockInput(), 600));
+						game.Run("call ShopTopController OnClickButton_PanzerSoul");
+						Assert.True(game.WaitFor(() => game.Labels().Contains("CmnShopPanzerSoul/List/ShopPriceListItem0"), 300));
+						game.Run("call ShopPriceListItem#1 OnClickButton");
+						Assert.True(game.WaitFor(() => game.Labels().Contains("UserInfo/RealMoney: " + (soul + 2 * granted)), 300));
+						game.Run("wait 30");
+						Assert.Equal(2, user.verified_orders.Length);
+						Assert.Empty(SaveDataAccessor<SDPurchase>.Data.restore);
+						Assert.DoesNotContain("DialogAppSystem", game.Labels());
+					}
 				}
 				finally
 				{

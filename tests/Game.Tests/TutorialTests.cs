@@ -9,24 +9,25 @@ namespace Game.Tests
 	public class TutorialTests
 	{
 		[Fact]
-		public void FirstStartRegistersTheNameAndCreatesTheAccount()
+		public void Dev()
 		{
 			using (var game = new GameSession())
 			{
+				var log = new System.Text.StringBuilder();
 				game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300);
-				AppUtil.TutorialFinish(1000);
 				game.Run("call TitleTopController OnClickButton");
+				Assert.True(game.WaitForScene("Battle", 1800));
+				game.Run("wait 100\ncall BattleScene NotifyBattleFinish Win");
 				game.WaitForScene("Tutorial", 1800);
 				game.Run("wait 30");
-				var log = new System.Text.StringBuilder();
-				foreach (string c in new[] { "call TutorialMessageWindow Skip\nwait 5", "call TutorialMessageWindow Skip\nwait 10", "labels",
-					"call UIButton#1 OnClick\nwait 5", "labels", "call UIInput set_value \"Ali ce\"\nwait 5", "labels", "call TutorialTopController OnClickButton_Confirm\nwait 5", "labels",
-					"call TutorialTopController OnClickButton_Decide_OK\nwait 60", "scene", "labels", "call TutorialMessageWindow Skip\nwait 5", "call TutorialMessageWindow Skip\nwait 60", "scene", "labels" })
+				foreach (string c in new[] { "call TutorialMessageWindow Skip\nwait 5", "call TutorialMessageWindow Skip\nwait 10",
+					"call UIInput set_value \"Alice\"\nwait 5", "call TutorialTopController OnClickButton_Confirm\nwait 5",
+					"call TutorialTopController OnClickButton_Decide_OK\nwait 60", "call TutorialMessageWindow Skip\nwait 5", "call TutorialMessageWindow Skip\nwait 200", "scene", "labels",
+					"call TutorialMessageWindow Skip\nwait 20", "labels", "call BattleScene NotifyBattleFinish Win\nwait 600", "scene", "labels", "wait 600", "scene", "labels" })
 				{
 					log.Append("> " + c + "\n" + game.Run(c));
 				}
 				File.WriteAllText("/tmp/tut/t2.txt", log.ToString());
-				File.WriteAllText("/tmp/tut/t1.txt", game.Output.ToString() + game.Labels());
 			}
 		}
 	}

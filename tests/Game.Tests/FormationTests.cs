@@ -1,0 +1,172 @@
+using System;
+using System.Linq;
+using GameServer;
+using Xunit;
+using static Game.Tests.MypageTests;
+
+namespace Game.Tests
+{
+	/// <summary>Formation (J10): platoons and teams edited and saved, the recommend's choice, the list sort orders.</summary>
+	[Collection("game")]
+	public class FormationTests
+	{
+		/// <summary>From My Page through the footer's formation button to the formation top.</summary>
+		internal static GameSession ToFormation(Action<Seed> seed = null)
+		{
+			GameSession game = GameSession.AtMypage(seed);
+			Assert.True(game.WaitFor(() => Live<MypageTopController>() != null, 600));
+			game.Run("wait 30\ncall FooterController OnClickButton 3");
+			Assert.True(game.WaitForScene("Formation", 600));
+			Assert.True(game.WaitFor(() => Live<FormationTopController>() != null, 300));
+			game.Run("wait 60");
+			return game;
+		}
+
+		static GameSession ToTeam(int teamNo)
+		{
+			GameSession game = ToFormation();
+			game.Run("call FormationTopController OnClickButtonPlatoon\nwait 30");
+			Assert.NotNull(Live<FormationPlatoonCustomController>());
+			game.Run("call FormationSimpleTeamInfo#" + teamNo + " OnClickButton\nwait 30");
+			Assert.NotNull(Live<FormationTeamCustomController>());
+			return game;
+		}
+
+		static TeamServerData.TankData.CrewData Seat(SeedUser u, int teamNo, int seat)
+		{
+			return u.platoons.First(p => p.platoon_no == 1).team.First(t => t.team_no == teamNo).tank.crew.FirstOrDefault(c => c.position_no == seat);
+		}
+
+		/// <summary>Opens the crew choice of a seat of the team shown and taps the character named (null: the take-off row).</summary>
+		static void PickCrew(GameSession game, int icon, string name)
+		{
+			game.Run("call CharaIcon#" + icon + " OnClickButton\nwait 30");
+			if (name == null)
+			{
+				Live<FormationCharaCompositionListItem>(i => i.ItemData.removed).OnClickButtonRemove();
+			}
+			else
+			{
+				Live<FormationCharaCompositionListItem>(i => i.ItemData.data != null && i.ItemData.data.name == name).OnClickButton();
+			}
+			game.Run("wait 5\ncall FormationCharaCompositionController OnClickButtonDecide\nwait 30");
+			Assert.NotNull(Live<FormationTeamCustomController>());
+		}
+
+		[Fact]
+		public void ACrewSwapIsSavedLeavingAsksFirstAndAnEmptySeatIsRefused()
+		{
+			using (GameSession game = ToTeam(2))
+			{
+				SeedUser me = game.Server.State.users[0];
+				Assert.Contains("Status/Attack/Value: 541", game.Labels());
+
+				// Mika (team 1's gunner) takes team 2's commander seat; Nao goes to Mika's seat.
+				PickCrew(game, 1, "Mika");
+				string labels = game.Labels();
+				Assert.Contains("Crew/CmnCharaIcon/Status/Name: Mika", labels);
+				Assert.Contains("Status/Attack/Value: 556", labels);
+				Assert.Equal(4, Seat(me, 2, 1).card_id);
+
+				// Leaving with the edit unsaved asks; "no" stays.
+				game.Run("call FooterController OnClickButton 0\nwait 30");
+				Assert.Contains("Dialog/m_LabelTitle: 編成の破棄", game.Labels());
+				game.Run("call AppDialog OnClickButtonNo\nwait 60");
+				Assert.Equal("Formation", game.Player.Scene);
+
+				game.Run("call FormationTeamCustomController OnClickButtonDecide\nwait 30");
+				Assert.Equal(2, Seat(me, 2, 1).card_id);
+				Assert.Equal(4, Seat(me, 1, 3).card_id);
+
+				// Taking the commander off leaves a seat that must be filled: decide is refused, nothing is sent.
+				PickCrew(game, 1, null);
+				game.Run("call FormationTeamCustomController OnClickButtonDecide\nwait 30");
+				Assert.Contains("DialogScrollList/m_LabelTitle: 空席があります", game.Labels());
+				Assert.Equal(2, Seat(me, 2, 1).card_id);
+			}
+		}
+		static PanzerData Tank(int id, int attack)
+		{
+			SeatData Crew(int no) => new SeatData { position_no = no, indispensable = true, attack_ratio = 10000, defense_ratio = 10000, hit_ratio = 10000, evade_ratio = 10000, load_speed_ratio = 10000 };
+			return new PanzerData { tank_id = id, item_id = 3000 + id, crew = new[] { Crew(1), Crew(3), Crew(5) },
+				parts_weapon = new PanzerPartsData { attack = attack }, parts_armor = new PanzerPartsData { hp = 100 }, parts_drive = new PanzerPartsData() };
+		}
+
+		static CharaData Chara(int id, int attack, int hit, int defense)
+		{
+			return new CharaData { card_id = id, character_id = 2000 + id, item_id = 2000 + id, name = "C" + id, attack = attack, hit = hit, defense = defense };
+		}
+
+		static int[] Crew(TeamData team)
+		{
+			return new[] { 1, 3, 5 }.Select(seat => team.charaArray.First(c => c.seat_type == seat).data.card_id).ToArray();
+		}
+
+		[Fact]
+		public void RecommendPutsTheStrongestTankFirstAndEachSeatsBestCharacterWinningClashesBySeatPriority()
+		{
+			PanzerData[] tanks = { Tank(1, 200), Tank(2, 400) };
+			CharaData[] charas = { Chara(1, 300, 100, 100), Chara(2, 280, 290, 90), Chara(3, 100, 120, 300), Chara(4, 200, 200, 200), Chara(5, 150, 150, 150), Chara(6, 50, 60, 70) };
+			var attack = new FormationRecommend.RecommendConfigData(FormationRecommend.RecommendLockType.NONE, FormationRecommend.RecommendParamType.ATTACK, false);
+
+			// Leader team: the tank with the higher attack, commander by attack, gunner by hit, driver by defense.
+			// Team 2: card 4 leads in all three seats; the commander seat (attack's priority) keeps it, then the
+			// gunner keeps card 5 (it loses more by stepping down than the driver does).
+			PlatoonData platoon = new PlatoonData(1);
+			Assert.Equal(1, FormationRecommend.RecommendPlatoon(ref platoon, tanks, charas, attack));
+			Assert.Equal(2, platoon.teamArray[0].panzer.data.tank_id);
+			Assert.Equal(new[] { 1, 2, 3 }, Crew(platoon.teamArray[0]));
+			Assert.Equal(1, platoon.teamArray[1].panzer.data.tank_id);
+			Assert.Equal(new[] { 4, 5, 6 }, Crew(platoon.teamArray[1]));
+			Assert.True(platoon.teamArray.Skip(2).All(t => t.IsEmpty));
+
+			// A team editing: only free tanks and characters count; two characters for three needed seats fail (-2).
+			TeamData team = platoon.teamArray[1];
+			team.BreakUp();
+			Assert.Equal(-2, FormationRecommend.RecommendTeam(platoon, tanks, charas.Take(5).ToArray(), ref team, attack, true));
+			Assert.True(team.IsEmpty);
+		}
+
+		[Fact]
+		public void SortOrdersOfTheTankCrewAndCharacterLists()
+		{
+			int panzerSort = RuntimeData.FormationPanzerSortTypePanzer, charaSort = RuntimeData.FormationCharaSortTypeChara, catalogSort = RuntimeData.CharaTmpSortTypeParam;
+			try
+			{
+				var tanks = new[] { Tank(1, 200), Tank(2, 400), Tank(3, 300) }.Select(t => new FormationPanzerCompositionListItem.Data { data = t }).ToList();
+				RuntimeData.FormationPanzerSortTypePanzer = (int)ESortTypePanzer.eAttack;
+				tanks.Sort(FormationPanzerCompositionListItem.Compare);
+				Assert.Equal(new[] { 2, 3, 1 }, tanks.Select(t => t.data.tank_id));
+				tanks[0].data.model_id = 30; tanks[1].data.model_id = 10; tanks[2].data.model_id = 20;
+				RuntimeData.FormationPanzerSortTypePanzer = (int)ESortTypePanzer.eModelID;
+				tanks.Sort(FormationPanzerCompositionListItem.Compare);
+				Assert.Equal(new[] { 3, 1, 2 }, tanks.Select(t => t.data.tank_id));
+
+				var crew = new[] { Chara(1, 100, 0, 0), Chara(2, 300, 0, 0), Chara(3, 200, 0, 0) };
+				crew[0].level = 5; crew[1].level = 1; crew[2].level = 3;
+				var crewItems = crew.Select(c => new FormationCharaCompositionListItem.Data { data = c }).ToList();
+				RuntimeData.FormationCharaSortTypeChara = (int)ESortTypeChara.eLevel;
+				crewItems.Sort(FormationCharaCompositionListItem.Compare);
+				Assert.Equal(new[] { 1, 3, 2 }, crewItems.Select(c => c.data.card_id));
+				RuntimeData.FormationCharaSortTypeChara = (int)ESortTypeChara.eAttack;
+				crewItems.Sort(FormationCharaCompositionListItem.Compare);
+				Assert.Equal(new[] { 2, 3, 1 }, crewItems.Select(c => c.data.card_id));
+
+				// The character lists: "date up" puts the newest card first, "level up" the lowest level first.
+				var catalog = crew.Select(c => new CharaCatalogListItem.Data { data = c }).ToList();
+				RuntimeData.CharaTmpSortTypeParam = (int)ESortTypeParam.eDateUp;
+				catalog.Sort(CharaCatalogListItem.Compare);
+				Assert.Equal(new[] { 3, 2, 1 }, catalog.Select(c => c.data.card_id));
+				RuntimeData.CharaTmpSortTypeParam = (int)ESortTypeParam.eLevelUp;
+				catalog.Sort(CharaCatalogListItem.Compare);
+				Assert.Equal(new[] { 2, 3, 1 }, catalog.Select(c => c.data.card_id));
+			}
+			finally
+			{
+				RuntimeData.FormationPanzerSortTypePanzer = panzerSort;
+				RuntimeData.FormationCharaSortTypeChara = charaSort;
+				RuntimeData.CharaTmpSortTypeParam = catalogSort;
+			}
+		}
+	}
+}

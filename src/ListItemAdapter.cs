@@ -36,7 +36,13 @@ public class ListItemAdapter : CMNBehaviour
 	public object this[int index]
 	{
 		get { return m_Items[index]; }
-		set { m_Items[index] = value; }
+		// Callers change an item's data through here (selection, display info, mode) and expect the row showing it to follow.
+		set
+		{
+			m_Items[index] = value;
+			int row = m_RowIndex.IndexOf(index);
+			if (row >= 0 && m_RowItems[row] != null) m_RowItems[row].OnItemShow(index, value, this);
+		}
 	}
 
 	public int ItemCount { get { return m_Items.Count; } }

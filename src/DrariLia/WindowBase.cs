@@ -193,8 +193,9 @@ namespace DrariLia
 		{
 			StopWindowCoroutine();
 
-			// 開いていないウィンドウは隠す（破棄する）だけで CloseFunction は呼ばない
-			if (!m_IsOpen && !m_Opening && !m_Closing)
+			// 表示されていないウィンドウは隠す（破棄する）だけで CloseFunction は呼ばない
+			// (SetActive で表示したウィンドウも閉じる: BattleStartMenuController は Enable で表示し Close で次へ進む)
+			if (!m_IsOpen && !m_Opening && !m_Closing && !gameObject.activeSelf)
 			{
 				gameObject.SetActive(false);
 				if (deleteEnable)

@@ -261,13 +261,16 @@ namespace GameServer
 				c.User.Tanks();
 				Func<PanzerData, ItemCategory, bool> spare = (t, k) => c.User.parts.Any(p => p.category == (int)k && p.model_id == t.model_id && !p.IsEquip);
 				return new ResponseData_FormationGetFrameShop {
-					goodsList = State.frame_shop.Select(g => State.catalog_tanks.First(t => t.item_id == g.item_id)).Zip(State.frame_shop, (t, g) => new FrameShopGoodsData {
-						tank_shop_id = g.tank_shop_id,
-						tank_item = As<PanzerFrameData>(t),
-						pay_item = g.pay_item,
-						parts_weapon = spare(t, ItemCategory.ePartsWeapon),
-						parts_armor = spare(t, ItemCategory.ePartsArmor),
-						parts_drive = spare(t, ItemCategory.ePartsDrive),
+					goodsList = State.frame_shop.Select(g => {
+						PanzerData t = State.catalog_tanks.First(x => x.item_id == g.item_id);
+						return new FrameShopGoodsData {
+							tank_shop_id = g.tank_shop_id,
+							tank_item = As<PanzerFrameData>(t),
+							pay_item = g.pay_item,
+							parts_weapon = spare(t, ItemCategory.ePartsWeapon),
+							parts_armor = spare(t, ItemCategory.ePartsArmor),
+							parts_drive = spare(t, ItemCategory.ePartsDrive),
+						};
 					}).ToArray(),
 				};
 			});

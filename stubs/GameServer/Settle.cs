@@ -95,7 +95,8 @@ namespace GameServer
 					u.param.friend_point += common.friend_point;
 				}
 			}
-			common.get_item = got.ToArray();
+			// None dropped: null, which the result screen shows as "no items".
+			common.get_item = got.Count > 0 ? got.ToArray() : null;
 			AddUserExp(u, common.user_exp);
 			foreach (CharaData c in u.characters.Where(c => cardIds.Contains(c.card_id)))
 			{

@@ -7,7 +7,10 @@ namespace UnityEngine
 {
 	public class Component : Object
 	{
-		internal GameObject m_GameObject;
+		// Engine state is kept in private fields behind properties, so a copy of a component's fields by
+		// reflection (LinkPrefab moving components onto its copy) leaves the copy on its own object, as in Unity.
+		GameObject m_Owner;
+		internal GameObject m_GameObject { get => m_Owner; set => m_Owner = value; }
 		internal bool m_Awoken;
 
 		public GameObject gameObject => m_GameObject;
@@ -59,7 +62,8 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
+		readonly List<Coroutine> m_CoroutineList = new List<Coroutine>();
+		internal List<Coroutine> m_Coroutines => m_CoroutineList;
 		internal bool m_Started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);

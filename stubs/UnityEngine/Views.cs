@@ -68,6 +68,12 @@ namespace UnityEngine
 			int colon = path.LastIndexOf(':');
 			if (colon >= 0) { className = path.Substring(colon + 1); path = path.Substring(0, colon); }
 			Type want = className != null ? TypeIndex.Find(className) ?? type : type;
+			if (type == typeof(Object))
+			{
+				// an Object field (an NGUI EventDelegate parameter): the object of the view, or with ":Class" its component
+				Transform t0 = path == "" || path == "." ? root.transform : root.transform.Find(path);
+				if (t0 != null) return className != null ? (Object)t0.gameObject.GetComponent(want) : t0.gameObject;
+			}
 			if (typeof(GameObject) == type || typeof(Component).IsAssignableFrom(type))
 			{
 				Transform t = path == "" || path == "." ? root.transform : root.transform.Find(path);

@@ -14,12 +14,20 @@ namespace Game.Tests
 		internal static GameSession ToFormation(Action<Seed> seed = null)
 		{
 			GameSession game = GameSession.AtMypage(seed);
-			Assert.True(game.WaitFor(() => Live<MypageTopController>() != null, 600));
-			game.Run("wait 30\ncall FooterController OnClickButton 3");
-			Assert.True(game.WaitForScene("Formation", 600));
-			Assert.True(game.WaitFor(() => Live<FormationTopController>() != null, 300));
-			game.Run("wait 60");
-			return game;
+			try
+			{
+				Assert.True(game.WaitFor(() => Live<MypageTopController>() != null, 600));
+				game.Run("wait 30\ncall FooterController OnClickButton 3");
+				Assert.True(game.WaitForScene("Formation", 600));
+				Assert.True(game.WaitFor(() => Live<FormationTopController>() != null, 300));
+				game.Run("wait 60");
+				return game;
+			}
+			catch
+			{
+				game.Dispose();
+				throw;
+			}
 		}
 
 		static GameSession ToTeam(int teamNo)
@@ -167,6 +175,124 @@ namespace Game.Tests
 				RuntimeData.FormationCharaSortTypeChara = charaSort;
 				RuntimeData.CharaTmpSortTypeParam = catalogSort;
 			}
+		}
+		static CharaCatalogListItem Card(int cardId)
+		{
+			return Live<CharaCatalogListItem>(i => i.transform.parent.name == "List" && i.ItemData.data.card_id == cardId);
+		}
+
+		[Fact]
+		public void TwoCharactersAreSoldForTheirPriceAndProtectedOrServingOnesCannotBePicked()
+		{
+			using (GameSession game = ToFormation())
+			{
+				SeedUser me = game.Server.State.users[0];
+				game.Run("call FormationTopController OnClickButtonCharaCatalog\nwait 30\ncall CharaCatalogController OnClickButtonChangeMode\nwait 10");
+				Assert.False(Card(10).GetComponent<UIButton>().isEnabled);
+				Assert.False(Card(1).GetComponent<UIButton>().isEnabled);
+				Card(8).OnClickButton();
+				Card(9).OnClickButton();
+				Assert.Contains("SelectMenu/Result/Value: 300", game.Labels());
+
+				game.Run("call FooterController OnClickButtonSelectMenuDecide\nwait 30");
+				Assert.Contains("2人の隊員を売却しますか？", game.Labels());
+				game.Run("call AppDialog OnClickButtonYes\nwait 30");
+				Assert.DoesNotContain(me.characters, c => c.card_id == 8 || c.card_id == 9);
+				Assert.Equal(12300, me.param.game_money);
+				string labels = game.Labels();
+				Assert.Contains("UserInfo/GameMoney: 12300", labels);
+				Assert.Contains("300の資金を獲得しました。", labels);
+				Assert.Contains("CharaCatalog/Count: 所持数 9/50", labels);
+			}
+		}
+
+		[Fact]
+		public void ASkillUpWithTwoMaterialsShowsThePreviewPlaysItsMovieAndReturnsWithTheNewLevel()
+		{
+			using (GameSession game = ToFormation())
+			{
+				SeedUser me = game.Server.State.users[0];
+				game.Run("call FormationTopController OnClickButtonCharaSkillUp\nwait 30");
+				Card(1).OnClickButton();
+				game.Run("wait 30");
+				Assert.NotNull(Live<CharaMaterialSelectController>());
+				// Protected (card 10) and serving (card 4) characters can't be material.
+				Assert.False(Card(10).GetComponent<UIButton>().isEnabled);
+				Assert.False(Card(4).GetComponent<UIButton>().isEnabled);
+
+				// Card 7 is the same character (exp 1 x the ratio 2.0), card 8 another (1): 3 exp, level 2; 2 x 100 money.
+				Card(7).OnClickButton();
+				Card(8).OnClickButton();
+				game.Run("call FooterController OnClickButtonSelectMenuDecide\nwait 30");
+				string labels = game.Labels();
+				Assert.Contains("CharaWindowSkillUpConfirm/Source/SkillLevel/Value: [FF0000]2[FFFFFF]/5", labels);
+				Assert.Contains("CharaWindowSkillUpConfirm/Exp/Value: 3", labels);
+				Assert.Contains("CharaWindowSkillUpConfirm/Price/Value: 200", labels);
+
+				game.Run("call CharaWindowSkillUpConfirmDialog OnClickButtonDecide");
+				Assert.True(game.WaitForScene("CharaSkillUpMovie", 300));
+				CharaData aoi = me.characters.First(c => c.card_id == 1);
+				Assert.Equal(2, aoi.team_skill_level);
+				Assert.Equal(3, aoi.team_skill_exp);
+				Assert.DoesNotContain(me.characters, c => c.card_id == 7 || c.card_id == 8);
+				Assert.Equal(11800, me.param.game_money);
+
+				game.Run("wait 60\ncall CharaSkillUpMovieScene OnEndMovie");
+				Assert.True(game.WaitForScene("Formation", 300));
+				Assert.True(game.WaitFor(() => Live<CharaSkillUpResultController>() != null, 300));
+				Assert.Contains("CharaSkillUpResult/SkillLevel/Value: [FF0000]2[FFFFFF]/5", game.Labels());
+			}
+		}
+
+		[Fact]
+		public void ADamagedTankIsRepairedItsTimeCountsDownAndQuickRepairSpendsSoul()
+		{
+			using (GameSession game = ToFormation())
+			{
+				SeedUser me = game.Server.State.users[0];
+				game.Run("call FormationTopController OnClickButtonPanzerRepair\nwait 30\ncall PanzerRepairFactoryListItem#1 OnClickButton\nwait 30");
+				Assert.NotNull(Live<PanzerRepairSelectPanzerController>());
+				game.Run("call PanzerRepairSelectPanzerListItem#1 OnClickButton\nwait 5\ncall PanzerRepairSelectPanzerController OnClickButtonRepair\nwait 60");
+				Assert.Equal(3, Assert.Single(me.repairs).tank_id);
+				// 600 s for full repair, 600 of 900 hp lacking: 400 s, shown as time left.
+				Assert.Contains("PanzerRepairFactoryListItem0/Panzer/RepairTime: 00:06:", game.Labels());
+
+				int soul = me.param.real_money;
+				game.Run("call PanzerRepairFactoryListItem#1 OnClickButton\nwait 30");
+				Assert.Contains("FastRepairDialog/m_LabelTitle: 高速修理", game.Labels());
+				game.Run("call AppDialog OnClickButtonYes\nwait 30");
+				Assert.Empty(me.repairs);
+				Assert.Equal(900, me.tanks.First(t => t.tank_id == 3).hp_current);
+				Assert.Contains("CompleteRepairDialog/m_LabelTitle: 修理完了", game.Labels());
+				Assert.Equal(soul - game.Server.State.quick_repair_price, me.param.real_money);
+			}
+		}
+
+		[Fact]
+		public void SkillExpPriceAndRepairTimeRules()
+		{
+			// The server sends the same-character ratio x 10000; a material gives its skill level (at least 1),
+			// the same character's times the ratio, the sum rounded down; awakening costs the materials' power-up costs.
+			var data = new FormationScene.FormationServerData { skill_exp_same_chara_ratio = 15000 };
+			Assert.Equal(1.5f, data.SkillExpSameCharaRatio);
+			CharaData[] materials = { new CharaData { character_id = 1, team_skill_level = 3 }, new CharaData { character_id = 2, team_skill_level = 0 },
+				new CharaData { character_id = 1, team_skill_level = 1, skill_power_up_cost = 250 } };
+			Assert.Equal(7, AppUtil.CalcSkillPowerUpExp(materials, 1, data.SkillExpSameCharaRatio));
+			Assert.Equal(5, AppUtil.CalcSkillPowerUpExp(materials, 2, data.SkillExpSameCharaRatio));
+			Assert.Equal(250, AppUtil.CalcAwakeCost(materials));
+
+			// Time left = repair time - (now - time received): counts down, and below zero the repair is done.
+			var tank = new PanzerData { repair_time = 100, in_warehouse = true, hp_current = 1, hp = 10 };
+			tank.Init();
+			Assert.InRange(tank.RepairTime, 99, 100);
+			Assert.Equal(PanzerStatus.eUnderRepair, tank.Status);
+			tank.get_time -= 150;
+			Assert.True(tank.RepairTime < 0 && tank.IsCompleteRepair);
+			Assert.Equal(PanzerStatus.eIncomplete, tank.Status);
+			var garage = new GarageData(1) { tank_id = 3, complete_sec = 60 };
+			garage.Init();
+			garage.get_time -= 20;
+			Assert.InRange(garage.RepairTime, 39, 40);
 		}
 	}
 }

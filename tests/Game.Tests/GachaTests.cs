@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using GameServer;
 using Xunit;
@@ -13,12 +12,7 @@ namespace Game.Tests
 		/// <summary>The seed's player logged in to My Page, then footer 4 (Gacha) with the gacha list shown.</summary>
 		static GameSession ToGacha(Action<Seed> seed = null)
 		{
-			string dir = Directory.CreateTempSubdirectory("game-data-").FullName;
-			File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"Zalvanor.UserId\":\"local-0001\",\"Zalvanor.Key\":\"00112233445566778899aabbccddeeff\"}");
-			var game = new GameSession(seed: seed, dataDir: dir);
-			game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300);
-			game.Run("call TitleTopController OnClickButton");
-			Assert.True(game.WaitForScene("Mypage", 1800));
+			GameSession game = GameSession.AtMypage(seed);
 			OpenGacha(game);
 			return game;
 		}
@@ -55,6 +49,11 @@ namespace Game.Tests
 				string labels = game.Labels();
 				Assert.Contains("CmnChrDetailInfo/Name: " + user.characters.Last().name, labels);
 				Assert.Contains("UserInfo/RealMoney: " + (soul - 50), labels);
+
+				// Draw again: the accept window of the same gacha, with the soul now held.
+				UnityEngine.GameObject.Find("Gacha/UI Camera/Panel/CmnChrDetailInfo/TwoGachaButtonLeft").GetComponent<UIButton>().OnClick();
+				game.Run("wait 5");
+				Assert.Contains("GachaWindowAccept/Possession/Value: " + (soul - 50), game.Labels());
 			}
 		}
 

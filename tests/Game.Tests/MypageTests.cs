@@ -42,7 +42,12 @@ namespace Game.Tests
 		[Fact]
 		public void MypageShowsTheUserAndRunsItsPopupsInOrder()
 		{
-			using (GameSession game = ToMypage(s => { s.users[0].param.stamina = 30; s.users[0].stamina_time = Seed.Now() - 10; }))
+			using (GameSession game = ToMypage(s => {
+				s.users[0].param.stamina = 30;
+				s.users[0].stamina_time = Seed.Now() - 10;
+				s.users[0].pvs_result = new PvSResultData { ranking_position = 7, position_border = 10, rank_name = "Gold", ranking_start = 1, ranking_end = 10,
+					reward_list = new[] { new ItemData { category = 202, short_name = "Panzer Soul", num = 30 } } };
+			}))
 			{
 				string labels = game.Labels();
 				Assert.Contains("UserInfo/Name: Commander", labels);
@@ -59,13 +64,18 @@ namespace Game.Tests
 				game.Player.RunFrames(90);
 				Assert.True(TimeSpan.ParseExact(recovery.text, @"mm\:ss", null) < first);
 
-				// Login stamp, a tap opens the bonus, OK closes both; then the news page (from the title).
+				// Login stamp, a tap opens the bonus, OK closes both; then the PvS result and its reward; then the news page (from the title).
 				Assert.NotNull(Live<MypageLoginStampController>());
 				Assert.Null(Live<WebViewDialog>());
 				game.Run("tap\nwait 10");
 				Assert.Contains("CmnLoginBonus/ItemName: 資金 × 1000", game.Labels());
 				game.Run("call MypageLoginBonusController OnClickOKButton\nwait 30");
 				Assert.Null(Live<MypageLoginStampController>());
+				Assert.Contains("CmnEventResult/Position/RareValue: 7位", game.Labels());
+				game.Run("call MypagePvsResultController OnClickOKButton\nwait 30");
+				Assert.Contains("CmnPvsResultWindow/Items/Item1/Name: Panzer Soul", game.Labels());
+				Assert.Null(Live<WebViewDialog>());
+				game.Run("call MypagePvsRewardController OnClickOKButton\nwait 30");
 				WebViewDialog news = Live<WebViewDialog>();
 				Assert.EndsWith("app/info/Index/", news.GetComponentInChildren<WebView>().Url);
 

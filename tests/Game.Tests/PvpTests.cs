@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using GameServer;
 using LantaTec;
@@ -45,6 +46,54 @@ namespace Game.Tests
 				Assert.True(game.WaitForScene("Battle", 600));
 				Assert.Equal(3, RuntimeData.CreateRoomType);
 				Assert.NotEqual(0, RuntimeData.CurrentBattleId);
+			}
+		}
+
+		/// <summary>Runs the commands and returns what the game logged meanwhile (each request: "Requst: url").</summary>
+		static string Logged(Action run)
+		{
+			TextWriter old = Console.Out;
+			var log = new StringWriter();
+			Console.SetOut(log);
+			try
+			{
+				run();
+			}
+			finally
+			{
+				Console.SetOut(old);
+			}
+			return log.ToString();
+		}
+
+		[Fact]
+		public void PvpBattleTurnsGoThroughSendPollAndCompleteToAResult()
+		{
+			using (GameSession game = ToPvpTop(s => s.pvp_battle.turn_limit = 2))
+			{
+				HostPasswordRoom(game, "abcd");
+				Assert.True(game.WaitFor(() => game.Labels().Contains("PvpMenuVs/Rival/Name: "), 300));
+				game.Run("call PvpMenuVSController OnClickButton_OK");
+				Assert.True(game.WaitForScene("Battle", 600));
+				SeedUser me = game.Server.State.users[0];
+				int battleId = RuntimeData.CurrentBattleId;
+				string log = Logged(() => {
+					Assert.True(game.WaitFor(() => game.Labels().Contains("BattleStartMenu/Start"), 600));
+					game.Run("call BattleStartMenuController OnClickButtonStart");
+					// Each turn: the player's orders are sent, the stand-in's come back by polling, both complete the turn.
+					Func<bool> ended = () => me.pvp_history.Any(h => h.battle_id == battleId);
+					while (game.WaitFor(() => ended() || BattleManager.isOperationPhase, 1500) && !ended())
+					{
+						game.Run("call BattleOperationMenuController OnClickButtonReady\nwait 10");
+					}
+				});
+				PvpHistory result = me.pvp_history.Single(h => h.battle_id == battleId);
+				Assert.Contains(result.rival_user_id, new[] { 10002, 10003 });
+				Assert.Contains(result.result, new[] { 1, 2, 3 });
+				foreach (string action in new[] { "Ready", "WaitReadyPolling", "SendCommand", "CommandPolling", "CompleteTurn", "WaitFinishTurnPolling", "Result" })
+				{
+					Assert.Contains("pvp/battle/" + action + "/", log);
+				}
 			}
 		}
 

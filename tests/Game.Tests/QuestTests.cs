@@ -11,13 +11,124 @@ namespace Game.Tests
 	[Collection("game")]
 	public class QuestTests
 	{
+		[Fact]
+		public void SortieAfterRecoveringStaminaWithPlatoonAndCompanionEntersTheServersRoom()
+		{
+			using (GameSession game = ToQuest(s => {
+				s.stages[0].stage.cost_limit = 40;
+				s.users[0].param.stamina = 2;
+				s.users[0].param.stamina_recover_value = 0;
+			}))
+			{
+				SeedUser user = game.Server.State.users[0];
+				int soul = user.param.real_money;
+				Open(game, "QuestAreaSelectItem#1");
+				Open(game, "QuestStageSelectItem#1");
+				string labels = game.Labels();
+				Assert.Contains("QuestStageCheck/m_StageNameLabel: First Sortie", labels);
+				Assert.Contains("QuestStageCheck/m_ActionPointLabel: 5", labels);
+				Assert.Contains("QuestStageCheck/m_WinRegulationLabel: 敵を全て撃破する", labels);
+				Assert.Contains("QuestStageCheck/CostLimit/Label: コスト40以下", labels);
+
+				// Platoon 2 chosen in the platoon window: the server keeps the choice.
+				Open(game, "CmnPlatoonInfo", "OnClickButtonPlatoonSelect");
+				game.Run("call CmnPlatoonSelectTab#2 OnPressPassiiveTab");
+				Open(game, "CmnPlatoonSelectController", "OnPressDecideButton");
+				Assert.Equal(2, user.setting.select_platoon_no);
+				Assert.Contains("CmnPlatoonInfo/Name: 第2部隊", game.Labels());
+
+				// The companion list from the server; the second one (not a friend) goes along.
+				Open(game, "QuestStageCheckController", "OnClickFriendButton");
+				Assert.Contains("QuestFriendItem1/m_uiUserName: Marten", game.Labels());
+				Open(game, "FriendUserListItem#2");
+
+				// Too little ammunition: soul pays for a refill, then the sortie goes ahead.
+				Open(game, "QuestStageCheckController", "OnClickButtonAttackReady");
+				Assert.Contains("m_LabelTitle: 弾薬不足", game.Labels());
+				Open(game, "AppDialog", "OnClickButtonYes");
+				Assert.Contains("m_LabelTitle: 回復完了", game.Labels());
+				Assert.Equal(soul - game.Server.State.stamina_vmoney_value, user.param.real_money);
+				Assert.Equal(user.param.stamina_max, user.param.stamina);
+				Open(game, "AppDialog", "OnClickButtonYes");
+
+				game.Run("call QuestStageCheckController OnClickButtonAttackReady");
+				Assert.True(game.WaitForScene("Battle", 600));
+				Assert.Equal(user.param.stamina_max - 5, user.param.stamina);
+				Assert.Equal(2, user.stage_progress.First(p => p.stage_id == 101).play_count);
+				Assert.NotEqual(0, RuntimeData.CurrentBattleId);
+			}
+		}
+
+		[Fact]
+		public void PlatoonCheckRefusesWhatTheStageForbids()
+		{
+			using (GameSession game = ToQuest())
+			{
+				Seed state = game.Server.State;
+				SeedUser user = state.users[0];
+				StageData stage = state.stages[0].stage;
+				PanzerData leaderTank = user.tanks.First(t => t.tank_id == 1);
+				int hp = leaderTank.hp_current;
+
+				// Over the cost limit (the platoon costs 20): one reason, shown as the dialog's title.
+				stage.cost_limit = 10;
+				Assert.Contains("m_LabelTitle: 部隊のコストが上限（10）を超えています", Refused(game));
+				stage.cost_limit = 0;
+
+				// The leader's tank wrecked, then in repair.
+				leaderTank.hp_current = 0;
+				Assert.Contains("m_LabelTitle: 隊長車が大破しています", Refused(game));
+				leaderTank.hp_current = hp;
+				user.repairs = new[] { new Repair { slot_no = 1, tank_id = 1, complete = Seed.Now() + 3600 } };
+				Assert.Contains("m_LabelTitle: 隊長車が修理中です", Refused(game));
+				user.repairs = new Repair[0];
+
+				// A forbidden character on board and a tank the stage does not allow: both reasons listed.
+				stage.forbidden_chara = new[] { new ForbiddenCharaData { name = "Aoi", character_id = 2001 } };
+				stage.limit_tank = new[] { new AvailablePanzerData { model_id = 9999, short_name = "Other" } };
+				string labels = Refused(game);
+				Assert.Contains("m_LabelTitle: 出撃できません", labels);
+				Assert.Contains("隊長車に出撃できない生徒が搭乗しています\n隊長車は出撃できない戦車です", labels);
+				stage.forbidden_chara = new ForbiddenCharaData[0];
+				stage.limit_tank = null;
+
+				// The flag rule needs a flag team.
+				stage.rule_type = 1;
+				user.platoons[0].flag_team_no = 0;
+				labels = Refused(game);
+				Assert.Contains("フラッグ車が設定されていません\nフラッグ車の編成が完了していません", labels);
+
+				// No refusal ever reached the server.
+				Assert.Equal(1, user.stage_progress.First(p => p.stage_id == 101).play_count);
+			}
+		}
+
+		/// <summary>The quest entered again (fresh QUEST_INIT), the first stage's sortie tried: the labels, refusal dialog open, still on the stage check.</summary>
+		static string Refused(GameSession game)
+		{
+			game.Run("call FooterController OnClickButton 1");
+			Assert.True(game.WaitFor(() => game.Labels().Contains("QuestAreaItem0/m_AreaNameLabel"), 600));
+			Idle(game);
+			Open(game, "QuestAreaSelectItem#1");
+			Open(game, "QuestStageSelectItem#1");
+			Open(game, "QuestStageCheckController", "OnClickButtonAttackReady");
+			string labels = game.Labels();
+			Assert.Contains("QuestStageCheck/Attack", labels);
+			Assert.Equal("Quest", game.Player.Scene);
+			return labels;
+		}
+
 		/// <summary>The seed's player logged in to My Page, then footer 1 (Quest) with the area list shown.</summary>
 		internal static GameSession ToQuest(Action<Seed> seed = null)
 		{
 			string dir = Directory.CreateTempSubdirectory("game-data-").FullName;
 			File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"Zalvanor.UserId\":\"local-0001\",\"Zalvanor.Key\":\"00112233445566778899aabbccddeeff\"}");
 			var game = new GameSession(seed: s => {
-				foreach (Seed.SeedStage st in s.stages.Where(x => x.stage.limit_tank != null && x.stage.limit_tank.Length == 0)) st.stage.limit_tank = null;
+				// The client reads an empty tank list as "no tank allowed" (null: no limit).
+				foreach (Seed.SeedStage stage in s.stages.Where(x => x.stage.limit_tank != null && x.stage.limit_tank.Length == 0))
+				{
+					stage.stage.limit_tank = null;
+				}
 				seed?.Invoke(s);
 			}, dataDir: dir);
 			game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300);
@@ -27,6 +138,13 @@ namespace Game.Tests
 			Assert.True(game.WaitFor(() => game.Labels().Contains("QuestAreaItem0/m_AreaNameLabel"), 600));
 			Idle(game);
 			return game;
+		}
+
+		/// <summary>A tap (a public handler of a live component, OnClickButton by default), then frames until the screen settles.</summary>
+		internal static void Open(GameSession game, string component, string method = "OnClickButton")
+		{
+			Assert.DoesNotContain("[player]", game.Run("call " + component + " " + method));
+			Idle(game);
 		}
 
 		/// <summary>Frames until the scene takes taps again: input unlocked and no window opening or closing, for 10 frames.</summary>
@@ -40,26 +158,18 @@ namespace Game.Tests
 			}, 900));
 		}
 
-		/// <summary>The first area, its first stage, optionally the first companion, then the sortie: the Battle scene.</summary>
-		internal static void Sortie(GameSession game, bool friend)
+		/// <summary>The first area and stage, the companion at that place in the list (0: none), then the sortie: the Battle scene.</summary>
+		internal static void Sortie(GameSession game, int companion)
 		{
-			game.Run("call QuestAreaSelectItem#1 OnClickButton");
-			Idle(game);
-			File.WriteAllText("/tmp/qtest/l1.txt", game.Labels());
-			game.Run("call QuestStageSelectItem#1 OnClickButton");
-			Idle(game);
-			if (friend)
+			Open(game, "QuestAreaSelectItem#1");
+			Open(game, "QuestStageSelectItem#1");
+			if (companion > 0)
 			{
-				game.Run("call QuestStageCheckController OnClickFriendButton");
-				Idle(game);
-				game.Run("call FriendUserListItem#1 OnClickButton");
-				Idle(game);
+				Open(game, "QuestStageCheckController", "OnClickFriendButton");
+				Open(game, "FriendUserListItem#" + companion);
 			}
 			game.Run("call QuestStageCheckController OnClickButtonAttackReady");
-			bool ok = game.WaitForScene("Battle", 600);
-			File.WriteAllText("/tmp/qtest/l2.txt", game.Labels());
-			File.WriteAllText("/tmp/qtest/game.txt", game.Output.ToString());
-			Assert.True(ok);
+			Assert.True(game.WaitForScene("Battle", 600));
 		}
 	}
 }

@@ -1,51 +1,109 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using GameServer;
 using LantaTec;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
-	/// <summary>The result screen after a quest battle (J9): its pages from RESULT_INIT, and the scene each way on leads to.</summary>
+	/// <summary>The result screen after a won quest battle (J9): its pages from RESULT_INIT, the level-ups, and where it leads.</summary>
 	[Collection("game")]
 	public class ResultTests
 	{
-		readonly ITestOutputHelper m_Out;
-		public ResultTests(ITestOutputHelper output) { m_Out = output; }
-
 		[Fact]
-		public void Dev()
+		public void PagesShowTheWinAndAgainReturnsToQuest()
 		{
-			using (GameSession game = QuestTests.ToQuest())
+			// The win's 40 EXP takes the user from 1490 over the level 6 line (1500).
+			using (GameSession game = QuestTests.ToQuest(s => s.users[0].param.exp = 1490))
 			{
-				QuestTests.Sortie(game, true);
+				SeedUser user = game.Server.State.users[0];
+				SeedUser companion = game.Server.State.FindUser(10003);
+				int money = user.param.game_money;
+				QuestTests.Sortie(game, 2);
 				Won(game);
-				File.AppendAllText("/tmp/qtest/r.txt", "\n=====\n" + game.Labels());
-				game.Run("call ResultWinFriendController OnPressNextButton\nwait 30");
-				File.AppendAllText("/tmp/qtest/r.txt", "\n=====\n" + game.Labels());
-				game.Run("call ResultMissionRewardController OnPressNextButton\nwait 30");
-				File.AppendAllText("/tmp/qtest/r.txt", "\n=====\n" + game.Labels());
-				game.Run("tap\nwait 5\ncall ResultQuestRewardController OnPressNextButton\nwait 60");
-				File.AppendAllText("/tmp/qtest/r.txt", "\n=====\n" + game.Labels());
-				File.AppendAllText("/tmp/qtest/r.txt", "\n=====\n" + game.Output.ToString().Substring(Math.Max(0, game.Output.ToString().Length - 6000)));
+
+				// The companion (not a friend yet): a friend request reaches the server, then the next page.
+				string labels = game.Labels();
+				Assert.Contains("ResultWinFriend/m_FriendNameLavel: Marten", labels);
+				Assert.Contains("ResultWinFriend/FriendPoint/Value: 5", labels);
+				QuestTests.Open(game, "ResultWinFriendController", "OnPressSendButton");
+				Assert.Contains(companion.friend_requests, r => r.user_id == user.param.user_id);
+				Assert.Contains("Marten", game.Labels());
+				QuestTests.Open(game, "AppDialog", "OnClickButtonYes");
+
+				// The mission cleared with its reward; then EXP and money (a tap opens the boxes).
+				Assert.Contains("ResultClearReward/m_ItemNameLabel: Funds", game.Labels());
+				QuestTests.Open(game, "ResultMissionRewardController", "OnPressNextButton");
+				game.Run("tap");
+				labels = game.Labels();
+				Assert.Contains("ResultTrainingReward/m_UserExpLabel: 40", labels);
+				Assert.Contains("ResultTrainingReward/m_MoneyLabel: 500", labels);
+				QuestTests.Open(game, "ResultQuestRewardController", "OnPressNextButton");
+
+				// The user's level before and after, as the server settled it.
+				labels = game.Labels();
+				Assert.Contains("ResultLevelUp/m_PreLevelLavel: 5", labels);
+				Assert.Contains("ResultLevelUp/m_LevelLavel: 6", labels);
+				Assert.Contains("最大弾薬が36になりました", labels);
+				QuestTests.Open(game, "ResultUserLevelUpController", "OnPressNextButton");
+
+				// The platoon page; 'again' goes back to the quest.
+				Assert.True(game.WaitFor(() => game.Labels().Contains("ResultPlatoonInfo/Again/Label"), 300));
+				game.Run("call ResultPlatoonInfoController OnPressContinueButton");
+				Assert.True(game.WaitForScene("Quest", 600));
+				Assert.Equal(6, user.param.level);
+				Assert.Equal(money + 500 + 1000, user.param.game_money);
 			}
 		}
 
-		/// <summary>The battle won at once (as its end would report it), then the win cut-in tapped: the Result scene.</summary>
-		internal static void Won(GameSession game)
+		[Fact]
+		public void OnlyTheCrewThatRoseShowAsLevelUpsAndMyPageLeaves()
 		{
-			SeedUser user = game.Server.State.users[0];
+			// Aoi (card 1, team 1) is 10 EXP short of level 2; the win gives the crew 20. The user does not level up.
+			using (GameSession game = QuestTests.ToQuest(s => s.users[0].characters.First(c => c.card_id == 1).exp = 90))
+			{
+				QuestTests.Sortie(game, 0);
+				Won(game);
+				QuestTests.Open(game, "ResultMissionRewardController", "OnPressNextButton");
+				game.Run("tap");
+				QuestTests.Open(game, "ResultQuestRewardController", "OnPressNextButton");
+
+				// No user level-up page: straight to the platoon, where team 1 plays Aoi's level-up and team 2 none.
+				Assert.True(game.WaitFor(() => game.Labels().Contains("ResultPlatoonInfo/MyPage/Label"), 300));
+				string labels = game.Labels();
+				Assert.DoesNotContain("ResultLevelUp/", labels);
+				Assert.Contains("01_ResultTeamInfo/Exist/LevelUp/Chara/m_LabelCharaName: Aoi", labels);
+				Assert.Contains("01_ResultTeamInfo/Exist/LevelUp/Chara/Level: 2", labels);
+				Assert.DoesNotContain("02_ResultTeamInfo/Exist/LevelUp", labels);
+
+				// Team 1's crew: Aoi from 1 to 2, the others at their level.
+				ResultTeamInfo team = DrariLia.SceneBase.Instance.GetComponentsInChildren<ResultTeamInfo>().First(t => t.TeamNo == 1);
+				team.GetComponent<UIButton>().OnClick();
+				QuestTests.Idle(game);
+				labels = game.Labels();
+				Assert.Contains("01_ResultCharaInfo/m_NameLael: Aoi", labels);
+				Assert.Contains("01_ResultCharaInfo/LevelUp/Pre: 1", labels);
+				Assert.Contains("01_ResultCharaInfo/LevelUp/Now: 2", labels);
+				Assert.Contains("02_ResultCharaInfo/Default/Level: 1", labels);
+				QuestTests.Open(game, "ResultCharaLevelUpController", "OnClickCloseButton");
+
+				game.Run("call ResultPlatoonInfoController OnPressReturnMyPage");
+				Assert.True(game.WaitForScene("Mypage", 600));
+			}
+		}
+
+		/// <summary>The battle won at once (as its end reports it), then the win cut-in tapped: the Result scene, settled.</summary>
+		static void Won(GameSession game)
+		{
 			Assert.True(game.WaitFor(() => game.Labels().Contains("BattleStartMenu/Rule"), 600));
 			game.Run("wait 30\ncall BattleScene NotifyBattleFinish Win");
-			Assert.True(game.WaitFor(() => (CutinBattleFinish)UnityEngine.Object.FindObjectOfType(typeof(CutinBattleFinish)) != null, 600));
+			Assert.True(game.WaitFor(() => UnityEngine.Object.FindObjectOfType(typeof(CutinBattleFinish)) != null, 600));
 			game.Run("wait 30");
-			CutinBattleFinish cutin = (CutinBattleFinish)UnityEngine.Object.FindObjectOfType(typeof(CutinBattleFinish));
+			var cutin = (CutinBattleFinish)UnityEngine.Object.FindObjectOfType(typeof(CutinBattleFinish));
 			typeof(CutinBattleFinish).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cutin, null);
 			Assert.True(game.WaitForScene("Result", 600));
-			game.Run("wait 60");
+			QuestTests.Idle(game);
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using GameServer;
@@ -14,12 +13,7 @@ namespace Game.Tests
 		/// <summary>The seed's player logged in to My Page, then footer 5 (Shop) with its top menu shown.</summary>
 		static GameSession ToShop(Action<Seed> seed = null)
 		{
-			string dir = Directory.CreateTempSubdirectory("game-data-").FullName;
-			File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"Zalvanor.UserId\":\"local-0001\",\"Zalvanor.Key\":\"00112233445566778899aabbccddeeff\"}");
-			var game = new GameSession(seed: seed, dataDir: dir);
-			game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300);
-			game.Run("call TitleTopController OnClickButton");
-			Assert.True(game.WaitForScene("Mypage", 1800));
+			GameSession game = GameSession.AtMypage(seed);
 			game.Run("call FooterController OnClickButton 5");
 			Assert.True(game.WaitFor(() => game.Player.Scene == "Shop" && !((AppScene)DrariLia.SceneBase.Instance).IsLockInput(), 600));
 			return game;
@@ -32,7 +26,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void StaminaIsRecoveredWithSoulAndTheHeaderShowsIt()
+		public void StaminaAndAnExpansionArePaidWithSoulAndShown()
 		{
 			using (GameSession game = ToShop(s => { s.users[0].param.stamina = 10; s.users[0].stamina_time = Seed.Now(); }))
 			{
@@ -50,6 +44,17 @@ namespace Game.Tests
 				Assert.Equal(user.param.stamina_max, user.param.stamina);
 				Assert.Equal(soul - game.Server.State.stamina_vmoney_value, user.param.real_money);
 				Assert.Contains("UserInfo/RealMoney: " + user.param.real_money, game.Labels());
+
+				// A character expansion: the limit shown next time is the raised one.
+				int cards = user.card_num_max, step = game.Server.State.extend_step;
+				Yes(game);
+				game.Run("call ShopTopController OnClickButton_CharacterEx\nwait 5");
+				Yes(game);
+				Assert.True(game.WaitFor(() => game.Labels().Contains("キャラクターの所持上限を増やしました。"), 300));
+				Yes(game);
+				game.Run("call ShopTopController OnClickButton_CharacterEx\nwait 5");
+				Assert.Contains("所持上限 " + (cards + step) + " → " + (cards + 2 * step), game.Labels());
+				Assert.Equal(cards + step, user.card_num_max);
 			}
 		}
 

@@ -1,33 +1,108 @@
-using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The first start: demo battle, name registration, the first tutorial battle; the tutorial flags.</summary>
+	/// <summary>The first start (J2): demo battle, name registration, the first tutorial battle; the tutorial flags.</summary>
 	[Collection("game")]
 	public class TutorialTests
 	{
+		/// <summary>From the title with an empty save to the demo battle, as a new user taps.</summary>
+		static void StartToDemo(GameSession game)
+		{
+			Assert.True(game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300));
+			game.Run("call TitleTopController OnClickButton");
+			Assert.True(game.WaitForScene("Battle", 1800));
+			Assert.True(game.WaitFor(() => BattleData.IsDemoTutorial, 300));
+		}
+
+		/// <summary>The battle's own end (BattleManager's finish notice), then a tap on the result cut-in.</summary>
+		static void EndBattle(GameSession game)
+		{
+			game.Run("wait 30\ncall BattleScene NotifyBattleFinish Win\nwait 30");
+			foreach (Object cutin in Engine.LiveObjectsOfType(typeof(CutinBattleFinish)))
+			{
+				((CutinBattleFinish)cutin).SendMessage("OnClick");
+			}
+		}
+
+		/// <summary>Taps the tutorial message window n times.</summary>
+		static void Skip(GameSession game, int n)
+		{
+			for (int i = 0; i < n; i++)
+			{
+				game.Run("call TutorialMessageWindow Skip\nwait 5");
+			}
+		}
+
+		static UIButton ConfirmButton()
+		{
+			return Engine.LiveObjectsOfType(typeof(UIButton)).Cast<UIButton>().Single(b => b.name == "CmnButtonDecide" && b.transform.parent.name == "TurorialRegister");
+		}
+
+		static SDUserData.UserData SaveData()
+		{
+			return SaveDataAccessor<SDUserData>.Data.user;
+		}
+
 		[Fact]
-		public void Dev()
+		public void FirstStartRegistersTheNameAndComesBackToMypageAsTheNewUser()
 		{
 			using (var game = new GameSession())
 			{
-				var log = new System.Text.StringBuilder();
-				game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300);
-				game.Run("call TitleTopController OnClickButton");
-				Assert.True(game.WaitForScene("Battle", 1800));
-				game.Run("wait 100\ncall BattleScene NotifyBattleFinish Win");
-				game.WaitForScene("Tutorial", 1800);
-				game.Run("wait 30");
-				foreach (string c in new[] { "call TutorialMessageWindow Skip\nwait 5", "call TutorialMessageWindow Skip\nwait 10",
-					"call UIInput set_value \"Alice\"\nwait 5", "call TutorialTopController OnClickButton_Confirm\nwait 5",
-					"call TutorialTopController OnClickButton_Decide_OK\nwait 60", "call TutorialMessageWindow Skip\nwait 5", "call TutorialMessageWindow Skip\nwait 200", "scene", "labels",
-					"call TutorialMessageWindow Skip\nwait 20", "labels", "call BattleScene NotifyBattleFinish Win\nwait 600", "scene", "labels", "wait 600", "scene", "labels" })
-				{
-					log.Append("> " + c + "\n" + game.Run(c));
-				}
-				File.WriteAllText("/tmp/tut/t2.txt", log.ToString());
+				int users = game.Server.State.users.Length;
+				StartToDemo(game);
+				EndBattle(game);
+				Assert.True(game.WaitForScene("Tutorial", 900));
+				Assert.True(game.WaitFor(() => game.Labels().Contains("ようこそ"), 60));
+				Skip(game, 2);
+				Assert.Contains("TurorialRegister/Title: 隊長名", game.Labels());
+
+				// An empty name can't be confirmed: the button is off, and the handler goes to revise.
+				UIButton confirm = ConfirmButton();
+				Assert.False(confirm.isEnabled);
+				confirm.OnClick();
+				game.Run("call TutorialTopController OnClickButton_Confirm\nwait 5");
+				Assert.DoesNotContain("Decide/OK", game.Labels());
+
+				// Spaces and surrogates are dropped while typing; a name over the limit is refused by the server.
+				game.Run("call UIInput set_value \"A😀BC DEFGHIJK\"\nwait 2");
+				Assert.True(confirm.isEnabled);
+				game.Run("call TutorialTopController OnClickButton_Confirm\nwait 5\ncall TutorialTopController OnClickButton_Decide_OK\nwait 30");
+				Assert.Contains("TurorialRegister/Info: 名前が長すぎます。", game.Labels());
+				Assert.Equal(users, game.Server.State.users.Length);
+
+				// Submitting cuts it to the limit (10); then it is confirmed and the account is made.
+				game.Run("call UIInput Submit\nwait 2\ncall TutorialTopController OnClickButton_Revise\nwait 5");
+				Assert.Contains("Decide/OK", game.Labels());
+				game.Run("call TutorialTopController OnClickButton_Decide_OK\nwait 30");
+				GameServer.SeedUser user = game.Server.State.users.Last();
+				Assert.Equal(users + 1, game.Server.State.users.Length);
+				Assert.Equal("ABCDEFGHIJ", user.param.name);
+				Assert.Equal(user.pass_phrase, SaveData().passPhrase);
+				Assert.Equal(user.param.user_id, (int)SaveData().userID);
+
+				// "startup3", then the tutorial room and the first tutorial battle.
+				Assert.True(game.WaitFor(() => game.Labels().Contains("登録が終わりました"), 60));
+				Skip(game, 2);
+				Assert.True(game.WaitForScene("Battle", 900));
+				Assert.Contains(TutorialType.STARTUP, user.tutorial_state);
+				Assert.True(game.WaitFor(() => BattleData.IsFirstTutorial, 300));
+				Assert.Equal(BattleData.battleID, SaveData().tutorialBattleId);
+
+				// After it: Title, the full download, the log-in and My Page as the new user.
+				EndBattle(game);
+				Assert.True(game.WaitForScene("Title", 300));
+				Assert.True(game.WaitForScene("Mypage", 1800));
+				Assert.True(game.WaitFor(() => game.Labels().Contains("Name: ABCDEFGHIJ"), 300));
+
+				// A second start reads the saved pass phrase and goes straight to the log-in.
+				int mark = game.Output.ToString().Length;
+				game.Player.Start(null, game.DataDir);
+				game.Run("wait 30\ncall TitleTopController OnClickButton");
+				Assert.True(game.WaitForScene("Mypage", 1800));
+				Assert.Equal("[scene] Title [scene] Startup [scene] Mypage", string.Join(" ", game.Output.ToString().Substring(mark).Split('\n').Where(l => l.StartsWith("[scene]")).Select(l => l.Trim())));
 			}
 		}
 	}

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using GameServer;
 using LantaTec;
@@ -121,19 +120,7 @@ namespace Game.Tests
 		/// <summary>The seed's player logged in to My Page, then footer 1 (Quest) with the area list shown.</summary>
 		internal static GameSession ToQuest(Action<Seed> seed = null)
 		{
-			string dir = Directory.CreateTempSubdirectory("game-data-").FullName;
-			File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"Zalvanor.UserId\":\"local-0001\",\"Zalvanor.Key\":\"00112233445566778899aabbccddeeff\"}");
-			var game = new GameSession(seed: s => {
-				// The client reads an empty tank list as "no tank allowed" (null: no limit).
-				foreach (Seed.SeedStage stage in s.stages.Where(x => x.stage.limit_tank != null && x.stage.limit_tank.Length == 0))
-				{
-					stage.stage.limit_tank = null;
-				}
-				seed?.Invoke(s);
-			}, dataDir: dir);
-			game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300);
-			game.Run("call TitleTopController OnClickButton");
-			Assert.True(game.WaitForScene("Mypage", 1800));
+			GameSession game = GameSession.AtMypage(seed);
 			game.Run("call FooterController OnClickButton 1");
 			Assert.True(game.WaitFor(() => game.Labels().Contains("QuestAreaItem0/m_AreaNameLabel"), 600));
 			Idle(game);

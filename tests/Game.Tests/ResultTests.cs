@@ -32,13 +32,13 @@ namespace Game.Tests
 				Assert.Contains("Marten", game.Labels());
 				QuestTests.Open(game, "AppDialog", "OnClickButtonYes");
 
-				// The mission cleared with its reward; then EXP and money (a tap opens the boxes).
+				// The mission cleared with its reward; then EXP and money (no enemy fell, so no boxes).
 				Assert.Contains("ResultClearReward/m_ItemNameLabel: Funds", game.Labels());
 				QuestTests.Open(game, "ResultMissionRewardController", "OnPressNextButton");
-				game.Run("tap");
 				labels = game.Labels();
 				Assert.Contains("ResultTrainingReward/m_UserExpLabel: 40", labels);
 				Assert.Contains("ResultTrainingReward/m_MoneyLabel: 500", labels);
+				Assert.Contains("ResultTrainingReward/NoItem: 獲得アイテムはありません", labels);
 				QuestTests.Open(game, "ResultQuestRewardController", "OnPressNextButton");
 
 				// The user's level before and after, as the server settled it.
@@ -66,7 +66,6 @@ namespace Game.Tests
 				QuestTests.Sortie(game, 0);
 				Won(game);
 				QuestTests.Open(game, "ResultMissionRewardController", "OnPressNextButton");
-				game.Run("tap");
 				QuestTests.Open(game, "ResultQuestRewardController", "OnPressNextButton");
 
 				// No user level-up page: straight to the platoon, where team 1 plays Aoi's level-up and team 2 none.

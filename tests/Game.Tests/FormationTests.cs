@@ -241,6 +241,10 @@ namespace Game.Tests
 				Assert.True(game.WaitForScene("Formation", 300));
 				Assert.True(game.WaitFor(() => Live<CharaSkillUpResultController>() != null, 300));
 				Assert.Contains("CharaSkillUpResult/SkillLevel/Value: [FF0000]2[FFFFFF]/5", game.Labels());
+
+				// Back to My Page (the scene parameter the movie set would otherwise open the next session's title on menu 6).
+				game.Run("wait 30\ncall FooterController OnClickButton 0");
+				Assert.True(game.WaitForScene("Mypage", 300));
 			}
 		}
 

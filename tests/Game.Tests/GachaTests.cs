@@ -13,7 +13,15 @@ namespace Game.Tests
 		static GameSession ToGacha(Action<Seed> seed = null)
 		{
 			GameSession game = GameSession.AtMypage(seed);
-			OpenGacha(game);
+			try
+			{
+				OpenGacha(game);
+			}
+			catch
+			{
+				game.Dispose();
+				throw;
+			}
 			return game;
 		}
 

@@ -21,12 +21,19 @@ namespace Game.Tests
 		public readonly StringWriter Output = new StringWriter();
 		public readonly PlayerHost Player;
 		public readonly string DataDir;
+		static GameSession s_Current;
 
 		/// <param name="serverUp">false: no server answers (the network error path)</param>
 		/// <param name="seed">changes to the server's seed state before the game starts</param>
 		/// <param name="dataDir">an existing data folder (a save from an earlier session)</param>
 		public GameSession(bool serverUp = true, Action<Seed> seed = null, string dataDir = null)
 		{
+			// One session at a time: one a failed test left open is closed first (its server holds the port).
+			if (s_Current != null)
+			{
+				s_Current.Dispose();
+			}
+			s_Current = this;
 			DataDir = dataDir ?? Directory.CreateTempSubdirectory("game-data-").FullName;
 			if (serverUp)
 			{
@@ -38,7 +45,15 @@ namespace Game.Tests
 				}
 			}
 			Player = new PlayerHost(Output);
-			Player.Start(null, DataDir);
+			try
+			{
+				Player.Start(null, DataDir);
+			}
+			catch
+			{
+				Server.Stop();
+				throw;
+			}
 		}
 
 		/// <summary>A data folder whose sign-in account is the one the seed's player (Commander) is linked to.</summary>
@@ -53,10 +68,18 @@ namespace Game.Tests
 		public static GameSession AtMypage(Action<Seed> seed = null)
 		{
 			var game = new GameSession(seed: seed, dataDir: SeedAccountData());
-			game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300);
-			game.Run("call TitleTopController OnClickButton");
-			Assert.True(game.WaitForScene("Mypage", 1800));
-			return game;
+			try
+			{
+				game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300);
+				game.Run("call TitleTopController OnClickButton");
+				Assert.True(game.WaitForScene("Mypage", 1800));
+				return game;
+			}
+			catch
+			{
+				game.Dispose();
+				throw;
+			}
 		}
 
 		/// <summary>Runs the player's typed commands, one a line; returns what they printed.</summary>

@@ -15,7 +15,11 @@ namespace Game.Tests
 		{
 			GameSession game = GameSession.AtMypage(seed);
 			game.Run("call FooterController OnClickButton 5");
-			Assert.True(game.WaitFor(() => game.Player.Scene == "Shop" && !((AppScene)DrariLia.SceneBase.Instance).IsLockInput(), 600));
+			if (!game.WaitFor(() => game.Player.Scene == "Shop" && !((AppScene)DrariLia.SceneBase.Instance).IsLockInput(), 600))
+			{
+				game.Dispose();
+				Assert.Fail("the Shop did not open");
+			}
 			return game;
 		}
 

@@ -102,7 +102,63 @@ namespace Game.Tests
 				game.Player.Start(null, game.DataDir);
 				game.Run("wait 30\ncall TitleTopController OnClickButton");
 				Assert.True(game.WaitForScene("Mypage", 1800));
-				Assert.Equal("[scene] Title [scene] Startup [scene] Mypage", string.Join(" ", game.Output.ToString().Substring(mark).Split('\n').Where(l => l.StartsWith("[scene]")).Select(l => l.Trim())));
+				Assert.Equal("Title Startup Mypage", ScenesSince(game, mark));
+			}
+		}
+
+		/// <summary>The scenes entered since the output's length was mark.</summary>
+		static string ScenesSince(GameSession game, int mark)
+		{
+			return string.Join(" ", game.Output.ToString().Substring(mark).Split('\n').Where(l => l.StartsWith("[scene] ") && !l.Contains("(level")).Select(l => l.Substring(8).Trim()));
+		}
+
+		/// <summary>The app closed and started again on the same save, to the title's start button.</summary>
+		static int Restart(GameSession game)
+		{
+			int mark = game.Output.ToString().Length;
+			game.Player.Start(null, game.DataDir);
+			Assert.True(game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300));
+			game.Run("call TitleTopController OnClickButton");
+			return mark;
+		}
+
+		[Fact]
+		public void TutorialFlagsAreKeptSoARestartResumesTheFirstStartWhereItWas()
+		{
+			using (var game = new GameSession())
+			{
+				// The demo's flag (1000) is kept in memory only: Startup goes on to the tutorial, a restart plays the demo again.
+				StartToDemo(game);
+				EndBattle(game);
+				Assert.True(game.WaitForScene("Tutorial", 900));
+				Assert.False(AppUtil.IsNeedTutorial(TutorialType.BATTLE_DEMO));
+				int mark = Restart(game);
+				Assert.True(game.WaitForScene("Battle", 1800));
+				Assert.Equal("Title Startup Battle", ScenesSince(game, mark));
+				Assert.True(AppUtil.IsNeedTutorial(TutorialType.BATTLE_DEMO));
+
+				// Registered but closed before the explanation ended (1010 pending): the log-in leads back to the explanation.
+				EndBattle(game);
+				Assert.True(game.WaitForScene("Tutorial", 900));
+				Assert.True(game.WaitFor(() => game.Labels().Contains("ようこそ"), 60));
+				Skip(game, 2);
+				game.Run("call UIInput set_value Alice\nwait 2\ncall TutorialTopController OnClickButton_Confirm\nwait 5\ncall TutorialTopController OnClickButton_Decide_OK\nwait 30");
+				Assert.True(game.WaitFor(() => game.Labels().Contains("登録が終わりました"), 60));
+				mark = Restart(game);
+				Assert.True(game.WaitForScene("Tutorial", 1800));
+				Assert.True(game.WaitFor(() => game.Labels().Contains("登録が終わりました"), 60));
+				Assert.DoesNotContain("TurorialRegister", game.Labels());
+				Skip(game, 2);
+				Assert.True(game.WaitForScene("Battle", 900));
+				Assert.False(AppUtil.IsNeedTutorial(TutorialType.BATTLE_DEMO));
+				Assert.False(AppUtil.IsNeedTutorial(TutorialType.STARTUP));
+
+				// Closed in the first tutorial battle (1020 pending): Startup makes the tutorial room again, with no tutorial scene.
+				mark = Restart(game);
+				Assert.True(game.WaitForScene("Battle", 1800));
+				Assert.Equal("Title Startup Battle", ScenesSince(game, mark));
+				Assert.True(game.WaitFor(() => BattleData.IsFirstTutorial, 300));
+				Assert.Equal(BattleData.battleID, SaveData().tutorialBattleId);
 			}
 		}
 	}

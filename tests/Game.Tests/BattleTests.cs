@@ -1,0 +1,257 @@
+using System;
+using System.Linq;
+using GameServer;
+using LantaTec;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The quest battle on the hex map against the AI (J7), its continue and retire (J8).</summary>
+	[Collection("game")]
+	public class BattleTests
+	{
+		[Fact]
+		public void QuestBattleIsFoughtToAWinThatTheServerSettles()
+		{
+			using (GameSession game = ToBattle())
+			{
+				SeedUser user = game.Server.State.users[0];
+				int clears = user.Progress(101).clear_count;
+
+				// One turn by hand; then turn skip and triple speed play the rest.
+				Assert.True(game.WaitFor(ReadyEnabled, 1800));
+				Assert.Contains("08_BattleHeader/Turn: 1", game.Labels());
+				game.Run("call BattleOperationMenuController OnClickButtonReady");
+				game.Run("call UIToggle#2 OnClick\ncall BattleSpeedChangeButton SendMessage OnClick");
+				Assert.Equal(3f, BattleTime.timeScale);
+				Assert.True(BattleData.doubleSpeed);
+				Finish(game);
+
+				// Every enemy tank is gone from the map, the player's are still on it.
+				string labels = game.Labels();
+				Assert.DoesNotContain("m_PanzerRoot/BattlePanzerR", labels);
+				Assert.Contains("m_PanzerRoot/BattlePanzerL", labels);
+				Assert.True(BattleData.currentTurn >= 2);
+				game.Run("call CutinBattleFinish SendMessage OnClick");
+				Assert.True(game.WaitForScene("Result", 600));
+				Assert.Equal(clears + 1, user.Progress(101).clear_count);
+			}
+		}
+
+		[Fact]
+		public void LostBattleContinuesForSoulAndDecliningTheNextSendsTheLoss()
+		{
+			// Enemies that hit whatever they aim at and wreck it.
+			using (GameSession game = ToBattle(s => {
+				foreach (BattlePanzerData enemy in s.stages[0].battle.enemy)
+				{
+					enemy.attack_total = 5000;
+					enemy.hit_total = 5000;
+				}
+			}))
+			{
+				SeedUser user = game.Server.State.users[0];
+				int soul = user.param.real_money;
+				int price = game.Server.State.continue_price;
+				int clears = user.Progress(101).clear_count;
+
+				// Lost: the continue offer shows the price and what the user has.
+				UntilContinueOffered(game);
+				string labels = game.Labels();
+				Assert.Contains("BattleContinue/Allow/Use: " + price, labels);
+				Assert.Contains("BattleContinue/Allow/Have: " + soul, labels);
+
+				// Yes: the server takes the soul, the player's tanks are back and the battle goes on.
+				int turn = BattleData.currentTurn;
+				game.Run("call BattleContinueDialogController OnClickButtonYes");
+				Assert.True(game.WaitFor(ReadyEnabled, 900));
+				Assert.Equal(soul - price, user.param.real_money);
+				Assert.Equal(turn + 1, BattleData.currentTurn);
+				Assert.Contains("m_PanzerRoot/BattlePanzerL1", game.Labels());
+
+				// Lost again; No, then yes to giving up: the loss goes to the server and the result screen follows.
+				UntilContinueOffered(game);
+				game.Run("call BattleContinueDialogController OnClickButtonNo");
+				Assert.True(game.WaitFor(() => game.Labels().Contains("BattleContinueCancel/Message"), 300));
+				game.Run("call BattleContinueCancelDialogController OnClickButtonYes");
+				Assert.True(game.WaitForScene("Result", 600));
+				Assert.Equal(soul - price, user.param.real_money);
+				Assert.Equal(clears, user.Progress(101).clear_count);
+				Assert.All(user.tanks.Where(t => t.tank_id <= 2), t => Assert.Equal(0, t.hp_current));
+			}
+		}
+
+		[Fact]
+		public void RetireFromThePauseMenuSendsTheTanksStateAndLeavesForMyPage()
+		{
+			// Enemies that hit often but cannot wreck a tank in one turn.
+			using (GameSession game = ToBattle(s => {
+				foreach (BattlePanzerData enemy in s.stages[0].battle.enemy)
+				{
+					enemy.attack_total = 450;
+					enemy.hit_total = 5000;
+				}
+			}))
+			{
+				SeedUser user = game.Server.State.users[0];
+				int clears = user.Progress(101).clear_count;
+				Ready(game);
+				Assert.True(game.WaitFor(ReadyEnabled, 1800));
+				Assert.True(System.IO.File.Exists(System.IO.Path.Combine(game.DataDir, "SaveData", "battle.dat")));
+
+				game.Run("call BattlePauseMenuController OnOpenWindow\nwait 10");
+				Assert.True(BattleTime.isStop);
+				Assert.Contains("PauseMenu/Window/Retire/Label: リタイア", game.Labels());
+				game.Run("call BattlePauseMenuWindow OnClickRetireButton\nwait 10");
+				Assert.Contains("リタイアしますか？", game.Labels());
+				game.Run("call AppDialog OnClickButtonYes");
+				Assert.True(game.WaitForScene("Mypage", 900));
+
+				// The hit tank's hp as the battle left it; no clear; the resume saves are gone.
+				Assert.Contains(user.tanks.Where(t => t.tank_id <= 2), t => t.hp_current > 0 && t.hp_current < t.MaxHp);
+				Assert.Equal(clears, user.Progress(101).clear_count);
+				Assert.False(System.IO.File.Exists(System.IO.Path.Combine(game.DataDir, "SaveData", "battle.dat")));
+			}
+		}
+
+		[Fact]
+		public void TurnLimitLosesTheQuestWithoutAContinueOffer()
+		{
+			// One turn, and tanks that cannot be wrecked in it.
+			using (GameSession game = ToBattle(s => {
+				s.stages[0].battle.turn_limit = 1;
+				foreach (BattlePanzerData enemy in s.stages[0].battle.enemy)
+				{
+					enemy.hp_current = enemy.hp_max = 100000;
+				}
+			}))
+			{
+				SeedUser user = game.Server.State.users[0];
+				int soul = user.param.real_money;
+				int clears = user.Progress(101).clear_count;
+				Ready(game);
+				Assert.True(game.WaitFor(() => Cutin() != null, 1800));
+				Assert.Equal(1, BattleData.currentTurn);
+				Assert.Equal("BattleLose", Cutin().name);
+				game.Run("wait 60");
+				Assert.False(ContinueOffered());
+				game.Run("call CutinBattleFinish SendMessage OnClick");
+				Assert.True(game.WaitForScene("Result", 600));
+				Assert.Equal(soul, user.param.real_money);
+				Assert.Equal(clears, user.Progress(101).clear_count);
+			}
+		}
+
+		[Fact]
+		public void BattleLeftMidwayIsResumedAtItsTurnAfterTheNextStart()
+		{
+			using (GameSession game = ToBattle(s => {
+				foreach (BattlePanzerData enemy in s.stages[0].battle.enemy)
+				{
+					enemy.hp_current = enemy.hp_max = 100000;
+				}
+			}))
+			{
+				Ready(game);
+				Assert.True(game.WaitFor(ReadyEnabled, 1800));
+				Ready(game);
+				Assert.True(game.WaitFor(ReadyEnabled, 1800));
+				Assert.Equal(3, BattleData.currentTurn);
+				int[] life = Panzers().Select(p => p.parameter.currentLife).ToArray();
+				Assert.Contains(life, l => l < 100000 && l > 0);
+
+				// The app started again on the same data: Startup asks, yes goes back into the battle.
+				game.Player.Start(null, game.DataDir);
+				Assert.True(game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300));
+				game.Run("call TitleTopController OnClickButton");
+				Assert.True(game.WaitFor(() => game.Labels().Contains("中断した戦闘があります。"), 1800));
+				game.Run("call AppDialog OnClickButtonYes");
+				Assert.True(game.WaitForScene("Battle", 900));
+				Assert.True(game.WaitFor(ReadyEnabled, 1800));
+				Assert.Equal(3, BattleData.currentTurn);
+				Assert.Equal(life, Panzers().Select(p => p.parameter.currentLife).ToArray());
+			}
+		}
+
+		/// <summary>The seed's player logged in, the first stage chosen, its sortie: the battle's start menu shown.</summary>
+		static GameSession ToBattle(Action<Seed> seed = null)
+		{
+			GameSession game = GameSession.AtMypage(s => {
+				// The client reads an empty tank list as "no tank allowed" (null: no limit).
+				foreach (Seed.SeedStage stage in s.stages.Where(x => x.stage.limit_tank != null && x.stage.limit_tank.Length == 0))
+				{
+					stage.stage.limit_tank = null;
+				}
+				seed?.Invoke(s);
+			});
+			game.Run("call FooterController OnClickButton 1");
+			Assert.True(game.WaitFor(() => game.Labels().Contains("QuestAreaItem0/m_AreaNameLabel"), 600));
+			game.Run("wait 30\ncall QuestAreaSelectItem#1 OnClickButton\nwait 60\ncall QuestStageSelectItem#1 OnClickButton\nwait 60\ncall QuestStageCheckController OnClickButtonAttackReady");
+			Assert.True(game.WaitForScene("Battle", 600));
+			Assert.True(game.WaitFor(() => game.Labels().Contains("BattleStartMenu/Start/Label"), 900));
+			game.Run("call BattleStartMenuController OnClickButtonStart");
+			return game;
+		}
+
+		/// <summary>Waits for the operation phase and presses Ready.</summary>
+		static void Ready(GameSession game)
+		{
+			Assert.True(game.WaitFor(ReadyEnabled, 1800));
+			game.Run("call BattleOperationMenuController OnClickButtonReady");
+		}
+
+		/// <summary>Presses Ready at each operation phase until the battle's result cut-in is shown.</summary>
+		static void Finish(GameSession game)
+		{
+			for (int turn = 0; turn < 30 && Cutin() == null; turn++)
+			{
+				Assert.True(game.WaitFor(() => ReadyEnabled() || Cutin() != null, 1800));
+				if (Cutin() == null)
+				{
+					game.Run("call BattleOperationMenuController OnClickButtonReady");
+				}
+			}
+			Assert.NotNull(Cutin());
+			game.Run("wait 30");
+		}
+
+		/// <summary>Presses Ready at each operation phase until the continue dialog is offered.</summary>
+		static void UntilContinueOffered(GameSession game)
+		{
+			for (int turn = 0; turn < 30 && !ContinueOffered(); turn++)
+			{
+				Assert.True(game.WaitFor(() => ReadyEnabled() || ContinueOffered(), 1800));
+				if (!ContinueOffered())
+				{
+					game.Run("call BattleOperationMenuController OnClickButtonReady");
+				}
+			}
+			Assert.True(ContinueOffered());
+			game.Run("wait 10");
+		}
+
+		static bool ContinueOffered()
+		{
+			var dialog = (BattleContinueDialogController)UnityEngine.Object.FindObjectOfType(typeof(BattleContinueDialogController));
+			return dialog != null && dialog.IsOpen;
+		}
+
+		/// <summary>The tanks on the map, left side first, each side in its order.</summary>
+		static Battle.BattlePanzer[] Panzers()
+		{
+			return UnityEngine.Object.FindObjectsOfType(typeof(Battle.BattlePanzer)).Cast<Battle.BattlePanzer>()
+				.OrderBy(p => p.group).ThenBy(p => p.data.order_no).ToArray();
+		}
+
+		static bool ReadyEnabled()
+		{
+			var menu = (BattleOperationMenuController)UnityEngine.Object.FindObjectOfType(typeof(BattleOperationMenuController));
+			return menu != null && menu.gameObject.activeInHierarchy && menu.readyButtonEnabled;
+		}
+
+		static CutinBattleFinish Cutin()
+		{
+			return (CutinBattleFinish)UnityEngine.Object.FindObjectOfType(typeof(CutinBattleFinish));
+		}
+	}
+}

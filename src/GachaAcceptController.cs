@@ -405,9 +405,9 @@ public class GachaAcceptController : WindowBase, IWindowController
         // releases it.
         m_Lock = true;
         GachaData.Gacha.GachaButton button = m_Gacha.available_button;
-        // This check needs only num for one play, unlike SetData, which checks against num times
-        // play_count_min.
-        if (button.num > button.possession_count)
+        // The same need as SetData (num times play_count_min), which labelled the button for the
+        // purchase path.
+        if (button.num * button.play_count_min > button.possession_count)
         {
             // 厳密には 現在の所持数 VS モジュールの必要数 でアイテムを判定する
             ItemData gachaItem = button.item;

@@ -239,7 +239,8 @@ namespace Game.Tests
 		/// <summary>The tanks on the map, left side first, each side in its order.</summary>
 		static Battle.BattlePanzer[] Panzers()
 		{
-			return UnityEngine.Object.FindObjectsOfType(typeof(Battle.BattlePanzer)).Cast<Battle.BattlePanzer>()
+			var map = (MEMapControl)UnityEngine.Object.FindObjectOfType(typeof(MEMapControl));
+			return map.panzerRootTransform.GetComponentsInChildren<Battle.BattlePanzer>()
 				.OrderBy(p => p.group).ThenBy(p => p.data.order_no).ToArray();
 		}
 

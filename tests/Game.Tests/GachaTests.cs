@@ -80,12 +80,13 @@ namespace Game.Tests
 				Assert.DoesNotContain("GachaWindowAccept", labels);
 				game.Run("call AppDialog OnClickButtonYes\nwait 5");
 
-				// Too little soul: the shortage caution, and deciding opens the soul price list, with nothing drawn.
+				// Soul for one draw of ten but not for ten: the shortage caution, and deciding opens the soul
+				// price list, with nothing drawn.
 				user.card_num_max = characters + 10;
-				user.param.real_money = 20;
+				user.param.real_money = 100;
 				user.paid_money = 0;
 				OpenGacha(game);
-				game.Run("call GachaContent#1 OnClickButtonSingle\nwait 5");
+				game.Run("call GachaContent#1 OnClickButtonPlural\nwait 5");
 				Assert.Contains("GachaWindowAccept/Caution: Panzer Soulが足りません。", game.Labels());
 				game.Run("call GachaAcceptController OnClickButtonDecide");
 				Assert.True(game.WaitFor(() => game.Labels().Contains("CmnShopPanzerSoul/List/ShopPriceListItem0"), 300));

@@ -1,8 +1,5 @@
-using System;
 using System.Linq;
-using System.Reflection;
 using GameServer;
-using LantaTec;
 using Xunit;
 
 namespace Game.Tests
@@ -77,9 +74,7 @@ namespace Game.Tests
 				Assert.DoesNotContain("02_ResultTeamInfo/Exist/LevelUp", labels);
 
 				// Team 1's crew: Aoi from 1 to 2, the others at their level.
-				ResultTeamInfo team = DrariLia.SceneBase.Instance.GetComponentsInChildren<ResultTeamInfo>().First(t => t.TeamNo == 1);
-				team.GetComponent<UIButton>().OnClick();
-				QuestTests.Idle(game);
+				QuestTests.Open(game, "ResultTeamInfo#1", "SendMessage OnClick");
 				labels = game.Labels();
 				Assert.Contains("01_ResultCharaInfo/m_NameLael: Aoi", labels);
 				Assert.Contains("01_ResultCharaInfo/LevelUp/Pre: 1", labels);
@@ -92,15 +87,13 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>The battle won at once (as its end reports it), then the win cut-in tapped: the Result scene, settled.</summary>
+		/// <summary>The battle won at once (as its end reports it), then the win cut-in tapped (NGUI sends it OnClick): the Result scene, settled.</summary>
 		static void Won(GameSession game)
 		{
 			Assert.True(game.WaitFor(() => game.Labels().Contains("BattleStartMenu/Rule"), 600));
 			game.Run("wait 30\ncall BattleScene NotifyBattleFinish Win");
 			Assert.True(game.WaitFor(() => UnityEngine.Object.FindObjectOfType(typeof(CutinBattleFinish)) != null, 600));
-			game.Run("wait 30");
-			var cutin = (CutinBattleFinish)UnityEngine.Object.FindObjectOfType(typeof(CutinBattleFinish));
-			typeof(CutinBattleFinish).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cutin, null);
+			game.Run("wait 30\ncall CutinBattleFinish SendMessage OnClick");
 			Assert.True(game.WaitForScene("Result", 600));
 			QuestTests.Idle(game);
 		}

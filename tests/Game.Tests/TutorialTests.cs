@@ -17,14 +17,42 @@ namespace Game.Tests
 			Assert.True(game.WaitFor(() => BattleData.IsDemoTutorial, 300));
 		}
 
-		/// <summary>The battle's own end (BattleManager's finish notice), then a tap on the result cut-in.</summary>
-		static void EndBattle(GameSession game)
+		/// <summary>
+		/// Plays a tutorial battle as a user follows it: taps each message, then what its arrow shows (start, the first
+		/// tank's order button and Attack, Ready), and the result cut-in; until the battle leaves.
+		/// </summary>
+		static void PlayBattle(GameSession game)
 		{
-			game.Run("wait 30\ncall BattleScene NotifyBattleFinish Win\nwait 30");
-			foreach (Object cutin in Engine.LiveObjectsOfType(typeof(CutinBattleFinish)))
+			for (int i = 0; i < 60 && game.Player.Scene == "Battle"; i++)
 			{
-				((CutinBattleFinish)cutin).SendMessage("OnClick");
+				Assert.True(game.WaitFor(() => Live<TutorialMessageWindow>() || Live<CutinBattleFinish>() || Live<BattleStartMenuController>()
+					|| (Live<BattleAutoOrderSelectWindow>() && !Find<BattleAutoOrderSelectWindow>().IsOpening) || ReadyEnabled() || game.Player.Scene != "Battle", 900));
+				if (Live<TutorialMessageWindow>()) game.Run("call TutorialMessageWindow Skip");
+				else if (Live<CutinBattleFinish>()) game.Run("call CutinBattleFinish SendMessage OnClick");
+				else if (Live<BattleStartMenuController>()) game.Run("call BattleStartMenuController OnClickButtonStart");
+				else if (Live<BattleAutoOrderSelectWindow>()) game.Run("call BattleAutoOrderSelectWindow OnClickOrderListItem BattleAutoOrderSelectListItem#1");
+				else if (BattleData.IsTutorial(2002)) game.Run("call BattleAutoOrderListItem#1 OnClickCharaButton");
+				else if (ReadyEnabled()) game.Run("call BattleOperationMenuController OnClickButtonReady");
+				game.Run("wait 2");
 			}
+			Assert.NotEqual("Battle", game.Player.Scene);
+		}
+
+		static T Find<T>() where T : Object
+		{
+			return (T)Object.FindObjectOfType(typeof(T));
+		}
+
+		static bool Live<T>() where T : Component
+		{
+			T c = Find<T>();
+			return c != null && c.gameObject.activeInHierarchy && !(c is WindowBase w && w.IsClosing);
+		}
+
+		static bool ReadyEnabled()
+		{
+			var menu = Find<BattleOperationMenuController>();
+			return menu != null && menu.gameObject.activeInHierarchy && menu.readyButtonEnabled;
 		}
 
 		/// <summary>Taps the tutorial message window n times.</summary>
@@ -46,6 +74,22 @@ namespace Game.Tests
 			return SaveDataAccessor<SDUserData>.Data.user;
 		}
 
+		/// <summary>The scenes entered since the output's length was mark.</summary>
+		static string ScenesSince(GameSession game, int mark)
+		{
+			return string.Join(" ", game.Output.ToString().Substring(mark).Split('\n').Where(l => l.StartsWith("[scene] ") && !l.Contains("(level")).Select(l => l.Substring(8).Trim()));
+		}
+
+		/// <summary>The app closed and started again on the same save, to the title's start button.</summary>
+		static int Restart(GameSession game)
+		{
+			int mark = game.Output.ToString().Length;
+			game.Player.Start(null, game.DataDir);
+			Assert.True(game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300));
+			game.Run("call TitleTopController OnClickButton");
+			return mark;
+		}
+
 		[Fact]
 		public void FirstStartRegistersTheNameAndComesBackToMypageAsTheNewUser()
 		{
@@ -53,7 +97,7 @@ namespace Game.Tests
 			{
 				int users = game.Server.State.users.Length;
 				StartToDemo(game);
-				EndBattle(game);
+				PlayBattle(game);
 				Assert.True(game.WaitForScene("Tutorial", 900));
 				Assert.True(game.WaitFor(() => game.Labels().Contains("ようこそ"), 60));
 				Skip(game, 2);
@@ -92,34 +136,16 @@ namespace Game.Tests
 				Assert.Equal(BattleData.battleID, SaveData().tutorialBattleId);
 
 				// After it: Title, the full download, the log-in and My Page as the new user.
-				EndBattle(game);
+				PlayBattle(game);
 				Assert.True(game.WaitForScene("Title", 300));
 				Assert.True(game.WaitForScene("Mypage", 1800));
 				Assert.True(game.WaitFor(() => game.Labels().Contains("Name: ABCDEFGHIJ"), 300));
 
 				// A second start reads the saved pass phrase and goes straight to the log-in.
-				int mark = game.Output.ToString().Length;
-				game.Player.Start(null, game.DataDir);
-				game.Run("wait 30\ncall TitleTopController OnClickButton");
+				int mark = Restart(game);
 				Assert.True(game.WaitForScene("Mypage", 1800));
 				Assert.Equal("Title Startup Mypage", ScenesSince(game, mark));
 			}
-		}
-
-		/// <summary>The scenes entered since the output's length was mark.</summary>
-		static string ScenesSince(GameSession game, int mark)
-		{
-			return string.Join(" ", game.Output.ToString().Substring(mark).Split('\n').Where(l => l.StartsWith("[scene] ") && !l.Contains("(level")).Select(l => l.Substring(8).Trim()));
-		}
-
-		/// <summary>The app closed and started again on the same save, to the title's start button.</summary>
-		static int Restart(GameSession game)
-		{
-			int mark = game.Output.ToString().Length;
-			game.Player.Start(null, game.DataDir);
-			Assert.True(game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300));
-			game.Run("call TitleTopController OnClickButton");
-			return mark;
 		}
 
 		[Fact]
@@ -129,7 +155,7 @@ namespace Game.Tests
 			{
 				// The demo's flag (1000) is kept in memory only: Startup goes on to the tutorial, a restart plays the demo again.
 				StartToDemo(game);
-				EndBattle(game);
+				PlayBattle(game);
 				Assert.True(game.WaitForScene("Tutorial", 900));
 				Assert.False(AppUtil.IsNeedTutorial(TutorialType.BATTLE_DEMO));
 				int mark = Restart(game);
@@ -138,7 +164,7 @@ namespace Game.Tests
 				Assert.True(AppUtil.IsNeedTutorial(TutorialType.BATTLE_DEMO));
 
 				// Registered but closed before the explanation ended (1010 pending): the log-in leads back to the explanation.
-				EndBattle(game);
+				PlayBattle(game);
 				Assert.True(game.WaitForScene("Tutorial", 900));
 				Assert.True(game.WaitFor(() => game.Labels().Contains("ようこそ"), 60));
 				Skip(game, 2);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Text;
 
 using System.Security.Cryptography;
@@ -17,6 +18,21 @@ public class SDBattleInitData : SaveDataBase {
 	//----------------------------------------------------------------------
 	public ResponseData_BattleInit initData;
 	public string appVersion = string.Empty;
+
+	// LitJson は const フィールドも書き出し、読み込み時にそれを設定できず失敗するので、スキルは const を除いて書き出す.
+	static SDBattleInitData () {
+		JsonMapper.RegisterExporter<SkillData>( WriteInstanceFields );
+		JsonMapper.RegisterExporter<SkillParamData>( WriteInstanceFields );
+	}
+
+	private static void WriteInstanceFields<T> ( T obj, JsonWriter writer ) {
+		writer.WriteObjectStart();
+		foreach ( FieldInfo field in typeof(T).GetFields( BindingFlags.Public | BindingFlags.Instance ) ) {
+			writer.WritePropertyName( field.Name );
+			JsonMapper.ToJson( field.GetValue(obj), writer );
+		}
+		writer.WriteObjectEnd();
+	}
 	
 	/// <summary>
 	/// バトル初期化データのハッシュを生成.

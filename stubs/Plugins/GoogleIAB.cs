@@ -11,8 +11,6 @@ public static class GoogleIAB
 
 	// Off by default; only a test's own code may set it. No start, setting or game code does.
 	public static bool CompletePurchasesForTest;
-	// The store's signing key a test gives (as the platform signs receipts); null: receipts go unsigned.
-	public static System.Security.Cryptography.RSA SigningKeyForTest;
 
 	// Bought and not yet consumed, as the store keeps them for the account.
 	private static readonly List<GooglePurchase> s_Owned = new List<GooglePurchase>();
@@ -55,9 +53,8 @@ public static class GoogleIAB
 		p.productId = sku;
 		p.purchaseToken = token;
 		p.originalJson = "{\"orderId\":\"" + p.orderId + "\",\"productId\":\"" + sku + "\",\"purchaseTime\":" + DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + ",\"purchaseToken\":\"" + token + "\"}";
-		// RSA PKCS#1 SHA-1 over the receipt JSON, base64, as the platform signs; no key on this machine unless a test gives one.
-		p.signature = SigningKeyForTest == null ? string.Empty : Convert.ToBase64String(SigningKeyForTest.SignData(
-			System.Text.Encoding.UTF8.GetBytes(p.originalJson), System.Security.Cryptography.HashAlgorithmName.SHA1, System.Security.Cryptography.RSASignaturePadding.Pkcs1));
+		// The platform signs the receipt with the store's key, which no one has here: it stays unsigned.
+		p.signature = string.Empty;
 		s_Owned.Add(p);
 		succeeded(p);
 	}

@@ -161,10 +161,14 @@ namespace Game.Tests
 				Assert.Contains(life, l => l < 100000 && l > 0);
 
 				// The app started again on the same data: Startup asks, yes goes back into the battle.
+				var dbgOut = new System.IO.StringWriter(); var oldOut = Console.Out; Console.SetOut(dbgOut);
 				game.Player.Start(null, game.DataDir);
 				Assert.True(game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300));
 				game.Run("call TitleTopController OnClickButton");
-				Assert.True(game.WaitFor(() => game.Labels().Contains("中断した戦闘があります。"), 1800));
+				bool dbg = game.WaitFor(() => game.Labels().Contains("中断した戦闘があります。"), 1800);
+				Console.SetOut(oldOut);
+				System.IO.File.WriteAllText("/tmp/bt-resume.txt", dbgOut.ToString() + game.Labels());
+				Assert.True(dbg);
 				game.Run("call AppDialog OnClickButtonYes");
 				Assert.True(game.WaitForScene("Battle", 900));
 				Assert.True(game.WaitFor(ReadyEnabled, 1800));
@@ -247,7 +251,7 @@ namespace Game.Tests
 		static bool ReadyEnabled()
 		{
 			var menu = (BattleOperationMenuController)UnityEngine.Object.FindObjectOfType(typeof(BattleOperationMenuController));
-			return menu != null && menu.gameObject.activeInHierarchy && menu.readyButtonEnabled;
+			return menu != null && menu.gameObject.activeInHierarchy && menu.readyButtonEnabled && BattleManager.isOperationPhase;
 		}
 
 		static CutinBattleFinish Cutin()

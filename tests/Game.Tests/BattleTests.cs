@@ -161,20 +161,98 @@ namespace Game.Tests
 				Assert.Contains(life, l => l < 100000 && l > 0);
 
 				// The app started again on the same data: Startup asks, yes goes back into the battle.
-				var dbgOut = new System.IO.StringWriter(); var oldOut = Console.Out; Console.SetOut(dbgOut);
 				game.Player.Start(null, game.DataDir);
 				Assert.True(game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300));
 				game.Run("call TitleTopController OnClickButton");
-				bool dbg = game.WaitFor(() => game.Labels().Contains("中断した戦闘があります。"), 1800);
-				Console.SetOut(oldOut);
-				System.IO.File.WriteAllText("/tmp/bt-resume.txt", dbgOut.ToString() + game.Labels());
-				Assert.True(dbg);
+				Assert.True(game.WaitFor(() => game.Labels().Contains("中断した戦闘があります。"), 1800));
 				game.Run("call AppDialog OnClickButtonYes");
 				Assert.True(game.WaitForScene("Battle", 900));
 				Assert.True(game.WaitFor(ReadyEnabled, 1800));
 				Assert.Equal(3, BattleData.currentTurn);
 				Assert.Equal(life, Panzers().Select(p => p.parameter.currentLife).ToArray());
 			}
+		}
+
+		[Fact]
+		public void HitDamageAndCriticalFollowTheBattleConstants()
+		{
+			using (GameSession game = ToBattle())
+			{
+				Assert.True(game.WaitFor(ReadyEnabled, 1800));
+				Battle.BattlePanzer[] p = Panzers();
+				Battle.BattleParameter attacker = p[0].parameter, target = p[2].parameter;
+				int diff = attacker.attack - target.defense;
+				float f1 = (diff * BattleConst.DAMAGE_CALC_ADJUST1 / 1000f + BattleConst.GetDamageFloatingValue(diff) / 1000f)
+					* BattleConst.GetDamageAttackCoefficient(attacker.attack) / 1000f * BattleConst.GetDamageDefenceCoefficient(target.defense) / 1000f;
+				mt19937.sgenrand(12345);
+				bool critical;
+
+				// No spread, no critical: ((atk-def)c1+c2)c3c4, rounded.
+				BattleConst.DAMAGE_RANDOM_RATE_MIN = BattleConst.DAMAGE_RANDOM_RATE_MAX = 1000;
+				BattleConst.CRITICAL_HIT_RATE = 0;
+				Assert.Equal((int)(f1 + 0.5f), target.CalcDamage(attacker, out critical));
+				Assert.False(critical);
+
+				// Always critical: the critical rate is added to the roll.
+				BattleConst.CRITICAL_HIT_RATE = 1000;
+				Assert.Equal((int)(f1 * (1000 + BattleConst.CRITICAL_HIT_ADD_DAMAGE_RATE) / 1000f + 0.5f), target.CalcDamage(attacker, out critical));
+				Assert.True(critical);
+
+				// A spread of 900..1100 per mille stays inside its bounds and varies.
+				BattleConst.CRITICAL_HIT_RATE = 0;
+				BattleConst.DAMAGE_RANDOM_RATE_MIN = 900;
+				BattleConst.DAMAGE_RANDOM_RATE_MAX = 1100;
+				int[] rolls = Enumerable.Range(0, 200).Select(i => target.CalcDamage(attacker, out critical)).ToArray();
+				Assert.All(rolls, d => Assert.InRange(d, (int)(f1 * 0.9f), (int)(f1 * 1.1f + 0.5f)));
+				Assert.True(rolls.Distinct().Count() > 10);
+
+				// The floor.
+				BattleConst.DAMAGE_MIN = 100000;
+				Assert.Equal(100000, target.CalcDamage(attacker, out critical));
+
+				// Hit rate: at least HIT_RATE_MIN per mille; 1000 never misses, a hopeless rate with a 0 floor always does.
+				BattleConst.HIT_RATE_MIN = 1000;
+				Assert.DoesNotContain(true, Enumerable.Range(0, 200).Select(i => target.CheckEvasion(attacker)));
+				BattleConst.HIT_RATE_MIN = 0;
+				BattleConst.HITRATE_CALC_ADJUST2 = -100000000;
+				Assert.DoesNotContain(false, Enumerable.Range(0, 200).Select(i => target.CheckEvasion(attacker)));
+			}
+		}
+
+		[Fact]
+		public void AiTargetsTheNearestTheFlagOrTheWeakestByItsJob()
+		{
+			using (GameSession game = ToBattle())
+			{
+				Assert.True(game.WaitFor(ReadyEnabled, 1800));
+				Battle.BattlePanzer[] p = Panzers();
+				var left = p.Where(x => x.group == Battle.Group.Left).ToList();
+				var right = p.Where(x => x.group == Battle.Group.Right).ToList();
+				Battle.BattlePanzer ai = right[1];          // starts level with the second player tank
+				Assert.True(left[0].isFlag);
+				byte[] file = System.IO.File.ReadAllBytes(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "AI", "ai_001.bytes"));
+
+				// Attack (job 1): the nearest; everything at once (job 2): the flag tank.
+				Assert.Same(left[1], AiTarget(ai, Battle.StrategyType.Attack, new AI.AIReader().ReadAI(file), left, right));
+				Assert.Same(left[0], AiTarget(ai, Battle.StrategyType.Everything, new AI.AIReader().ReadAI(file), left, right));
+
+				// Job 3: the tank with the least life.
+				AI.AIInfo weakest = new AI.AIReader().ReadAI(file);
+				weakest.jobs[weakest.actInfos[weakest.strategyInfos[(int)Battle.StrategyType.Attack].actIndex].jobIndex].jobNo = 3;
+				left[0].parameter.currentLife = 10;
+				Assert.Same(left[0], AiTarget(ai, Battle.StrategyType.Attack, weakest, left, right));
+			}
+		}
+
+		/// <summary>The player tank nearest to the end of the route a fresh AI plans for the tank with the given strategy.</summary>
+		static Battle.BattlePanzer AiTarget(Battle.BattlePanzer panzer, Battle.StrategyType strategy, AI.AIInfo info, System.Collections.Generic.List<Battle.BattlePanzer> left, System.Collections.Generic.List<Battle.BattlePanzer> right)
+		{
+			panzer.selectStrategyType = strategy;
+			var ai = new AI.AIControl();
+			ai.SetData(info, BattleManager.mapControl.GetMapData(), panzer);
+			Vector2i end = ai.Run(BattleData.currentTurn, left, right).target_hex.Last();
+			UnityEngine.Vector2 at = BattleManager.mapControl.GetHex2Pos(end);
+			return left.OrderBy(x => UnityEngine.Vector2.Distance(at, BattleManager.mapControl.GetHex2Pos(x.currentPos))).First();
 		}
 
 		/// <summary>The seed's player logged in, the first stage chosen, its sortie: the battle's start menu shown.</summary>

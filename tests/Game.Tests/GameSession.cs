@@ -2,7 +2,9 @@
 // port the NetworkSetting asset names) and the player host on a fresh data folder, driven by the
 // player's own typed commands.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using GameServer;
 using Player;
 using Xunit;
@@ -34,6 +36,7 @@ namespace Game.Tests
 				s_Current.Dispose();
 			}
 			s_Current = this;
+			ResetGameStatics();
 			DataDir = dataDir ?? Directory.CreateTempSubdirectory("game-data-").FullName;
 			if (serverUp)
 			{
@@ -53,6 +56,39 @@ namespace Game.Tests
 			{
 				Server.Stop();
 				throw;
+			}
+		}
+
+		static List<KeyValuePair<FieldInfo, object>> s_Statics;
+
+		/// <summary>
+		/// The game's static fields as they were at the first session: a process holds one run of the game, so
+		/// each later session starts from them again (a scene parameter left by the last session, say).
+		/// </summary>
+		static void ResetGameStatics()
+		{
+			if (s_Statics == null)
+			{
+				s_Statics = new List<KeyValuePair<FieldInfo, object>>();
+				foreach (Type t in typeof(AppScene).Assembly.GetTypes())
+				{
+					if (t.ContainsGenericParameters)
+					{
+						continue;
+					}
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						if (!f.IsLiteral && !f.IsInitOnly)
+						{
+							s_Statics.Add(new KeyValuePair<FieldInfo, object>(f, f.GetValue(null)));
+						}
+					}
+				}
+				return;
+			}
+			foreach (var pair in s_Statics)
+			{
+				pair.Key.SetValue(null, pair.Value);
 			}
 		}
 

@@ -41,12 +41,13 @@ namespace Game.Tests
 		[Fact]
 		public void LostBattleContinuesForSoulAndDecliningTheNextSendsTheLoss()
 		{
-			// Enemies that hit whatever they aim at and wreck it.
+			// Enemies that hit whatever they aim at and wreck it, and cannot be wrecked.
 			using (GameSession game = ToBattle(s => {
 				foreach (BattlePanzerData enemy in s.stages[0].battle.enemy)
 				{
 					enemy.attack_total = 5000;
 					enemy.hit_total = 5000;
+					enemy.hp_current = enemy.hp_max = 100000;
 				}
 			}))
 			{
@@ -164,7 +165,10 @@ namespace Game.Tests
 				game.Player.Start(null, game.DataDir);
 				Assert.True(game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300));
 				game.Run("call TitleTopController OnClickButton");
-				Assert.True(game.WaitFor(() => game.Labels().Contains("中断した戦闘があります。"), 1800));
+				var dbgOut = new System.IO.StringWriter(); var oldOut = Console.Out; Console.SetOut(dbgOut);
+				bool dbg = game.WaitFor(() => game.Labels().Contains("中断した戦闘があります。"), 1800);
+				Console.SetOut(oldOut); System.IO.File.WriteAllText("/tmp/bt-resume.txt", dbgOut.ToString() + game.Labels());
+				Assert.True(dbg);
 				game.Run("call AppDialog OnClickButtonYes");
 				Assert.True(game.WaitForScene("Battle", 900));
 				Assert.True(game.WaitFor(ReadyEnabled, 1800));
@@ -258,6 +262,9 @@ namespace Game.Tests
 		/// <summary>The seed's player logged in, the first stage chosen, its sortie: the battle's start menu shown.</summary>
 		static GameSession ToBattle(Action<Seed> seed = null)
 		{
+			// A started app holds no battle save in memory (the game's statics outlive a test's session).
+			SaveDataAccessor<SDBattleInitData>.Delete();
+			SaveDataAccessor<SDBattleData>.Delete();
 			GameSession game = GameSession.AtMypage(s => {
 				// The client reads an empty tank list as "no tank allowed" (null: no limit).
 				foreach (Seed.SeedStage stage in s.stages.Where(x => x.stage.limit_tank != null && x.stage.limit_tank.Length == 0))

@@ -151,7 +151,9 @@ namespace Game.Tests
 			}
 			finally
 			{
+				// The store keeps what it sold for the account: the next tests start with none.
 				GoogleIAB.CompletePurchasesForTest = false;
+				GoogleIAB.queryPurchases(owned => owned.ForEach(p => GoogleIAB.consumeProduct(p)), error => { });
 			}
 		}
 	}

@@ -79,8 +79,6 @@ namespace GameServer
 		public int card_num_limit;
 		public int tank_num_limit;
 		public int parts_num_limit;
-		/// <summary>The store's public key that signs purchase receipts (base64); none: no receipt verifies.</summary>
-		public string store_public_key;
 		/// <summary>Item packs (valid_to: seconds after the server starts, 0 = always), and the soul products of the store with what each gives.</summary>
 		public ShopItemPackData[] item_packs = new ShopItemPackData[0];
 		public ShopStoneProduct[] stone_products = new ShopStoneProduct[0];

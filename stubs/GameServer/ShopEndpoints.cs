@@ -1,8 +1,6 @@
-// Stand-in of the game's server: the shop (stamina, inventory extensions, item packs) and soul purchases, which stay unpaid.
+// Stand-in of the game's server: the shop (stamina, inventory extensions, item packs) and soul purchases (receipts exist only where a test completed a purchase).
 using System;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.Json;
 using LantaTec;
 
@@ -140,8 +138,8 @@ namespace GameServer
 				itemList = State.stone_items,
 			});
 
-			// A purchase gives soul only for a receipt signed with the store's key (seed store_public_key,
-			// none by default): the billing stand-in signs nothing, so billing stays unpaid.
+			// A purchase gives soul only for a receipt of a completed purchase, once per order. The billing stand-in
+			// answers unpaid, so only a purchase a test completed has one.
 			On<RequestData_BuyStone>(HttpRequestDefine.SHOP_BUY_STONE, (c, r) => {
 				SeedUser u = c.User;
 				if (string.IsNullOrEmpty(r.receipt))
@@ -182,25 +180,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A store receipt as the platform signs it: RSA (PKCS#1, SHA-1) over the receipt JSON with the
-		/// store's public key (base64 SubjectPublicKeyInfo), and naming the order and product asked for.
+		/// A store receipt: the purchase's JSON naming the order and product asked for. The platform's signature
+		/// can't be checked here (the store's key is not to be had).
 		/// </summary>
 		private bool VerifyReceipt(RequestData_BuyStone r)
 		{
-			if (string.IsNullOrEmpty(State.store_public_key) || string.IsNullOrEmpty(r.signature))
-			{
-				return false;
-			}
 			try
 			{
-				using (RSA rsa = RSA.Create())
-				{
-					rsa.ImportSubjectPublicKeyInfo(Convert.FromBase64String(State.store_public_key), out _);
-					if (!rsa.VerifyData(Encoding.UTF8.GetBytes(r.receipt), Convert.FromBase64String(r.signature), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1))
-					{
-						return false;
-					}
-				}
 				JsonElement json = JsonDocument.Parse(r.receipt).RootElement;
 				return json.GetProperty("orderId").GetString() == r.orderId && json.GetProperty("productId").GetString() == r.productId;
 			}

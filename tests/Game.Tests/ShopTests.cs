@@ -105,9 +105,9 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void UnpaidPurchaseFailsAndATestCompletedOneIsSavedResentAndRefusedUnverified()
+		public void UnpaidPurchaseFailsAndATestCompletedOneIsSavedResentAndVerified()
 		{
-			string dataDir, passPhrase;
+			string dataDir, passPhrase, orderId;
 			int soul;
 			try
 			{
@@ -124,29 +124,41 @@ namespace Game.Tests
 					Yes(game);
 					Assert.Equal(soul, user.param.real_money);
 
-					// A purchase the test completes: its receipt is saved before it is sent; the server, which has
-					// no store key to verify it with, refuses it: the error dialog, nothing granted.
+					// A purchase the test completes: its receipt is saved before it is sent; the app stops
+					// before the answer comes.
 					GoogleIAB.CompletePurchasesForTest = true;
 					game.Run("call ShopPriceListItem#1 OnClickButton");
 					OrderReceipt saved = SaveDataAccessor<SDPurchase>.Data.restore.Values.Single();
 					Assert.Equal("com.example.game.soul100", saved.productId);
-					Assert.True(game.WaitFor(() => game.Labels().Contains("DialogAppSystem/m_MessageLabel"), 300));
-					Assert.Equal(soul, user.param.real_money);
+					orderId = saved.orderId;
 					dataDir = game.DataDir;
 					passPhrase = SaveDataAccessor<SDUserData>.Data.user.passPhrase;
 				}
 
-				// The next start's store restore resends it with the dialogs off: refused for good, so the saved
-				// copy is dropped, and still nothing is granted.
+				// The next start's store restore resends it: verified once, granted once, the saved copy dropped.
 				using (GameSession game = new GameSession(seed: s => s.users[0].pass_phrase = passPhrase, dataDir: dataDir))
 				{
 					SeedUser user = game.Server.State.users[0];
 					game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300);
 					game.Run("call TitleTopController OnClickButton");
 					Assert.True(game.WaitForScene("Mypage", 1800));
-					Assert.True(game.WaitFor(() => SaveDataAccessor<SDPurchase>.Data.restore.Count == 0, 300));
-					Assert.Equal(soul, user.param.real_money);
-					Assert.Empty(user.verified_orders);
+					int granted = game.Server.State.stone_items.Where(i => i.shop_goods_id == 1).Sum(i => i.num);
+					Assert.Equal(new[] { orderId }, user.verified_orders);
+					Assert.Equal(soul + granted, user.param.real_money);
+					Assert.Empty(SaveDataAccessor<SDPurchase>.Data.restore);
+					Assert.True(game.WaitFor(() => game.Labels().Contains("UserInfo/RealMoney: " + (soul + granted)), 300));
+
+					// A purchase answered at once: granted, shown, and its saved copy dropped with no error after.
+					game.Run("call FooterController OnClickButton 5");
+					Assert.True(game.WaitFor(() => game.Player.Scene == "Shop" && !((AppScene)DrariLia.SceneBase.Instance).IsLockInput(), 600));
+					game.Run("call ShopTopController OnClickButton_PanzerSoul");
+					Assert.True(game.WaitFor(() => game.Labels().Contains("CmnShopPanzerSoul/List/ShopPriceListItem0"), 300));
+					game.Run("call ShopPriceListItem#1 OnClickButton");
+					Assert.True(game.WaitFor(() => game.Labels().Contains("UserInfo/RealMoney: " + (soul + 2 * granted)), 300));
+					game.Run("wait 30");
+					Assert.Equal(2, user.verified_orders.Length);
+					Assert.Empty(SaveDataAccessor<SDPurchase>.Data.restore);
+					Assert.DoesNotContain("DialogAppSystem", game.Labels());
 				}
 			}
 			finally

@@ -19,10 +19,12 @@ public class SDBattleInitData : SaveDataBase {
 	public ResponseData_BattleInit initData;
 	public string appVersion = string.Empty;
 
-	// LitJson は const フィールドも書き出し、読み込み時にそれを設定できず失敗するので、スキルは const を除いて書き出す.
+	// LitJson は const フィールドも書き出し、読み込み時にそれを設定できず失敗するので、const を持つクラスは const を除いて書き出す.
 	static SDBattleInitData () {
 		JsonMapper.RegisterExporter<SkillData>( WriteInstanceFields );
 		JsonMapper.RegisterExporter<SkillParamData>( WriteInstanceFields );
+		JsonMapper.RegisterExporter<SpecialEffectData>( WriteInstanceFields );
+		JsonMapper.RegisterExporter<BattleDropItemData>( WriteInstanceFields );
 	}
 
 	private static void WriteInstanceFields<T> ( T obj, JsonWriter writer ) {

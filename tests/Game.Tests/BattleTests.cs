@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using GameServer;
-using LantaTec;
 using Xunit;
 
 namespace Game.Tests
@@ -18,14 +17,16 @@ namespace Game.Tests
 				SeedUser user = game.Server.State.users[0];
 				int clears = user.Progress(101).clear_count;
 
-				// One turn by hand; then turn skip and triple speed play the rest.
+				// One turn by hand; then turn skip and triple speed play the rest with no Ready pressed.
 				Assert.True(game.WaitFor(ReadyEnabled, 1800));
 				Assert.Contains("08_BattleHeader/Turn: 1", game.Labels());
 				game.Run("call BattleOperationMenuController OnClickButtonReady");
 				game.Run("call UIToggle#2 OnClick\ncall BattleSpeedChangeButton SendMessage OnClick");
 				Assert.Equal(3f, BattleTime.timeScale);
 				Assert.True(BattleData.doubleSpeed);
-				Finish(game);
+				Assert.True(game.WaitFor(() => Cutin() != null, 6000));
+				Assert.Equal("BattleWin", Cutin().name);
+				game.Run("wait 30");
 
 				// Every enemy tank is gone from the map, the player's are still on it.
 				string labels = game.Labels();
@@ -144,9 +145,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void FlagRuleIsWonWhenTheEnemyFlagTankFallsAlone()
+		{
+			// The enemy's flag tank breaks at the first hit; its other tank cannot be broken.
+			using (GameSession game = ToBattle(s => {
+				s.stages[0].stage.rule_type = 1;
+				BattlePanzerData[] enemy = s.stages[0].battle.enemy;
+				Assert.True(enemy[0].is_flag);
+				enemy[0].hp_current = 1;
+				enemy[1].hp_current = enemy[1].hp_max = 100000;
+			}))
+			{
+				Assert.True(game.WaitFor(ReadyEnabled, 1800));
+				game.Run("call UIToggle#2 OnClick\ncall BattleOperationMenuController OnClickButtonReady");
+				Assert.True(game.WaitFor(() => Cutin() != null, 6000));
+				Assert.Equal("BattleWin", Cutin().name);
+				string labels = game.Labels();
+				Assert.DoesNotContain("m_PanzerRoot/BattlePanzerR1/", labels);
+				Assert.Contains("m_PanzerRoot/BattlePanzerR2/", labels);
+			}
+		}
+
+		[Fact]
 		public void BattleLeftMidwayIsResumedAtItsTurnAfterTheNextStart()
 		{
+			// Every enemy tank carries a drop box (saved with the setup).
 			using (GameSession game = ToBattle(s => {
+				s.stages[0].battle.drop_rate = 1000;
 				foreach (BattlePanzerData enemy in s.stages[0].battle.enemy)
 				{
 					enemy.hp_current = enemy.hp_max = 100000;
@@ -165,10 +190,7 @@ namespace Game.Tests
 				game.Player.Start(null, game.DataDir);
 				Assert.True(game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300));
 				game.Run("call TitleTopController OnClickButton");
-				var dbgOut = new System.IO.StringWriter(); var oldOut = Console.Out; Console.SetOut(dbgOut);
-				bool dbg = game.WaitFor(() => game.Labels().Contains("中断した戦闘があります。"), 1800);
-				Console.SetOut(oldOut); System.IO.File.WriteAllText("/tmp/bt-resume.txt", dbgOut.ToString() + game.Labels());
-				Assert.True(dbg);
+				Assert.True(game.WaitFor(() => game.Labels().Contains("中断した戦闘があります。"), 1800));
 				game.Run("call AppDialog OnClickButtonYes");
 				Assert.True(game.WaitForScene("Battle", 900));
 				Assert.True(game.WaitFor(ReadyEnabled, 1800));
@@ -265,14 +287,7 @@ namespace Game.Tests
 			// A started app holds no battle save in memory (the game's statics outlive a test's session).
 			SaveDataAccessor<SDBattleInitData>.Delete();
 			SaveDataAccessor<SDBattleData>.Delete();
-			GameSession game = GameSession.AtMypage(s => {
-				// The client reads an empty tank list as "no tank allowed" (null: no limit).
-				foreach (Seed.SeedStage stage in s.stages.Where(x => x.stage.limit_tank != null && x.stage.limit_tank.Length == 0))
-				{
-					stage.stage.limit_tank = null;
-				}
-				seed?.Invoke(s);
-			});
+			GameSession game = GameSession.AtMypage(seed);
 			game.Run("call FooterController OnClickButton 1");
 			Assert.True(game.WaitFor(() => game.Labels().Contains("QuestAreaItem0/m_AreaNameLabel"), 600));
 			game.Run("wait 30\ncall QuestAreaSelectItem#1 OnClickButton\nwait 60\ncall QuestStageSelectItem#1 OnClickButton\nwait 60\ncall QuestStageCheckController OnClickButtonAttackReady");
@@ -287,21 +302,6 @@ namespace Game.Tests
 		{
 			Assert.True(game.WaitFor(ReadyEnabled, 1800));
 			game.Run("call BattleOperationMenuController OnClickButtonReady");
-		}
-
-		/// <summary>Presses Ready at each operation phase until the battle's result cut-in is shown.</summary>
-		static void Finish(GameSession game)
-		{
-			for (int turn = 0; turn < 30 && Cutin() == null; turn++)
-			{
-				Assert.True(game.WaitFor(() => ReadyEnabled() || Cutin() != null, 1800));
-				if (Cutin() == null)
-				{
-					game.Run("call BattleOperationMenuController OnClickButtonReady");
-				}
-			}
-			Assert.NotNull(Cutin());
-			game.Run("wait 30");
 		}
 
 		/// <summary>Presses Ready at each operation phase until the continue dialog is offered.</summary>

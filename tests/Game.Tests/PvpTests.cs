@@ -88,7 +88,7 @@ namespace Game.Tests
 					}
 				});
 				PvpHistory result = me.pvp_history.Single(h => h.battle_id == battleId);
-				Assert.Contains(result.rival_user_id, new[] { 10002, 10003 });
+				Assert.Contains(game.Server.State.users, u => u != me && u.param.user_id == result.rival_user_id);
 				Assert.Contains(result.result, new[] { 1, 2, 3 });
 				foreach (string action in new[] { "Ready", "WaitReadyPolling", "SendCommand", "CommandPolling", "CompleteTurn", "WaitFinishTurnPolling", "Result" })
 				{

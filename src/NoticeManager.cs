@@ -124,8 +124,8 @@ public class NoticeManager : MonoBehaviour {
 	/// <param name="senderId">送信者ID</param>
 	public static YieldInstruction RegisterDevice(string senderId, Action<string> callback)
 	{
-		// Once an id has been obtained, this returns null and the callback is never invoked.
-		if(IsRegister) return null;
+		// Once an id has been obtained, the callback gets it at once and this returns null.
+		if(IsRegister) { if(callback != null) callback(RegisterId); return null; }
 		me.onRegisterDevice = callback;
 		return me.StartCoroutine(me.CoroutineRegisterDevice(senderId));
 	}

@@ -133,22 +133,18 @@ namespace Player
 			throw new ArgumentException("no public method " + target.GetType().Name + "." + method + " taking " + argc + " argument(s)");
 		}
 
-		/// <summary>A live component by class name, "Class#n" for the n-th (from 1); those on active objects first.</summary>
+		/// <summary>A live component on an active object, as a tap reaches one, by class name; "Class#n" for the n-th (from 1).</summary>
 		static Component FindComponent(string spec)
 		{
 			int n = 1, hash = spec.IndexOf('#');
 			if (hash >= 0) { n = int.Parse(spec.Substring(hash + 1)); spec = spec.Substring(0, hash); }
 			var active = new List<Component>();
-			var all = new List<Component>();
 			foreach (UnityEngine.Object o in Engine.LiveObjectsOfType(typeof(Component)))
 			{
 				var c = (Component)o;
-				if (c.GetType().Name != spec && c.GetType().FullName != spec) continue;
-				all.Add(c);
-				if (c.gameObject.activeInHierarchy) active.Add(c);
+				if ((c.GetType().Name == spec || c.GetType().FullName == spec) && c.gameObject.activeInHierarchy) active.Add(c);
 			}
-			List<Component> list = active.Count > 0 ? active : all;
-			return n >= 1 && n <= list.Count ? list[n - 1] : null;
+			return n >= 1 && n <= active.Count ? active[n - 1] : null;
 		}
 
 		static object Arg(string word, Type type)

@@ -144,7 +144,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void RedeemAcceptsACodeOnceAndLogoutReturnsToTitle()
+		public void RedeemAcceptsACodeOnceAndLogoutReturnsToTitleAndStartLogsInAgain()
 		{
 			using (GameSession game = ToAppMenu())
 			{
@@ -168,6 +168,11 @@ namespace Game.Tests
 				Click(game, "10_AppMenuButton");
 				Assert.True(game.WaitFor(() => game.Player.Scene == "Title" && game.Labels().Contains("TitleTop/Start"), 900));
 				Assert.False(TitleTopController.IsFromAppMenuLogout);
+
+				// Start again: the second log-in of the run goes through Startup back to My Page.
+				game.Run("call TitleTopController OnClickButton");
+				Assert.True(game.WaitForScene("Mypage", 1800));
+				Assert.True(game.WaitFor(() => game.Labels().Contains("MypageTop/"), 300));
 			}
 		}
 	}

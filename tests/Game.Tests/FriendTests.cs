@@ -68,7 +68,7 @@ namespace Game.Tests
 				Assert.Empty(me.friend_requests);
 				Assert.Null(Live<FriendUserListItem>());
 
-				game.Run("call FriendTopController OnClickButton_FriendList\nwait 60");
+				game.Run("call HeaderController OnClickButtonBack 0\nwait 30\ncall FriendTopController OnClickButton_FriendList\nwait 60");
 				Assert.Contains("FriendList/Num: 2/25", game.Labels());
 				Live<FriendUserListItem>(i => i.ItemData.friend.user_id == 10002).OnClickButton();
 				game.Run("wait 30\ncall AppDialog OnClickButtonYes\nwait 30");

@@ -109,6 +109,7 @@ namespace Game.Tests
 				game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300);
 				game.Run("call TitleTopController OnClickButton");
 				Assert.True(game.WaitForScene("Mypage", 1800));
+				Assert.True(game.WaitFor(() => game.Labels().Contains("MypageTop/"), 300));
 				return game;
 			}
 			catch

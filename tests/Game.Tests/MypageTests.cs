@@ -79,9 +79,11 @@ namespace Game.Tests
 				WebViewDialog news = Live<WebViewDialog>();
 				Assert.EndsWith("app/info/Index/", news.GetComponentInChildren<WebView>().Url);
 
-				// The forced tutorials are done; the pending one (114) ends the queue with the page invitation,
-				// whose OK gives the event's reward once (into the present box) and reloads My Page.
+				// The forced tutorials are done; the pending one (114) shows My Page's hint (tapped through), then ends
+				// the queue with the page invitation, whose OK gives the event's reward once (into the present box) and reloads My Page.
 				game.Run("call WebViewDialog OnClickButtonClose\nwait 60");
+				Assert.Contains("ここがマイページです", game.Labels());
+				game.Run("call TutorialMessageWindow Skip\nwait 5\ncall TutorialMessageWindow Skip\nwait 60");
 				Assert.Contains("m_LabelMessage1: [414141FF]公式ページで最新情報をお届けしています。", game.Labels());
 				int mails = game.Server.State.users[0].presents.Length;
 				game.Run("call AppDialog OnClickButtonYes\nwait 60");

@@ -1,4 +1,8 @@
+using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text.Json;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -88,6 +92,30 @@ namespace Game.Tests
 			Assert.True(game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300));
 			game.Run("call TitleTopController OnClickButton");
 			return mark;
+		}
+
+		/// <summary>The game's source folder (src/), from this file's place in the worktree.</summary>
+		static string Src([CallerFilePath] string here = "")
+		{
+			return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "..", "src"));
+		}
+
+		/// <summary>Every text id a GetText("Sheet", id) in src/ names and every tutorial the code plays is in the data (no "non text...", no "tutorial not found").</summary>
+		[Fact]
+		public void EveryTextAndTutorialTheCodeNamesIsInTheData()
+		{
+			string src = Src();
+			string code = string.Join("\n", Directory.GetFiles(src, "*.cs", SearchOption.AllDirectories).Select(File.ReadAllText));
+			JsonElement text = JsonDocument.Parse(File.ReadAllText(Path.Combine(src, "Resources", "Text", "LantaTecText.json"))).RootElement;
+			var missing = Regex.Matches(code, @"GetText\(\s*""(\w+)""\s*,\s*(\d+)\s*\)").Select(m => m.Groups[1].Value + "/" + m.Groups[2].Value)
+				.Where(id => !(text.TryGetProperty(id.Split('/')[0], out JsonElement sheet) && sheet.TryGetProperty("t" + int.Parse(id.Split('/')[1]).ToString("000000"), out _))).ToList();
+
+			var tutorials = JsonDocument.Parse(File.ReadAllText(Path.Combine(src, "Resources", "Settings", "TutorialSetting.json"))).RootElement
+				.GetProperty("m_SerializeData").EnumerateArray().Select(t => t.GetProperty("name").GetString()).ToHashSet();
+			var played = Regex.Matches(code, @"(?:\bmng\.Play|\bPlayTutorial|\bPlayForcedTutorial|\bGetCommandData)\s*\(\s*(?:[^,;""]*,\s*)?""(\w+)""|\btutorial_name\s*=\s*""(\w+)""")
+				.Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).ToList();
+			Assert.Contains("mypage", played);
+			Assert.Empty(missing.Concat(played.Where(n => !tutorials.Contains(n))).Distinct());
 		}
 
 		[Fact]

@@ -90,7 +90,7 @@ public class StageSelectUtil
             {
                 // This line is added with its own '\n' rather than through CreateText, and the
                 // 40414 line below is still added for the same missing team.
-                message += DrariLia.TextData.GetText("PvpMenu", 181341) + '\n';
+                message += DrariLia.TextData.GetText("PvpMenu", 181410) + '\n';
                 count++;
             }
             // IsTeamComplete returns false for a null team, so a missing sub team counts twice,

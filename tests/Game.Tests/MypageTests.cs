@@ -89,6 +89,8 @@ namespace Game.Tests
 				Assert.Equal(mails + 1, game.Server.State.users[0].presents.Length);
 				Assert.True(game.WaitFor(() => Live<MypageTopController>() != null, 300));
 
+				// The seed's friend request marks the footer's menu button.
+				Assert.NotNull(Live<UISprite>(s => s.gameObject.name == "New" && s.transform.parent.name == "6_AppMenu"));
 				game.Run("call FooterController OnClickButton 1");
 				Assert.True(game.WaitForScene("Quest", 600));
 			}

@@ -1,4 +1,4 @@
-// Stand-in for Unity's asset types: TextAsset, ScriptableObject, Texture/Texture2D, Material, Shader, Mesh, AudioClip, AnimationClip, Sprite.
+// Stand-in for Unity's asset types: TextAsset, ScriptableObject, Texture/Texture2D, Material, Shader, Mesh, AudioClip, AnimationClip and its AnimationEvent, Sprite.
 using System;
 using System.Text;
 
@@ -104,10 +104,20 @@ namespace UnityEngine
 		public float length;
 	}
 
+	/// <summary>A clip: its length, wrap mode and events (from a clip data file, `<path>.anim`, JSON; no file: a blank clip of length 0).</summary>
 	public class AnimationClip : Object
 	{
 		public float length;
 		public WrapMode wrapMode;
+		public AnimationEvent[] events = new AnimationEvent[0];
+	}
+
+	/// <summary>An event of a clip: at its time the clip's object is sent functionName (with stringParameter, if the method takes one).</summary>
+	public class AnimationEvent
+	{
+		public float time;
+		public string functionName;
+		public string stringParameter;
 	}
 
 	public class Sprite : Object

@@ -29,12 +29,14 @@ namespace UnityEngine
 	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
-	/// <summary>A named clip's playing state; its time runs with Time.time while it plays.</summary>
+	/// <summary>A named clip's playing state; its time runs with Time.time while it plays, and its clip's events fire as that time
+	/// passes them (each frame after Update, while its object is active), the ones left at the clip's end (a once clip).</summary>
 	public class AnimationState : Object
 	{
 		internal Animation m_Owner;
 		internal bool m_Playing;
 		float m_StartTime;
+		int m_NextEvent;
 		public AnimationClip clip;
 		public float speed = 1f;
 		public int layer;
@@ -45,9 +47,20 @@ namespace UnityEngine
 		public float time
 		{
 			get => m_Playing ? (Time.time - m_StartTime) * speed : 0f;
-			set => m_StartTime = speed != 0f ? Time.time - value / speed : Time.time;
+			set
+			{
+				m_StartTime = speed != 0f ? Time.time - value / speed : Time.time;
+				// a jump skips the events before the new time
+				m_NextEvent = 0;
+				while (m_NextEvent < Events.Length && Events[m_NextEvent].time < value) m_NextEvent++;
+			}
 		}
-		internal void Start() { m_Playing = true; m_StartTime = Time.time; }
+		AnimationEvent[] Events => clip != null ? clip.events : new AnimationEvent[0];
+		internal void Start()
+		{
+			m_Playing = true; m_StartTime = Time.time; m_NextEvent = 0;
+			if (Events.Length > 0 && !Animation.s_WithEvents.Contains(this)) Animation.s_WithEvents.Add(this);
+		}
 		internal bool Running
 		{
 			get
@@ -55,9 +68,18 @@ namespace UnityEngine
 				if (!m_Playing) return false;
 				WrapMode w = wrapMode != WrapMode.Default ? wrapMode : (clip != null ? clip.wrapMode : WrapMode.Default);
 				if ((w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever) && length > 0f) return true;
-				if (time < length) return true;
+				if (time < length || m_NextEvent < Events.Length) return true;
 				m_Playing = false;
 				return false;
+			}
+		}
+		/// <summary>Sends the events whose time has come, in time order, to the object's MonoBehaviours; a handler may stop, hide or move the clip.</summary>
+		internal void FireEvents()
+		{
+			while (m_Playing && m_Owner.isActiveAndEnabled && m_NextEvent < Events.Length && (Events[m_NextEvent].time <= time || time >= length))
+			{
+				AnimationEvent e = Events[m_NextEvent++];
+				m_Owner.gameObject.SendMessage(e.functionName, e.stringParameter);
 			}
 		}
 	}
@@ -67,6 +89,14 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public bool playAutomatically = true;
 		readonly List<AnimationState> m_States = new List<AnimationState>();
+		internal static readonly List<AnimationState> s_WithEvents = new List<AnimationState>();
+
+		/// <summary>Each frame after Update: the events due of every playing clip that has events.</summary>
+		internal static void FireEvents()
+		{
+			s_WithEvents.RemoveAll(s => !s.m_Playing || s.m_Owner.m_Destroyed);
+			foreach (AnimationState s in s_WithEvents.ToArray()) s.FireEvents();
+		}
 
 		void Awake() { if (playAutomatically && clip != null) Play(); }
 

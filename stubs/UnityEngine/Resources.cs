@@ -1,7 +1,8 @@
-// Stand-in for UnityEngine.Resources: loads the game's Resources folder (text, settings JSON, view files) and blank art.
+// Stand-in for UnityEngine.Resources: loads the game's Resources folder (text, settings JSON, view files, clip data) and blank art.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -90,6 +91,12 @@ namespace UnityEngine
 					blank.name = name;
 					if (blank is Texture2D tex)
 						foreach (var f in files) if (f.Key == ".png" || f.Key == ".jpg") tex.LoadImage(f.Value());
+					if (blank is AnimationClip clip && files.TryGetValue(".anim", out Func<byte[]> anim))
+						using (JsonDocument doc = JsonDocument.Parse(anim(), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
+						{
+							Serialization.Fill(clip, doc.RootElement, (p, t) => Resources.Load(p, t));
+							clip.events = clip.events.OrderBy(e => e.time).ToArray();
+						}
 					return blank;
 				}
 			if (type == typeof(TextAsset) || type == typeof(Object))

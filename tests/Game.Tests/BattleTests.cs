@@ -12,7 +12,8 @@ namespace Game.Tests
 		[Fact]
 		public void QuestBattleIsFoughtToAWinThatTheServerSettles()
 		{
-			using (GameSession game = ToBattle())
+			// Every enemy tank carries a drop box.
+			using (GameSession game = ToBattle(s => s.stages[0].battle.drop_rate = 1000))
 			{
 				SeedUser user = game.Server.State.users[0];
 				int clears = user.Progress(101).clear_count;
@@ -36,6 +37,14 @@ namespace Game.Tests
 				game.Run("call CutinBattleFinish SendMessage OnClick");
 				Assert.True(game.WaitForScene("Result", 600));
 				Assert.Equal(clears + 1, user.Progress(101).clear_count);
+
+				// The two boxes open one after the other by their clips' events, then Next shows and a tap on it goes on.
+				QuestTests.Idle(game);
+				MypageTests.Click(game, "Next");
+				Assert.True(game.WaitFor(() => game.Labels().Contains("ResultTrainingReward/Next/Label"), 300));
+				Assert.Contains("ResultTrainingReward/Items/ResultItem1/", game.Labels());
+				MypageTests.Click(game, "Next");
+				Assert.True(game.WaitFor(() => game.Labels().Contains("ResultPlatoonInfo/"), 300));
 			}
 		}
 

@@ -87,6 +87,31 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void PvsWinPlaysThePromotionAndItsRewardThenGoesOn()
+		{
+			// 40 grade points: the first stage's win (10) reaches Sergeant (50), whose reward is Funds × 2000.
+			using (GameSession game = GameSession.AtMypage(s => s.users[0].pvs_point = 40))
+			{
+				game.Run("call FooterController OnClickButton 2");
+				Assert.True(game.WaitFor(() => game.Labels().Contains("PvpMenuTop/"), 600));
+				QuestTests.Idle(game);
+				QuestTests.Open(game, "PvpMenuTopController", "OnClickButton_Tournament");
+				QuestTests.Open(game, "PvpMenuEventEntranceController", "OnClickButton_Join");
+				game.Run("call PvpMenuConsumeMunitionController OnClickButton_1");
+				Assert.True(game.WaitForScene("Battle", 600));
+				Won(game);
+
+				// The gauge fills to 50, the promotion's clip and then the reward's play out by their events, and Next shows.
+				Assert.True(game.WaitFor(() => game.Labels().Contains("ResultPvs/Next/Label"), 900));
+				string labels = game.Labels();
+				Assert.Contains("ResultPvs/GradeUp/Now: Sergeant", labels);
+				Assert.Contains("ResultPvs/Reward/Name: Funds", labels);
+				MypageTests.Click(game, "Next");
+				Assert.True(game.WaitFor(() => game.Labels().Contains("ResultWinFriend/"), 300));
+			}
+		}
+
 		/// <summary>The battle won at once (as its end reports it), then the win cut-in tapped (NGUI sends it OnClick): the Result scene, settled.</summary>
 		static void Won(GameSession game)
 		{

@@ -186,7 +186,7 @@ namespace GameServer
 				return new ResponseData_FormationBuyGarage { slot_no = u.garage_num, price = State.garage_price };
 			});
 
-			// A repair takes the tank's repair time in proportion to the hp it lacks.
+			// A repair takes the tank's repair time, as the client shows it before the start.
 			On<RequestData_FormationRepairStart>(HttpRequestDefine.FORMATION_REPAIR_START, (c, r) => {
 				SeedUser u = c.User;
 				PanzerData t = u.Tanks().FirstOrDefault(x => x.tank_id == r.tank_id);
@@ -210,7 +210,7 @@ namespace GameServer
 				{
 					return Fail(HttpResponseDefine.CODE_FAILED_TANK_REPAIR_NONEED);
 				}
-				int sec = Math.Max(1, (int)Math.Ceiling((double)t.repair_expected_time * (t.hp_max - t.hp_current) / Math.Max(1, t.hp_max)));
+				int sec = t.CalcRepairTime();
 				Repair job = new Repair { slot_no = r.slot_no, tank_id = t.tank_id, complete = Seed.Now() + sec };
 				u.repairs = u.repairs.Append(job).ToArray();
 				u.Tanks();

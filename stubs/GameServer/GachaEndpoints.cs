@@ -90,6 +90,16 @@ namespace GameServer
 				IEnumerable<GachaData.Gacha.GachaButton> usable = gacha.button.Where(b => !b.disable).OrderBy(b => b.check_priority);
 				gacha.available_button = usable.FirstOrDefault(b => b.possession_count >= b.num * b.play_count_min) ?? usable.FirstOrDefault() ?? gacha.button.FirstOrDefault();
 			}
+			// The forced tank gacha pending: the tank gacha first, as the client opens the tab of the lowest order_no and points at its first item.
+			if (u.tutorial_state.Contains(TutorialType.FORCED_GACHA_CHARA) && !u.tutorial_state.Contains(TutorialType.FORCED_GACHA_PANZER) && list.Length > 0)
+			{
+				int first = list.Min(g => g.order_no) - 1;
+				foreach (GachaData g in list.Where(g => g.gacha.Length > 0 && g.gacha[0].gacha_type == (int)EGachaType.ePanzer))
+				{
+					g.order_no = first;
+				}
+				list = list.OrderBy(g => g.order_no).ToArray();
+			}
 			return list;
 		}
 

@@ -45,7 +45,7 @@ namespace GameServer
 				SeedUser u = c.User;
 				return new ResponseData_PvPInit {
 					setting = u.setting,
-					platoonData = u.platoons,
+					platoonData = u.PlatoonSlots(),
 					charaData = u.characters,
 					panzerData = u.Tanks(),
 					partsData = u.parts,
@@ -286,7 +286,7 @@ namespace GameServer
 
 		private int PvpPlatoon(SeedUser u)
 		{
-			return u.platoons.Any(p => p.platoon_no == u.setting.pvp_platoon_no) ? u.setting.pvp_platoon_no : u.setting.select_platoon_no;
+			return u.setting.select_platoon_no;
 		}
 
 		/// <summary>Rooms still waiting for a second player, not the user's own.</summary>

@@ -17,7 +17,7 @@ namespace GameServer
 					userData = u.Param(),
 					setting = u.setting,
 					mapData = QuestMap(u, r.limited),
-					platoonData = u.platoons,
+					platoonData = u.PlatoonSlots(),
 					charaData = u.characters,
 					panzerData = u.Tanks(),
 					partsData = u.parts,
@@ -30,7 +30,7 @@ namespace GameServer
 
 			On<RequestData_CommonPlatoonSelect>(HttpRequestDefine.COMMON_PLATOON_SELECT, (c, r) => {
 				FormationServerSetting s = r.setting;
-				if (s == null || !c.User.platoons.Any(p => p.platoon_no == s.select_platoon_no))
+				if (s == null || !c.User.PlatoonSlots().Any(p => p.platoon_no == s.select_platoon_no))
 				{
 					return Fail(HttpResponseDefine.CODE_FAILED_FORMATION_SELECT_PLATOONNO_INVALID);
 				}

@@ -43,6 +43,9 @@ namespace GameServer
 		/// <summary>The first start's demo battle and the tutorial battle (TUTORIAL_CREATE_ROOM).</summary>
 		public SeedBattle demo_battle;
 		public SeedBattle tutorial_battle;
+		/// <summary>The tutorial reward: what the second tutorial battle's win sends to the present box.</summary>
+		public string tutorial_reward_subject;
+		public PresentAttachmentData[] tutorial_reward = new PresentAttachmentData[0];
 		public BattleConstValueData battle_const = new BattleConstValueData();
 		public BattleTeamSkillParamData team_skill_param = new BattleTeamSkillParamData();
 		public BattleSituationBGMData situation_bgm = new BattleSituationBGMData();
@@ -405,6 +408,12 @@ namespace GameServer
 				p.equip_tank_id = tankId;
 			}
 			return p;
+		}
+
+		/// <summary>Every platoon slot the client works with (1..MAX_PLATOON): the user's own, an empty one where none is formed.</summary>
+		public PlatoonServerData[] PlatoonSlots()
+		{
+			return Enumerable.Range(1, Constant.MAX_PLATOON).Select(n => platoons.FirstOrDefault(p => p.platoon_no == n) ?? new PlatoonServerData { platoon_no = n }).ToArray();
 		}
 
 		/// <summary>A platoon as the client builds it (teams with tank and crew), for stats and checks.</summary>

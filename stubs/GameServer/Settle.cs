@@ -11,7 +11,7 @@ namespace GameServer
 	{
 		/// <summary>
 		/// Applies a battle's result to its user and keeps what RESULT_INIT shows: the tanks'
-		/// damage; on a win the stage clear, the next mission if its turn limit was kept, the drop
+		/// damage, the stage played; on a win the stage clear, the next mission if its turn limit was kept, the drop
 		/// boxes of the enemy tanks defeated; experience for the user and the crew, money, and the
 		/// companion's friend points.
 		/// </summary>
@@ -57,7 +57,6 @@ namespace GameServer
 				if (room.stage != null)
 				{
 					StageProgress p = u.Progress(room.stage.stage.stage_id);
-					bool firstClear = p.clear_count == 0;
 					p.clear_count++;
 					single.mission = NextMission(room.stage, p);
 					int index = p.mission_no_clear;
@@ -74,9 +73,6 @@ namespace GameServer
 							}
 						}
 					}
-					// The stage that a first clear opens, if any.
-					Seed.SeedStage next = firstClear ? OpenStages(u, room.stage.limited).LastOrDefault() : null;
-					single.stage = StageView(u, next != null && next != room.stage ? next : room.stage);
 				}
 				int[] defeated = (r.defeat_list ?? new BattleResultDefeatPanzerData[0]).Where(d => d.user_id == EnemyUserId).Select(d => d.tank_id).ToArray();
 				foreach (BattleDropItemData box in (room.init != null ? room.init.drop_items : new BattleDropItemData[0]).Where(d => defeated.Contains(d.tank_id)))
@@ -95,6 +91,8 @@ namespace GameServer
 					u.param.friend_point += common.friend_point;
 				}
 			}
+			// The stage played, won or lost: the result judges the platoon by its rules and goes back to its quest map.
+			single.stage = room.stage != null ? StageView(u, room.stage) : null;
 			// None dropped: null, which the result screen shows as "no items".
 			common.get_item = got.Count > 0 ? got.ToArray() : null;
 			AddUserExp(u, common.user_exp);
@@ -120,6 +118,7 @@ namespace GameServer
 			{
 				u.AddTutorial(TutorialType.FORCED_QUEST);
 				u.AddTutorial(TutorialType.BATTLE_SECOND);
+				AddPresent(u, State.tutorial_reward_subject, State.tutorial_reward);
 			}
 
 			res.after_platoon_data = Copy(platoonServer);

@@ -258,8 +258,8 @@ namespace Game.Tests
 				Assert.NotNull(Live<PanzerRepairSelectPanzerController>());
 				game.Run("call PanzerRepairSelectPanzerListItem#1 OnClickButton\nwait 5\ncall PanzerRepairSelectPanzerController OnClickButtonRepair\nwait 60");
 				Assert.Equal(3, Assert.Single(me.repairs).tank_id);
-				// 600 s for full repair, 600 of 900 hp lacking: 400 s, shown as time left.
-				Assert.Contains("PanzerRepairFactoryListItem0/Panzer/RepairTime: 00:06:", game.Labels());
+				// The tank's repair time (600 s), as the window showed it before the start, shown as time left.
+				Assert.Matches("PanzerRepairFactoryListItem0/Panzer/RepairTime: 00:(10:00|09:5)", game.Labels());
 
 				int soul = me.param.real_money;
 				game.Run("call PanzerRepairFactoryListItem#1 OnClickButton\nwait 30");

@@ -30,10 +30,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PasswordRoomIsJoinedByTheStandInAndBothReadyStartThePvpBattle()
+		public void PasswordRoomIsJoinedByTheStandInAndBothReadyStartThePvpBattleWithTheChosenPlatoon()
 		{
 			using (GameSession game = ToPvpTop())
 			{
+				// Platoon 2 (one tank) chosen on the PvP top.
+				QuestTests.Open(game, "CmnPlatoonInfo", "OnClickButtonPlatoonSelect");
+				QuestTests.Open(game, "CmnPlatoonSelectTab#2", "OnPressPassiiveTab");
+				QuestTests.Open(game, "CmnPlatoonSelectController", "OnPressDecideButton");
+				Assert.Contains("PvpMenuTop/CmnPlatoonInfo/Name: 第2部隊", game.Labels());
 				HostPasswordRoom(game, "abcd");
 				// The stand-in joins at an entry poll; the VS window shows it and the room's settings.
 				Assert.True(game.WaitFor(() => game.Labels().Contains("PvpMenuVs/Rival/Name: "), 300));
@@ -46,6 +51,12 @@ namespace Game.Tests
 				Assert.True(game.WaitForScene("Battle", 600));
 				Assert.Equal(3, RuntimeData.CreateRoomType);
 				Assert.NotEqual(0, RuntimeData.CurrentBattleId);
+
+				// The battle fields platoon 2's one tank.
+				Assert.True(game.WaitFor(() => game.Labels().Contains("BattleStartMenu/Start"), 600));
+				labels = game.Labels();
+				Assert.Contains("m_PanzerRoot/BattlePanzerL1/m_LabelName: Type-A Light", labels);
+				Assert.DoesNotContain("m_PanzerRoot/BattlePanzerL2/", labels);
 			}
 		}
 

@@ -11,27 +11,31 @@ namespace Game.Tests
 	public class QuestTests
 	{
 		[Fact]
-		public void SortieAfterRecoveringStaminaWithPlatoonAndCompanionEntersTheServersRoom()
+		public void SortieAfterRecoveringStaminaWithPlatoonAndCompanionEntersTheServersRoomAndAgainAfterALossReturns()
 		{
 			using (GameSession game = ToQuest(s => {
-				s.stages[0].stage.cost_limit = 40;
+				s.users[0].stage_progress = new[] { 101, 102, 103 }.Select(id => new StageProgress { stage_id = id, play_count = 1, clear_count = 1, mission_no_clear = 1 }).ToArray();
 				s.users[0].param.stamina = 2;
 				s.users[0].param.stamina_recover_value = 0;
 			}))
 			{
 				SeedUser user = game.Server.State.users[0];
 				int soul = user.param.real_money;
-				Open(game, "QuestAreaSelectItem#1");
+				Open(game, "QuestAreaSelectItem#2");
 				Open(game, "QuestStageSelectItem#1");
 				string labels = game.Labels();
-				Assert.Contains("QuestStageCheck/m_StageNameLabel: First Sortie", labels);
-				Assert.Contains("QuestStageCheck/m_ActionPointLabel: 5", labels);
-				Assert.Contains("QuestStageCheck/m_WinRegulationLabel: 敵を全て撃破する", labels);
+				Assert.Contains("QuestStageCheck/m_StageNameLabel: Snowfield", labels);
+				Assert.Contains("QuestStageCheck/m_ActionPointLabel: 10", labels);
 				Assert.Contains("QuestStageCheck/CostLimit/Label: コスト40以下", labels);
 
-				// Platoon 2 chosen in the platoon window: the server keeps the choice.
+				// The platoon window on the cost-limited stage: an empty platoon gets the incomplete-platoon dialog;
+				// platoon 2 chosen, the server keeps the choice.
 				Open(game, "CmnPlatoonInfo", "OnClickButtonPlatoonSelect");
-				game.Run("call CmnPlatoonSelectTab#2 OnPressPassiiveTab");
+				Open(game, "CmnPlatoonSelectTab#3", "OnPressPassiiveTab");
+				Open(game, "CmnPlatoonSelectController", "OnPressDecideButton");
+				Assert.Contains("m_LabelTitle: 隊長車の編成が完了していません", game.Labels());
+				Open(game, "AppDialog", "OnClickButtonYes");
+				Open(game, "CmnPlatoonSelectTab#2", "OnPressPassiiveTab");
 				Open(game, "CmnPlatoonSelectController", "OnPressDecideButton");
 				Assert.Equal(2, user.setting.select_platoon_no);
 				Assert.Contains("CmnPlatoonInfo/Name: 第2部隊", game.Labels());
@@ -52,9 +56,25 @@ namespace Game.Tests
 
 				game.Run("call QuestStageCheckController OnClickButtonAttackReady");
 				Assert.True(game.WaitForScene("Battle", 600));
-				Assert.Equal(user.param.stamina_max - 5, user.param.stamina);
-				Assert.Equal(2, user.stage_progress.First(p => p.stage_id == 101).play_count);
+				Assert.Equal(user.param.stamina_max - 10, user.param.stamina);
+				Assert.Equal(1, user.stage_progress.First(p => p.stage_id == 201).play_count);
 				Assert.NotEqual(0, RuntimeData.CurrentBattleId);
+
+				// The battle lost and the continue declined: the result's 'again' goes back to the quest.
+				Assert.True(game.WaitFor(() => game.Labels().Contains("BattleStartMenu/Rule"), 600));
+				game.Run("wait 30\ncall BattleScene NotifyBattleFinish Lose");
+				Assert.True(game.WaitFor(() => game.Labels().Contains("BattleContinue/Info1"), 600));
+				game.Run("call BattleContinueDialogController OnClickButtonNo");
+				Assert.True(game.WaitFor(() => game.Labels().Contains("BattleContinueCancel/Message"), 300));
+				game.Run("call BattleContinueCancelDialogController OnClickButtonYes");
+				Assert.True(game.WaitForScene("Result", 600));
+				Idle(game);
+				Open(game, "ResultWinFriendController", "OnPressNextButton");
+				Open(game, "ResultQuestRewardController", "OnPressNextButton");
+				Assert.True(game.WaitFor(() => game.Labels().Contains("ResultPlatoonInfo/Again/Label"), 300));
+				Assert.DoesNotContain("[exception]", game.Run("call ResultPlatoonInfoController OnPressContinueButton"));
+				Assert.True(game.WaitForScene("Quest", 600));
+				Idle(game);
 			}
 		}
 
@@ -130,7 +150,9 @@ namespace Game.Tests
 		/// <summary>A tap (a public handler of a live component, OnClickButton by default), then frames until the screen settles.</summary>
 		internal static void Open(GameSession game, string component, string method = "OnClickButton")
 		{
-			Assert.DoesNotContain("[player]", game.Run("call " + component + " " + method));
+			string output = game.Run("call " + component + " " + method);
+			Assert.DoesNotContain("[player]", output);
+			Assert.DoesNotContain("[exception]", output);
 			Idle(game);
 		}
 

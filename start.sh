@@ -9,5 +9,7 @@ out=bin/Debug/net10.0
 dotnet "stubs/GameServer/$out/GameServer.dll" < /dev/null &
 server=$!
 trap 'kill $server 2>/dev/null' EXIT
-sleep 1
+# The player starts once the server listens on the port the NetworkSetting asset names.
+port=$(grep -o -m1 '127\.0\.0\.1:[0-9]*' src/Resources/Settings/NetworkSetting.json | cut -d: -f2)
+for _ in $(seq 150); do (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null && break; sleep 0.2; done
 dotnet "stubs/Player/$out/Player.dll" "$@"

@@ -181,7 +181,7 @@ public class CharaAwakeMovieScene : AppScene {
 		param.id = (int)EDataNo.eInfo;
 		param.param = m_CtrlParam;
 		
-		this.ChangeScene("Formation", param);
+		this.ChangeScene("Formation", param, true, false);
 	}
 	
 	public void OnPlayVoice()

@@ -816,6 +816,7 @@ public class CharaMaterialSelectController : AppWindowBase , IWindowController {
 				// 演出シーンへ遷移
 				AppScene.SceneParam param = formation.GetSceneParam();
 				param.param = m_CtrlParam;
+				Close();
 				formation.ChangeScene( "CharaSkillUpMovie", param, true, false );
 			}
 		}

@@ -367,7 +367,7 @@ public class CharaSkillUpMovieScene : AppScene
         sceneParam.id = 6;
 
         sceneParam.param = m_CtrlParam;
-        ChangeScene ("Formation", sceneParam);
+        ChangeScene ("Formation", sceneParam, true, false);
     }
 
     //--前→後

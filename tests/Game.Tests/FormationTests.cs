@@ -187,7 +187,12 @@ namespace Game.Tests
 			using (GameSession game = ToFormation())
 			{
 				SeedUser me = game.Server.State.users[0];
-				game.Run("call FormationTopController OnClickButtonCharaCatalog\nwait 30\ncall CharaCatalogController OnClickButtonChangeMode\nwait 10");
+				game.Run("call FormationTopController OnClickButtonCharaCatalog\nwait 30");
+				// Card 11's protect toggle, tapped in the list, protects it on the server: it can't be sold.
+				Card(11).GetComponentInChildren<UIToggle>().OnClick();
+				game.Run("wait 30\ncall CharaCatalogController OnClickButtonChangeMode\nwait 10");
+				Assert.True(me.characters.First(c => c.card_id == 11).protect);
+				Assert.False(Card(11).GetComponent<UIButton>().isEnabled);
 				Assert.False(Card(10).GetComponent<UIButton>().isEnabled);
 				Assert.False(Card(1).GetComponent<UIButton>().isEnabled);
 				Card(8).OnClickButton();
@@ -237,10 +242,17 @@ namespace Game.Tests
 				Assert.DoesNotContain(me.characters, c => c.card_id == 7 || c.card_id == 8);
 				Assert.Equal(11800, me.param.game_money);
 
-				game.Run("wait 60\ncall CharaSkillUpMovieScene OnEndMovie");
+				// A tap skips the movie, the next one leaves it.
+				game.Run("wait 60\ntap\nwait 5\ntap");
 				Assert.True(game.WaitForScene("Formation", 300));
 				Assert.True(game.WaitFor(() => Live<CharaSkillUpResultController>() != null, 300));
 				Assert.Contains("CharaSkillUpResult/SkillLevel/Value: [FF0000]2[FFFFFF]/5", game.Labels());
+
+				// 閉じる goes back to the list the skill-up started from, with the new level, and the footer's material bar gone.
+				game.Run("wait 30\ncall CharaSkillUpResultController OnClickButtonDecide\nwait 60");
+				Assert.Equal("Formation", game.Player.Scene);
+				Assert.Equal("Lv(2/5)", Card(1).transform.Find("Info2/TeamSkill/Level").GetComponent<UILabel>().text);
+				Assert.DoesNotContain("SelectMenu/Select/Value", game.Labels());
 
 				// Back to My Page (the scene parameter the movie set would otherwise open the next session's title on menu 6).
 				game.Run("wait 30\ncall FooterController OnClickButton 0");
@@ -254,9 +266,14 @@ namespace Game.Tests
 			using (GameSession game = ToFormation())
 			{
 				SeedUser me = game.Server.State.users[0];
-				game.Run("call FormationTopController OnClickButtonPanzerRepair\nwait 30\ncall PanzerRepairFactoryListItem#1 OnClickButton\nwait 30");
-				Assert.NotNull(Live<PanzerRepairSelectPanzerController>());
-				game.Run("call PanzerRepairSelectPanzerListItem#1 OnClickButton\nwait 5\ncall PanzerRepairSelectPanzerController OnClickButtonRepair\nwait 60");
+				// The damaged tank's detail, opened from the tank list, offers repair (not remodel); its repair goes to the dock.
+				game.Run("call FormationTopController OnClickButtonPanzer\nwait 30");
+				Live<PanzerCatalogListItem>(i => i.transform.parent.name == "List" && i.ItemData.data.tank_id == 3).OnClickButton();
+				game.Run("wait 30");
+				string detail = game.Labels();
+				Assert.Contains("CmnPanzerDetailInfo/Detail/Repair/QuickRepair/Label: 高速修理", detail);
+				Assert.DoesNotContain("CmnPanzerDetailInfo/Detail/Remodel", detail);
+				game.Run("call PanzerDetailInfoController OnClickButtonRepair\nwait 30\ncall AppDialog OnClickButtonYes\nwait 60");
 				Assert.Equal(3, Assert.Single(me.repairs).tank_id);
 				// 600 s for full repair, 600 of 900 hp lacking: 400 s, shown as time left.
 				Assert.Contains("PanzerRepairFactoryListItem0/Panzer/RepairTime: 00:06:", game.Labels());

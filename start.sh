@@ -6,10 +6,10 @@ set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build Game.sln -v q -nologo -clp:ErrorsOnly
 out=bin/Debug/net10.0
-dotnet "stubs/GameServer/$out/GameServer.dll" < /dev/null &
-server=$!
+coproc SERVER { exec dotnet "stubs/GameServer/$out/GameServer.dll" < /dev/null 2>&1; }
+server=$SERVER_PID
 trap 'kill $server 2>/dev/null' EXIT
-# The player starts once the server listens on the port the NetworkSetting asset names.
-port=$(grep -o -m1 '127\.0\.0\.1:[0-9]*' src/Resources/Settings/NetworkSetting.json | cut -d: -f2)
-for _ in $(seq 150); do (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null && break; sleep 0.2; done
+# The player starts once the server says it listens; the server's lines go on to standard output.
+while IFS= read -r line <&"${SERVER[0]}"; do echo "$line"; [[ $line == "GameServer listening"* ]] && break; done
+cat <&"${SERVER[0]}" &
 dotnet "stubs/Player/$out/Player.dll" "$@"

@@ -10,6 +10,7 @@ coproc SERVER { exec dotnet "stubs/GameServer/$out/GameServer.dll" < /dev/null 2
 server=$SERVER_PID
 trap 'kill $server 2>/dev/null' EXIT
 # The player starts once the server says it listens; the server's lines go on to standard output.
-while IFS= read -r line <&"${SERVER[0]}"; do echo "$line"; [[ $line == "GameServer listening"* ]] && break; done
-cat <&"${SERVER[0]}" &
+exec 5<&"${SERVER[0]}"
+while IFS= read -r line <&5; do echo "$line"; [[ $line == "GameServer listening"* ]] && break; done
+cat <&5 &
 dotnet "stubs/Player/$out/Player.dll" "$@"

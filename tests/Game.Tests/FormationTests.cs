@@ -35,7 +35,9 @@ namespace Game.Tests
 			GameSession game = ToFormation();
 			game.Run("call FormationTopController OnClickButtonPlatoon\nwait 30");
 			Assert.NotNull(Live<FormationPlatoonCustomController>());
-			game.Run("call FormationSimpleTeamInfo#" + teamNo + " OnClickButton\nwait 30");
+			UIButton slot = Live<FormationSimpleTeamInfo>(t => t.gameObject.name == "0" + teamNo + "_FormationSimpleTeamInfo").transform.Find("Button").GetComponent<UIButton>();
+			slot.OnClick();
+			game.Run("wait 30");
 			Assert.NotNull(Live<FormationTeamCustomController>());
 			return game;
 		}

@@ -309,8 +309,9 @@ public class AppSystemDialog : DrariLia.WindowBase
 		// トップへ戻る
 		case ErrorDialogSetting.EDialogType.eRetryTitle:
 		case ErrorDialogSetting.EDialogType.eTitle:
-			// Returns before SetUnuseRequester and m_CloseFunction. The title path skips both and
-			// clears all requests through ResetRequest instead.
+			// Returns before m_CloseFunction. The title path frees the requester, then clears the
+			// pending requests through ResetRequest.
+			HttpRequestManager.SetUnuseRequester(m_Request);
 			Close();	
 			AppSystem.Instance.ResetRequest();
 			(DrariLia.SceneBase.Instance as AppScene).ChangeScene("Title", null, true, true);

@@ -499,7 +499,7 @@ public class GachaScene : AppScene
                 SceneParam prm = GetSceneParam();
                 prm.id = (int)EMenu.eResult;
                 prm.param = m_CtrlParam;
-                ChangeScene("GachaMovie", prm);
+                ChangeScene("GachaMovie", prm, true, false);
             }
         }
 

@@ -124,7 +124,8 @@ namespace GameServer
 
 		/// <summary>
 		/// A file under resource/: a bundle by its URL (folder/platform/name.unity3d), else a file
-		/// of the Resources folder by its relative path; null when there is none.
+		/// of the Resources folder by its relative path, else for missing art (a .png: a banner, say)
+		/// a blank 1x1 PNG; null when there is none.
 		/// </summary>
 		public byte[] GetFile(string path)
 		{
@@ -137,7 +138,9 @@ namespace GameServer
 			{
 				return File.ReadAllBytes(full);
 			}
-			return null;
+			return path.EndsWith(".png") ? BlankPng : null;
 		}
+
+		private static readonly byte[] BlankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
 	}
 }

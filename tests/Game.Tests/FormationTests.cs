@@ -262,8 +262,13 @@ namespace Game.Tests
 			}
 		}
 
+		static PanzerPartsCatalogListItem Part(int partsId)
+		{
+			return Live<PanzerPartsCatalogListItem>(i => i.transform.parent.name == "List" && i.ItemData.data.parts_id == partsId);
+		}
+
 		[Fact]
-		public void ADamagedTankIsRepairedItsTimeCountsDownAndQuickRepairSpendsSoul()
+		public void ADamagedTankIsRepairedItsTimeCountsDownQuickRepairSpendsSoulAndSparePartsAreSold()
 		{
 			using (GameSession game = ToFormation())
 			{
@@ -288,6 +293,20 @@ namespace Game.Tests
 				Assert.Equal(900, me.tanks.First(t => t.tank_id == 3).hp_current);
 				Assert.Contains("CompleteRepairDialog/m_LabelTitle: 修理完了", game.Labels());
 				Assert.Equal(soul - game.Server.State.quick_repair_price, me.param.real_money);
+
+				// The parts list's sell mode: the rows of an equipped part (12) and a protected one (9) take no tap;
+				// the two spares tapped (7 and 8) are sold.
+				game.Run("call AppDialog OnClickButtonYes\nwait 30\ncall FooterController OnClickButton 3\nwait 300\ncall FormationTopController OnClickButtonPanzerParts\nwait 30");
+				Part(9).GetComponentInChildren<UIToggle>().OnClick();
+				game.Run("wait 30\ncall PanzerPartsCatalogController OnClickButtonChangeMode\nwait 10");
+				foreach (int id in new[] { 12, 9, 7, 8 })
+				{
+					Part(id).GetComponent<UIButton>().OnClick();
+				}
+				game.Run("call FooterController OnClickButtonSelectMenuDecide\nwait 30\ncall AppDialog OnClickButtonYes\nwait 30");
+				Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 9, 10, 11, 12 }, me.parts.Select(p => p.parts_id).OrderBy(id => id));
+				Assert.Equal(12600, me.param.game_money);
+				Assert.Contains("600の資金を獲得しました。", game.Labels());
 			}
 		}
 

@@ -41,12 +41,12 @@ namespace GameServer
 		public int Port { get; private set; }
 
 		/// <summary>
-		/// Loads the seed, builds the asset bundles from the Resources folder (default: beside this
-		/// program) and starts answering on http://127.0.0.1:port/.
+		/// Loads the seed (once: started again after Stop, it keeps its state), builds the asset bundles
+		/// from the Resources folder (default: beside this program) and starts answering on http://127.0.0.1:port/.
 		/// </summary>
 		public void Start(int port, string seedPath, string resourcesPath = null)
 		{
-			State = Seed.Load(seedPath, m_Packer);
+			State = State ?? Seed.Load(seedPath, m_Packer);
 			m_Bundles = new Bundles(resourcesPath ?? Path.Combine(AppContext.BaseDirectory, "Resources"));
 			Port = port;
 			RegisterTitle();

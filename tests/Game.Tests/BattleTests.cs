@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using GameServer;
 using Xunit;
@@ -176,7 +177,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BattleLeftMidwayIsResumedAtItsTurnAfterTheNextStart()
+		public void BattleLeftMidwayIsResumedAtItsTurnOrReportedOnceAfterTheNextStarts()
 		{
 			// Every enemy tank carries a drop box (saved with the setup).
 			using (GameSession game = ToBattle(s => {
@@ -195,16 +196,36 @@ namespace Game.Tests
 				int[] life = Panzers().Select(p => p.parameter.currentLife).ToArray();
 				Assert.Contains(life, l => l < 100000 && l > 0);
 
+				string[] saves = { Path.Combine(game.DataDir, "SaveData", "battleinit.dat"), Path.Combine(game.DataDir, "SaveData", "battle.dat") };
+				byte[][] saved = saves.Select(File.ReadAllBytes).ToArray();
+
 				// The app started again on the same data: Startup asks, yes goes back into the battle.
-				game.Player.Start(null, game.DataDir);
-				Assert.True(game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300));
-				game.Run("call TitleTopController OnClickButton");
+				Restart(game);
 				Assert.True(game.WaitFor(() => game.Labels().Contains("中断した戦闘があります。"), 1800));
 				game.Run("call AppDialog OnClickButtonYes");
 				Assert.True(game.WaitForScene("Battle", 900));
 				Assert.True(game.WaitFor(ReadyEnabled, 1800));
 				Assert.Equal(3, BattleData.currentTurn);
 				Assert.Equal(life, Panzers().Select(p => p.parameter.currentLife).ToArray());
+
+				// Again, and no: the battle is reported and settled, the resume data deleted.
+				Restart(game);
+				Assert.True(game.WaitFor(() => game.Labels().Contains("中断した戦闘があります。"), 1800));
+				game.Run("call AppDialog OnClickButtonNo");
+				Assert.True(game.WaitForScene("Mypage", 900));
+				Assert.DoesNotContain(saves, File.Exists);
+
+				// The same data once more (the app stopped before it deleted them): the server has settled the
+				// battle, its message closes and Startup goes on to My Page, deleting them.
+				for (int i = 0; i < saves.Length; i++)
+				{
+					File.WriteAllBytes(saves[i], saved[i]);
+				}
+				Restart(game);
+				Assert.True(game.WaitFor(() => game.Labels().Contains("クリア報酬は獲得済みです。"), 1800));
+				game.Run("call AppSystemDialog OnLeftButton");
+				Assert.True(game.WaitForScene("Mypage", 900));
+				Assert.DoesNotContain(saves, File.Exists);
 			}
 		}
 
@@ -307,6 +328,14 @@ namespace Game.Tests
 		}
 
 		/// <summary>Waits for the operation phase and presses Ready.</summary>
+		/// <summary>The app started again on the same data, and its Start tapped.</summary>
+		static void Restart(GameSession game)
+		{
+			game.Player.Start(null, game.DataDir);
+			Assert.True(game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300));
+			game.Run("call TitleTopController OnClickButton");
+		}
+
 		static void Ready(GameSession game)
 		{
 			Assert.True(game.WaitFor(ReadyEnabled, 1800));

@@ -35,7 +35,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void DrawIsPaidPlaysTheMovieAndShowsTheDrawnCharacter()
+		public void DrawIsPaidPlaysTheMovieAndShowsTheDrawnCharacterAndBackLeavesWithoutIt()
 		{
 			using (GameSession game = ToGacha())
 			{
@@ -62,6 +62,19 @@ namespace Game.Tests
 				UnityEngine.GameObject.Find("Gacha/UI Camera/Panel/CmnChrDetailInfo/TwoGachaButtonLeft").GetComponent<UIButton>().OnClick();
 				game.Run("wait 5");
 				Assert.Contains("GachaWindowAccept/Possession/Value: " + (soul - 50), game.Labels());
+				game.Run("call GachaAcceptController OnClickButtonDecide");
+				Assert.True(game.WaitForScene("GachaMovie", 300));
+				Assert.True(game.WaitFor(() => { game.Run("tap"); return game.Player.Scene == "Gacha"; }, 300));
+				Assert.True(game.WaitFor(() => game.Labels().Contains("CmnChrDetailInfo/Name"), 300));
+				Assert.Equal(characters + 2, user.characters.Length);
+
+				// Back (once the result has opened): the gacha top, with no movie on the way; back again: My Page.
+				int mark = game.Output.GetStringBuilder().Length;
+				game.Run("wait 60\ncall HeaderController OnClickButtonBack 0");
+				Assert.True(game.WaitFor(() => game.Labels().Contains("GachaContent/Name: Crew Recruitment"), 300));
+				game.Run("wait 30\ncall HeaderController OnClickButtonBack 0");
+				Assert.True(game.WaitForScene("Mypage", 300));
+				Assert.DoesNotContain("[scene] GachaMovie", game.Output.ToString().Substring(mark));
 			}
 		}
 

@@ -77,6 +77,32 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void AfterTitleFromAnErrorTheNextErrorsRetryGoesOn()
+		{
+			using (GameSession game = GameSession.AtMypage())
+			{
+				int port = game.Server.Port;
+				game.Server.Stop();
+				game.Run("call FooterController OnClickButton 1");
+				Assert.True(game.WaitFor(() => IsLive("AppSystemDialog"), 900));
+				game.Run("call AppSystemDialog OnLeftButton");
+				game.Server.Start(port, null);
+				Assert.True(game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 600));
+				game.Run("call TitleTopController OnClickButton");
+				Assert.True(game.WaitForScene("Mypage", 1800));
+				Assert.True(game.WaitFor(() => game.Labels().Contains("MypageTop/"), 300));
+
+				// The next error's retry is sent (the first error's request holds no slot) and goes on.
+				game.Server.Stop();
+				game.Run("call FooterController OnClickButton 1");
+				Assert.True(game.WaitFor(() => IsLive("AppSystemDialog"), 900));
+				game.Server.Start(port, null);
+				game.Run("call AppSystemDialog OnRightButton");
+				Assert.True(game.WaitFor(() => game.Labels().Contains("QuestAreaItem0/m_AreaNameLabel"), 600));
+			}
+		}
+
 		static bool IsLive(string component)
 		{
 			return UnityEngine.Engine.LiveObjectsOfType(typeof(UnityEngine.MonoBehaviour)).Any(o => o.GetType().Name == component && ((UnityEngine.Component)o).gameObject.activeInHierarchy);

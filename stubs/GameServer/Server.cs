@@ -41,26 +41,30 @@ namespace GameServer
 		public int Port { get; private set; }
 
 		/// <summary>
-		/// Loads the seed (once: started again after Stop, it keeps its state), builds the asset bundles
-		/// from the Resources folder (default: beside this program) and starts answering on http://127.0.0.1:port/.
+		/// At the first start loads the seed, builds the asset bundles from the Resources folder (default:
+		/// beside this program) and registers the endpoints; started again after Stop, it keeps them and its
+		/// state. Then answers on http://127.0.0.1:port/.
 		/// </summary>
 		public void Start(int port, string seedPath, string resourcesPath = null)
 		{
-			State = State ?? Seed.Load(seedPath, m_Packer);
-			m_Bundles = new Bundles(resourcesPath ?? Path.Combine(AppContext.BaseDirectory, "Resources"));
+			if (State == null)
+			{
+				State = Seed.Load(seedPath, m_Packer);
+				m_Bundles = new Bundles(resourcesPath ?? Path.Combine(AppContext.BaseDirectory, "Resources"));
+				RegisterTitle();
+				RegisterMypage();
+				RegisterQuest();
+				RegisterBattle();
+				RegisterFriend();
+				RegisterGacha();
+				RegisterFormation();
+				RegisterShop();
+				RegisterMenu();
+				RegisterRedeem();
+				RegisterPvp();
+				RegisterPvs();
+			}
 			Port = port;
-			RegisterTitle();
-			RegisterMypage();
-			RegisterQuest();
-			RegisterBattle();
-			RegisterFriend();
-			RegisterGacha();
-			RegisterFormation();
-			RegisterShop();
-			RegisterMenu();
-			RegisterRedeem();
-			RegisterPvp();
-			RegisterPvs();
 			m_Listener = new HttpListener();
 			m_Listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			m_Listener.Start();

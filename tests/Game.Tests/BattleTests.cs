@@ -200,7 +200,7 @@ namespace Game.Tests
 				byte[][] saved = saves.Select(File.ReadAllBytes).ToArray();
 
 				// The app started again on the same data: Startup asks, yes goes back into the battle.
-				Restart(game);
+				game.Restart();
 				Assert.True(game.WaitFor(() => game.Labels().Contains("中断した戦闘があります。"), 1800));
 				game.Run("call AppDialog OnClickButtonYes");
 				Assert.True(game.WaitForScene("Battle", 900));
@@ -209,7 +209,7 @@ namespace Game.Tests
 				Assert.Equal(life, Panzers().Select(p => p.parameter.currentLife).ToArray());
 
 				// Again, and no: the battle is reported and settled, the resume data deleted.
-				Restart(game);
+				game.Restart();
 				Assert.True(game.WaitFor(() => game.Labels().Contains("中断した戦闘があります。"), 1800));
 				game.Run("call AppDialog OnClickButtonNo");
 				Assert.True(game.WaitForScene("Mypage", 900));
@@ -221,7 +221,7 @@ namespace Game.Tests
 				{
 					File.WriteAllBytes(saves[i], saved[i]);
 				}
-				Restart(game);
+				game.Restart();
 				Assert.True(game.WaitFor(() => game.Labels().Contains("クリア報酬は獲得済みです。"), 1800));
 				game.Run("call AppSystemDialog OnLeftButton");
 				Assert.True(game.WaitForScene("Mypage", 900));
@@ -328,14 +328,6 @@ namespace Game.Tests
 		}
 
 		/// <summary>Waits for the operation phase and presses Ready.</summary>
-		/// <summary>The app started again on the same data, and its Start tapped.</summary>
-		static void Restart(GameSession game)
-		{
-			game.Player.Start(null, game.DataDir);
-			Assert.True(game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300));
-			game.Run("call TitleTopController OnClickButton");
-		}
-
 		static void Ready(GameSession game)
 		{
 			Assert.True(game.WaitFor(ReadyEnabled, 1800));

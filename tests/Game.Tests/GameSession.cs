@@ -119,6 +119,16 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>The app closed and started again on the same save, and the title's start button tapped; returns where its output begins.</summary>
+		public int Restart()
+		{
+			int mark = Output.ToString().Length;
+			Player.Start(null, DataDir);
+			Assert.True(WaitFor(() => Labels().Contains("TitleTop/Start"), 300));
+			Run("call TitleTopController OnClickButton");
+			return mark;
+		}
+
 		/// <summary>Runs the player's typed commands, one a line; returns what they printed.</summary>
 		public string Run(string commands)
 		{

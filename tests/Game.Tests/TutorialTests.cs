@@ -84,16 +84,6 @@ namespace Game.Tests
 			return string.Join(" ", game.Output.ToString().Substring(mark).Split('\n').Where(l => l.StartsWith("[scene] ") && !l.Contains("(level")).Select(l => l.Substring(8).Trim()));
 		}
 
-		/// <summary>The app closed and started again on the same save, to the title's start button.</summary>
-		static int Restart(GameSession game)
-		{
-			int mark = game.Output.ToString().Length;
-			game.Player.Start(null, game.DataDir);
-			Assert.True(game.WaitFor(() => game.Labels().Contains("TitleTop/Start"), 300));
-			game.Run("call TitleTopController OnClickButton");
-			return mark;
-		}
-
 		/// <summary>The game's source folder (src/), from this file's place in the worktree.</summary>
 		static string Src([CallerFilePath] string here = "")
 		{
@@ -170,7 +160,7 @@ namespace Game.Tests
 				Assert.True(game.WaitFor(() => game.Labels().Contains("Name: ABCDEFGHIJ"), 300));
 
 				// A second start reads the saved pass phrase and goes straight to the log-in.
-				int mark = Restart(game);
+				int mark = game.Restart();
 				Assert.True(game.WaitForScene("Mypage", 1800));
 				Assert.Equal("Title Startup Mypage", ScenesSince(game, mark));
 			}
@@ -186,7 +176,7 @@ namespace Game.Tests
 				PlayBattle(game);
 				Assert.True(game.WaitForScene("Tutorial", 900));
 				Assert.False(AppUtil.IsNeedTutorial(TutorialType.BATTLE_DEMO));
-				int mark = Restart(game);
+				int mark = game.Restart();
 				Assert.True(game.WaitForScene("Battle", 1800));
 				Assert.Equal("Title Startup Battle", ScenesSince(game, mark));
 				Assert.True(AppUtil.IsNeedTutorial(TutorialType.BATTLE_DEMO));
@@ -198,7 +188,7 @@ namespace Game.Tests
 				Skip(game, 2);
 				game.Run("call UIInput set_value Alice\nwait 2\ncall TutorialTopController OnClickButton_Confirm\nwait 5\ncall TutorialTopController OnClickButton_Decide_OK\nwait 30");
 				Assert.True(game.WaitFor(() => game.Labels().Contains("登録が終わりました"), 60));
-				mark = Restart(game);
+				mark = game.Restart();
 				Assert.True(game.WaitForScene("Tutorial", 1800));
 				Assert.True(game.WaitFor(() => game.Labels().Contains("登録が終わりました"), 60));
 				Assert.DoesNotContain("TurorialRegister", game.Labels());
@@ -208,7 +198,7 @@ namespace Game.Tests
 				Assert.False(AppUtil.IsNeedTutorial(TutorialType.STARTUP));
 
 				// Closed in the first tutorial battle (1020 pending): Startup makes the tutorial room again, with no tutorial scene.
-				mark = Restart(game);
+				mark = game.Restart();
 				Assert.True(game.WaitForScene("Battle", 1800));
 				Assert.Equal("Title Startup Battle", ScenesSince(game, mark));
 				Assert.True(game.WaitFor(() => BattleData.IsFirstTutorial, 300));

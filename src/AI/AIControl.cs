@@ -1320,11 +1320,11 @@ public class AIControl
             // 角度index作成
             foreach(var enemy in enemyArray)
             {
-                // Atan2 takes (dx, dy) here, not (dy, dx), so this bearing is measured from the y
-                // axis. The Cos/Sin step below treats it as measured from the x axis.
+                // Atan2 takes (dy, dx) here, so this bearing is measured from the x axis, as the
+                // Cos/Sin step below expects.
                 float rad = (float)System.Math.Atan2(
-                    m_Panzer.currentPos.x - enemy.currentPos.x,
-                    m_Panzer.currentPos.y - enemy.currentPos.y
+                    m_Panzer.currentPos.y - enemy.currentPos.y,
+                    m_Panzer.currentPos.x - enemy.currentPos.x
                     );
 
                 searchArray.Add(new AISortData(index, rad));
@@ -1355,7 +1355,7 @@ public class AIControl
 
                 // Wrap-around gap between the smallest and largest bearing. Because the list is
                 // sorted largest first, the last element holds the smallest angle.
-                searchArray[searchArray.Count - 1].diffRad = (float)System.Math.Abs(searchArray[searchArray.Count - 1].radian - (System.Math.PI * 2.0f) - searchArray[0].radian);
+                searchArray[searchArray.Count - 1].diffRad = (float)System.Math.Abs(searchArray[searchArray.Count - 1].radian + (System.Math.PI * 2.0f) - searchArray[0].radian);
 
                 // 角度差で昇順
                 searchArray.Sort((a, b) => {
@@ -1367,7 +1367,7 @@ public class AIControl
                 if (typeCount < searchArray.Count)
                 {
                     searchNum       = searchArray[typeCount].no;
-                    radDiff         = fmodfPI(searchArray[typeCount].diffRad + (zeroChk / 2.0f));
+                    radDiff         = fmodfPI(searchArray[typeCount].radian - (searchArray[typeCount].diffRad / 2.0f) + zeroChk);
                 }
                 else
                 {
@@ -1633,7 +1633,7 @@ public class AIControl
     {
         var enemyArray = SearchPanzer_EnemysDistance(m_Panzer, info.condParam1);
 
-        if (enemyArray.Count > 0)
+        if (enemyArray.Count <= 0)
         {
             return true;
         }

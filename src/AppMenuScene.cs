@@ -173,6 +173,7 @@ public class AppMenuScene : AppScene
 		if (data != null && data.isSuccess)
 		{
 			m_ServerData.transfer_code = data.transfer_code;
+			m_ServerData.input_success = true;
         }
 
         m_requestCheck--;

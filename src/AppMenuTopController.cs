@@ -471,11 +471,18 @@ public class AppMenuTopController : AppWindowBase, IWindowController
             WWW www = new WWW(url, post);
             yield return www;
             // The result is read from data.result in the JSON reply.
-            LitJson.JsonData json = LitJson.JsonMapper.ToObject(www.text);
-            string sResult = json["data"]["result"].ToString();
             int nResult;
             // An unparsable result becomes 991001. It is not 990000, so it counts as failure.
-            if (!int.TryParse(sResult, out nResult))
+            try
+            {
+                LitJson.JsonData json = LitJson.JsonMapper.ToObject(www.text);
+                string sResult = json["data"]["result"].ToString();
+                if (!int.TryParse(sResult, out nResult))
+                {
+                    nResult = 991001;
+                }
+            }
+            catch (System.Exception)
             {
                 nResult = 991001;
             }

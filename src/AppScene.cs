@@ -391,6 +391,7 @@ public class AppScene : SceneBase
             // チェック中
             if (!m_PreChangeSceneCheckFunc(sceneName, param))
             {
+                m_CheckChangeEnable = false;
                 return;
             }
         }

@@ -1683,10 +1683,11 @@ namespace Battle
 					m_OnDamageEvent(this, attacker);
 				}
 				// Damage may take life below zero. isDead compares with 0, so the exact amount
-				// does not matter. defeatNum is counted on the tank that was hit.
+				// does not matter. defeatNum is counted on the attacker.
 				if (0 >= m_Parameter.currentLife)
 				{
-					++defeatNum;
+					if (attacker != null)
+						++attacker.defeatNum;
 					BattleData.AddDefeatPanzerData(this, BattleTime.currentBattleFrame);
 				}
 

@@ -53,6 +53,8 @@ public class BattleAutoOrderController : WindowBase, IWindowController {
 	private ObjectPool<BattleMessageBalloonController> m_MessageBalloonPool;
 	// セリフふきだし中の機体
 	private HashSet<BattlePanzer> m_CurrentMessagePanzer;
+	// 表示中のセリフふきだし
+	private Dictionary<BattlePanzer, BattleMessageBalloonController> m_ShowingBalloons = new Dictionary<BattlePanzer, BattleMessageBalloonController>();
 	
 	// キャラ画像押下時
 	private OnClickCharaIconDelegate m_OnClickCharaIcon;
@@ -107,6 +109,11 @@ public class BattleAutoOrderController : WindowBase, IWindowController {
 	public void Disable()
 	{
 		gameObject.SetActive(false);
+		foreach(var pair in m_ShowingBalloons){
+			m_MessageBalloonPool.Pool(pair.Value);
+			m_CurrentMessagePanzer.Remove(pair.Key);
+		}
+		m_ShowingBalloons.Clear();
 	}
 	
 	public void Repaint()
@@ -272,19 +279,21 @@ public class BattleAutoOrderController : WindowBase, IWindowController {
 		
 		// シーケンス実行
 		var balloon = m_MessageBalloonPool.Get(this.transform);
+		m_ShowingBalloons[target] = balloon;
 		StartCoroutine(ShowMessageSequence(balloon, parent, target, msg));
 	}
 	
 	/// セリフふきだし表示シーケンス
 	private IEnumerator ShowMessageSequence(BattleMessageBalloonController balloon, Transform parent, BattlePanzer target, string msg){
 		// The balloon is returned to the pool and the unit released only after Open has finished.
-		// If this coroutine is stopped early, both stay taken.
+		// If this coroutine is stopped early by Disable, Disable releases both.
 		yield return StartCoroutine(balloon.Open(msg, parent));
 		
 		// ふきだしプールに返して再利用可能にする
 		m_MessageBalloonPool.Pool(balloon);
 		// 表示リストから削除
 		m_CurrentMessagePanzer.Remove(target);
+		m_ShowingBalloons.Remove(target);
 	}
 	#endregion
 }

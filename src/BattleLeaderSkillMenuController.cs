@@ -177,7 +177,9 @@ public class BattleLeaderSkillMenuController : WindowBase, IWindowController {
 			// スキルの名前ラベル差し替え
 			m_LeaderSkillButton.ChangeStyle(BattleLeaderSkillButton.Style.Default, true);
 			m_SkillNameLabel.SafeText(data.name);
-			m_SkillInfo.SetData(data);
+			if(null != m_SkillInfo) {
+				m_SkillInfo.SetData(data);
+			}
 			// An invoke_interval of zero or less is forced to 1, so the division in AddSkillGauge
 			// never divides by zero.
 			skillGaugeMax = data.invoke_interval > 0 ? data.invoke_interval : 1;

@@ -155,6 +155,7 @@ public class BattlePauseMenuController : WindowBase, IWindowController
 			// close does not resume again.
 			if (m_BattleTimePaused)
 			{
+				m_BattleTimePaused = false;
 				// ウィンドウが閉じたタイミングでバトルを再開
 				m_Window.CloseFunction = () => {
 					BattleTime.pause = false;
@@ -183,8 +184,7 @@ public class BattlePauseMenuController : WindowBase, IWindowController
 			switch (button.speedType)
 			{
 				// Speed values match BattleSpeedChangeButton constants: normal 1x, fast 3x, slow
-				// 0.5x. Fast and slow each set only their own flag, so the other flag is cleared
-				// only on normal.
+				// 0.5x. Each case sets its own flag and clears the other one.
 				case BattleSpeedChangeButton.SPEED_NORMAL:
 					{
 						BattleData.doubleSpeed = false;
@@ -196,12 +196,14 @@ public class BattlePauseMenuController : WindowBase, IWindowController
 				case BattleSpeedChangeButton.SPEED_FAST:
 					{
 						BattleData.doubleSpeed = true;
+						BattleData.slowSpeed = false;
 						BattleTime.timeScale = 3.0f;
 					}
 					break;
 
 				case BattleSpeedChangeButton.SPEED_SLOW:
 					{
+						BattleData.doubleSpeed = false;
 						BattleData.slowSpeed = true;
 						BattleTime.timeScale = 0.5f;
 					}

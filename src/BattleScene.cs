@@ -413,10 +413,13 @@ public class BattleScene : AppScene
 
         // マップ背景
         Texture2D tex = null;
-        // md and mapCtrl are used here without a null check, so a missing or invalid map file
-        // throws at this point rather than at the log lines above.
-        yield return StartCoroutine( CMNResources.yieldLoad<Texture2D>(this, "Textures/Map/" + md.textureName + "/" + md.textureName, (_tex) => { tex = _tex; }, false ));
-        mapCtrl.ChangeBG( tex, md.size );
+        // The background is only loaded when both the map data and the map control exist; a
+        // missing or invalid map file was already logged above.
+        if (md != null && mapCtrl != null)
+        {
+            yield return StartCoroutine( CMNResources.yieldLoad<Texture2D>(this, "Textures/Map/" + md.textureName + "/" + md.textureName, (_tex) => { tex = _tex; }, false ));
+            mapCtrl.ChangeBG( tex, md.size );
+        }
 
         // 乱数設定
         mt19937.sgenrand(data.random_seed);

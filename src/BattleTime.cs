@@ -101,9 +101,9 @@ public class BattleTime : DrariLia.CMNBehaviour<BattleTime>
 		set
 		{
 			instance.m_FrameOffset = value;
-			// Converts the frame offset to milliseconds at the current scale, e.g. 10 frames *
-			// 0.03 s * 1 * 1000 = 300 ms. It is not recomputed when the scale changes later.
-			instance.m_TimeMSecOffset = value * instance.m_UpdateTime * instance.m_TimeScale * 1000;
+			// Converts the frame offset to milliseconds, e.g. 10 frames * 0.03 s * 1000 = 300 ms.
+			// Battle milliseconds per frame do not depend on the scale, so no recompute is needed.
+			instance.m_TimeMSecOffset = value * instance.m_UpdateTime * 1000;
 		}
 	}
 

@@ -288,6 +288,7 @@ public class HashList<T> : System.Collections.IEnumerable, IEnumerable<T> where 
         itemOrder[itemOrder.Count - 1].hashCode = items[items.Length - 1].GetHashCode();
 
         ItemSort(ref items);
+        indexCache = null;
 
         // Uses Event.current, so this must run inside a GUI event.
         Event.current.Use();

@@ -408,10 +408,9 @@ public class CMNUtil : UnityEngine.Object
 	/// </summary>
 	public static long getNowUnixTime() {
 		DateTime nowTime = DateTime.Now;
-		// Subtracting the +9h epoch from the UTC now makes the result 9 hours less than true Unix
-		// time.
+		// Subtracting the 00:00 UTC epoch from the UTC now gives true Unix time.
 		nowTime = nowTime.ToUniversalTime(); // nowDateTimeを世界標準時（グリニッジ標準時）に変換
-		return (long)nowTime.Subtract(CMNUtil.UnixEpoch).TotalSeconds;
+		return (long)nowTime.Subtract(new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
 	}
 
 	/// <summary>

@@ -283,6 +283,12 @@ public class CharaCatalogListItem : CmnUnloadListItem<CharaCatalogListItem.Data>
         {
             // ボタンの有効設定
             m_ButtonListItem.isEnabled = true;
+            m_ButtonListItem.enabled = true;
+            BoxCollider buttonCol = m_ButtonListItem.GetComponent<BoxCollider>();
+            if (buttonCol != null)
+            {
+                buttonCol.enabled = true;
+            }
             if (m_DispMode == EDispMode.eCatalog)
             {
                 // In catalog mode the row stays clickable and never shows a condition.
@@ -427,6 +433,10 @@ public class CharaCatalogListItem : CmnUnloadListItem<CharaCatalogListItem.Data>
     protected override void OnItemHide(int index, Data item)
     {      
         // 生徒テクスチャの参照を解放
+        if (item.data == null)
+        {
+            return;
+        }
         string textureName = AppUtil.GetPathCharaTexture(item.data.resource, ECharaTextureType.eFull, item.data.resource_type);
         OnItemHideFunc(textureName);
     }

@@ -221,15 +221,14 @@ public class CharaSkillUpResultController : AppWindowBase, LantaTec.IWindowContr
 		m_GroupSkillLevel.SetData(DrariLia.TextData.GetText("Chara", 71105), skillLevel + "/" + charaData.TeamSkill.max_level);
 
 		// 経験値バー
-		if(m_GaugeExp != null)
+		if(m_GaugeExp != null && afterSkillLevelData != null)
 		{
 			int beforeSkillExp = ctrlParam.m_BeforeSkillExp;
 			// Gained experience is the difference from the saved value, e.g. before 120 and now
 			// 180 gives 60.
 			int addSkillExp = charaData.team_skill_exp - ctrlParam.m_BeforeSkillExp;
 
-			// Uses afterSkillLevelData without a null check, although the level check above allows
-			// it to be null.
+			// Uses afterSkillLevelData, which the condition above has checked for null.
 			m_GaugeExp.SetData(beforeSkillExp, addSkillExp, afterSkillLevelData.exp_from, afterSkillLevelData.exp_to, isLevelUp, isMaxLevel, DrariLia.TextData.GetText("Chara", 71106));
 		}
 
@@ -262,7 +261,7 @@ public class CharaSkillUpResultController : AppWindowBase, LantaTec.IWindowContr
 		m_ButtonDecide.isEnabled = true;
 
 		// 続けて強化ボタンは次レベルの経験値が設定されている時に有効にする
-		m_ButtonContinue.SetEnableAll(!(afterSkillLevelData.exp_to == 0));
+		m_ButtonContinue.SetEnableAll(afterSkillLevelData != null && !(afterSkillLevelData.exp_to == 0));
 
 		// Refreshes the detail character so later screens show the upgraded data, but only when it
 		// is the same card and the server dictionary holds it.

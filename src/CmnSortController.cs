@@ -218,8 +218,8 @@ public class CmnSortController : WindowBase, IWindowController
 		InitCheckBox();
 		InitButton();
 		int index, length;
-		// This assumes InitCheckBox found at least one checkbox, otherwise the array is null here.
-		int max = m_SortCheckBoxArray.Length;
+		// The checkbox array stays null when InitCheckBox found no checkbox; it then counts as empty.
+		int max = (m_SortCheckBoxArray != null) ? m_SortCheckBoxArray.Length : 0;
 		if (boxParamArray != null) {
 			length = boxParamArray.Length;
 			for (index = 0; (index < length) && (index < max); ++index) {
@@ -324,7 +324,7 @@ public class CmnSortController : WindowBase, IWindowController
 		// in that group is selected.
 		if (m_ClickButtonDecideFunction != null) {
 			int box = 0, btn = 0;
-			foreach (SortButton sort in m_SortCheckBoxArray) {
+			foreach (SortButton sort in m_SortCheckBoxArray ?? new SortButton[0]) {
 				if (sort != null) {
 					if (sort.IsActive && sort.IsSelect) {
 						box = sort.type;

@@ -120,9 +120,9 @@ public class CmnSpecialEffectDisplay : DrariLia.CMNBehaviour
 			if (leftNum < 0)
 				leftNum = 0;
 
-			// This condition checks effect_turn, not effect_num, so the uses label is blank for an
-			// effect with no turn count even if uses remain.
-			if (0 < data.effect_turn && 0 < leftNum)
+			// This condition checks effect_num, so the uses label is shown for an
+			// effect with no turn count as long as uses remain.
+			if (0 < data.effect_num && 0 < leftNum)
 			{
 				string numText = CMNUtil.StrFormat(DrariLia.TextData.GetText("Common", 26011), new string[] { leftNum.ToString() });
 				m_LeftNumLabel.SafeText(numText);

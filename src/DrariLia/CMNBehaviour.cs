@@ -102,7 +102,8 @@ namespace DrariLia
 
         protected virtual void OnDestroy()
         {
-            instance = null;
+            if (instance == this as T)
+                instance = null;
         }
 
         protected virtual void OnApplicationQuit()

@@ -24,6 +24,7 @@ namespace DrariLia
         private float                                                                   goalTime                        ;
         private float                                                                   m_RequestTime                   ;
         private System.Action                                                           m_Function                      ;
+        private Coroutine                                                               m_Routine                       ;
 
         public void FadeOut(System.Action act)                                      {        FadeOut(m_FadeOutTime, act) ; }
         public void FadeOut(float requestTime, System.Action act = null)
@@ -43,6 +44,7 @@ namespace DrariLia
 
         protected void TimerSetup(float requestTime, System.Action act)
         {
+            if( m_Routine != null )     { StopCoroutine(m_Routine); m_Routine = null; }
             m_Function      = act           ;
             m_RequestTime   = requestTime   ;
             // Uses scaled time: while Time.timeScale is 0 the fade does not advance and the
@@ -59,7 +61,7 @@ namespace DrariLia
                 return  ;
             }
 
-            StartCoroutine(Run())     ;
+            m_Routine = StartCoroutine(Run())     ;
         }
 
         protected IEnumerator Run()

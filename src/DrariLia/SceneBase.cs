@@ -510,6 +510,11 @@ namespace DrariLia
 			Texture2D tex = null;
 			m_ChangeTextureList.Add(data);
 			yield return StartCoroutine(CMNResources.yieldLoad<Texture2D>( this, path, delegate(Texture2D _tex){ tex = _tex; } ));
+			// A scene-run load whose entry was replaced by a newer request leaves the widget alone.
+			if (obj == gameObject && !m_ChangeTextureList.Contains(data))
+			{
+				yield break;
+			}
 				
 			if(tex != null)
 			{
@@ -587,6 +592,10 @@ namespace DrariLia
                 foreach (UseTextureData item in uselistWK)
                 {
                     item.unuse = true;
+                    if (item.status == UseTextureStatus.eLoaded)
+                    {
+                        item.status = UseTextureStatus.eWaitUnload;
+                    }
                 }
             }
             UseTextureData data = new UseTextureData(_tex, _path);

@@ -121,7 +121,8 @@ namespace DrariLia
             // Key is "t" plus the ID padded to six digits: 42 gives t000042, while 1234567 gives
             // t1234567.
             if (TextData.IsExist == true && TextData.Instance.data != null  &&
-                !string.IsNullOrEmpty(name) && ((IDictionary)TextData.Instance.data[name]).Contains("t" + textID.ToString("000000")))
+                !string.IsNullOrEmpty(name) && ((IDictionary)TextData.Instance.data).Contains(name) &&
+                ((IDictionary)TextData.Instance.data[name]).Contains("t" + textID.ToString("000000")))
             {
                 text    = TextData.Instance.data[name]["t" + textID.ToString("000000")].ToString()      ;
             }

@@ -446,6 +446,10 @@ public class FormationCharaCompositionController : AppWindowBase, IWindowControl
 		// only reorders them, and unchanged settings do nothing.
 		if (iRefine != refine_type){
 			CreateList(clear: true);
+			if (m_ButtonDecide != null)
+			{
+				m_ButtonDecide.SetEnableAll(false);
+			}
 		}
 		else if (iSort != sort_type && m_Adapter != null){
 			m_Adapter.Sort<FormationCharaCompositionListItem.Data>( FormationCharaCompositionListItem.Compare );

@@ -282,6 +282,7 @@ public class FormationPanzerCompositionController : AppWindowBase, IWindowContro
 		// Marks the working platoon as edited before leaving the screen.
 		m_CtrlParam.m_EditTeamFlag = true;
 
+        DrariLia.CMNBehaviour<FrontMenu>.Instance.Header.ButtonBackFunction = null;
         var scene = DrariLia.SceneBase.Instance as FormationScene;
         scene.ChangeBackHistory(true);
     }

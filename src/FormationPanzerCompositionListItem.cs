@@ -295,11 +295,14 @@ public class FormationPanzerCompositionListItem : ListItemGeneric<FormationPanze
     /// <returns></returns>
 	public static int Compare(Data x, Data y)
 	{
-		// When either side has no tank data the result is always -1, so this pair is never
-		// reported as equal and argument order changes the answer.
+		// Rows without tank data sort before rows with one; two such rows are equal.
 		if (x.data == null || y.data == null)
 		{
-			return -1;
+			if (x.data == null && y.data == null)
+			{
+				return 0;
+			}
+			return x.data == null ? -1 : 1;
 		}
 		int cmp1 = 0;
 		int cmp2 = 0;

@@ -679,7 +679,7 @@ public class FormationPlatoonCustomController : AppWindowBase, IWindowController
 
         LantaTec.PlatoonData data = SelectPlatoon();
         // Sends every working platoon copy, together with the number of the selected one.
-        RequestData_FormationUpdate request = formationScene.MakeFormationUpdateRequestData(data.No, m_PlatoonArray);
+        RequestData_FormationUpdate request = formationScene.MakeFormationUpdateRequestData(data != null ? data.No : m_CtrlParam.m_PlatoonNo, m_PlatoonArray);
         HttpRequestManager.Request(HttpRequestDefine.FORMATION_UPDATE, request, ResponseUpdate);
     }
 

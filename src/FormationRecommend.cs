@@ -227,6 +227,9 @@ public class FormationRecommend
 
 			// エリートの決定
 			PanzerData recommend_panzer = GetPanzer(_platoonData, _panzerArray, null, _teamData, _config, _isLockEdit);
+			if (recommend_panzer is null && _teamData != null && _teamData.IsEmpty && !_isLockEdit) {
+				return 1;
+			}
 			
 			if (recommend_panzer is null) {
 				return -1;

@@ -364,6 +364,11 @@ public class FormationTeamCustomController : AppWindowBase, IWindowController
         FormationScene scene = SceneBase.Instance as FormationScene;
         scene.LockInput();
         TeamData team = SelectTeam();
+        if (team == null)
+        {
+            scene.UnLockInput();
+            yield break;
+        }
         // The new team keeps the number, platoon and flag of the current team, so it can replace
         // it in the platoon array.
         TeamData edit_team = new TeamData(team.No);
@@ -453,9 +458,9 @@ public class FormationTeamCustomController : AppWindowBase, IWindowController
             }
         }
 
-        // When the page has no team, the data is null and this line fails with a null reference.
+        // When the page has no team, the data is null and the team number is taken from the page item.
         m_CtrlParam.m_TeamData = data;
-        m_CtrlParam.m_TeamNo = m_CtrlParam.m_TeamData.No;
+        m_CtrlParam.m_TeamNo = data != null ? data.No : ((FormationTeamCustomListItem.Data)m_Adapter[m_Adapter.PageIndex]).no;
         m_CtrlParam.m_PlatoonTempData = m_PlatoonTempData;
         scene.OpenMenuAnimWait(21, null, true, true);
     }

@@ -539,13 +539,13 @@ public class GachaMovieScene : AppScene
         if( Input.GetMouseButtonDown( 0 ) )
         {
             // ムービー側でインプットロック中だったら何もしない
-            if( m_PlayMovie.isLocking )
+            if( m_PlayMovie != null && m_PlayMovie.isLocking )
             {
                 return;
             }
 
             // ムービー再生中にタッチした時はポーズ解除する
-            if( m_PlayMovie.isPausing )
+            if( m_PlayMovie != null && m_PlayMovie.isPausing )
             {
                 m_PlayMovie.Resume();
             }

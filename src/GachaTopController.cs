@@ -213,6 +213,10 @@ public class GachaTopController : AppWindowBase, IWindowController
         {
             // リスト初期化
             m_Adapter.Clear();
+            if (m_GachaArray == null)
+            {
+                return;
+            }
 
             List<int> group_list = new List<int>();
             foreach (GachaData gachas in m_GachaArray)

@@ -133,9 +133,26 @@ public class HttpRequestManager : CMNBehaviour<HttpRequestManager>
 			if (req.showConnecting && !tmp.showConnecting) {
 				HideConnecting();
 			}
-			// The dequeued request goes back through Request, taking a free slot if one exists; it
-			// is queued again only when the queue is non-empty or no slot is free.
-			Request(tmp.action, tmp.param, tmp.callback, tmp.showConnecting, tmp.retry, tmp.use_server_index);
+			// The dequeued request takes a free slot directly if one exists; otherwise it goes
+			// back through Request and is queued again.
+			Requester next = null;
+			for (int i = 0; i < maxRequestNum; ++i) {
+				if (!m_Requester [i].used) {
+					next = m_Requester [i];
+					break;
+				}
+			}
+			if (next != null) {
+				if (tmp.showConnecting) {
+					ShowConnecting();
+				}
+				next.showConnecting = tmp.showConnecting;
+				next.retry = tmp.retry;
+				next.use_server_index = tmp.use_server_index;
+				StartCoroutine(RequestCore(next, tmp.action, tmp.param, tmp.callback));
+			} else {
+				Request(tmp.action, tmp.param, tmp.callback, tmp.showConnecting, tmp.retry, tmp.use_server_index);
+			}
 		}
 		// 終了処理
 		else if (req.showConnecting) {

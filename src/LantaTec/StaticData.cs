@@ -947,7 +947,7 @@ namespace LantaTec
 			{
 				PvSEventScheduleData data = this.GetSchedule(EPvSScheduleType.eOpen);
 				// The event counts as open while the eOpen schedule still has seconds left.
-				return data.Limit > 0;
+				return data != null && data.Limit > 0;
 			}
 		}
 	}

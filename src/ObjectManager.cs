@@ -57,8 +57,7 @@ public class ObjectManager
         {
             int id = prefab.GetInstanceID();
 
-            // Nothing in this class adds to the queue, so an instance is reused only if other code
-            // enqueues it.
+            // Instances are added to the queue by Destroy.
             if (objectPool.ContainsKey(id) && objectPool[id].Count > 0)
             {
                 reuse = objectPool[id].Dequeue();
@@ -66,6 +65,8 @@ public class ObjectManager
                 if (reuse != null)
                 {
                     obj = reuse.gameObject;
+                    obj.transform.position = parent != null ? parent.position + position : position;
+                    obj.transform.rotation = parent != null ? parent.rotation : Quaternion.identity;
                     obj.SetActive(true);
                 }
             }
@@ -82,6 +83,13 @@ public class ObjectManager
             {
                 obj = UnityEngine.Object.Instantiate(prefab, position, Quaternion.identity) as GameObject;
             }
+            reuse = obj.GetComponent<PrefabReuse>();
+        }
+
+        // Records the prefab's id for Destroy and restarts a reused instance.
+        if (reuse != null)
+        {
+            reuse.Resume(prefab);
         }
 
         obj.transform.parent = parent;
@@ -106,10 +114,19 @@ public class ObjectManager
 
         PrefabReuse reuse = obj.GetComponent<PrefabReuse>();
 
-        // Objects with PrefabReuse are never destroyed here and stay in the scene.
+        // Objects with PrefabReuse are hidden and queued under their prefab's id for reuse.
         if (reuse == null)
         {
             UnityEngine.Object.Destroy(obj);
+        }
+        else
+        {
+            reuse.PreSuspend();
+            if (!objectPool.ContainsKey(reuse.Id))
+            {
+                objectPool[reuse.Id] = new Queue<PrefabReuse>();
+            }
+            objectPool[reuse.Id].Enqueue(reuse);
         }
     }
 

@@ -236,7 +236,9 @@ public class OptionMenuDialogController : DrariLia.WindowBase , LantaTec.IWindow
 			switch( m_type ){
 				case eOptionType.eBattle:
 				{
-					m_UserData.user.effectFlag = m_Toggle.value;
+					if( BattleData.currentRoom != Battle.RoomType.PvP_Rating ){
+						m_UserData.user.effectFlag = m_Toggle.value;
+					}
 					// skipEffect is the inverse of the toggle: toggle on means effects are played.
 					BattleData.skipEffect = !(m_Toggle.value);
 				}

@@ -557,7 +557,7 @@ public class PanzerCatalogListItem : ListItemGeneric<PanzerCatalogListItem.Data>
                 {
                     a = x.data.sell_price;
                     b = y.data.sell_price;
-                    up = (sort == ESortTypeParam.eUniqueIDUp);
+                    up = (sort == ESortTypeParam.ePriceUp);
                 }
                 break;
         }

@@ -1106,6 +1106,7 @@ public class PanzerDetailInfoController : AppWindowBase, IWindowController
 					// Only the ids the server confirms are applied, one by one, so a partial list
 					// (only the changed slots) updates just those slots.
 					foreach( int partsID in responseData.partsIDArray ) {
+						beforePanzerData = null;
 						// パーツ情報.
 						PanzerPartsData partsData = null;
 						if( m_ServerData.m_DictParts.ContainsKey( partsID ) ) {

@@ -481,9 +481,11 @@ public class PanzerPartsCatalogListItem
 	// ----------------------------------------------------
 	public static int Compare(PanzerPartsCatalogListItem.Data x, PanzerPartsCatalogListItem.Data y)
 	{
-		// Null parts always compare as less, even against each other, so the remove row tends to
-		// sort first.
-		if(x.data == null || y.data == null){ return -1; }
+		// Null parts compare as less than real parts and equal to each other, so the remove row
+		// sorts first.
+		if(x.data == null && y.data == null){ return 0; }
+		if(x.data == null){ return -1; }
+		if(y.data == null){ return 1; }
 
 		int xOrder = 0, yOrder = 0;
 		LantaTec.ESortTypeParam type = (LantaTec.ESortTypeParam)LantaTec.RuntimeData.PartsTmpSortTypeParam;

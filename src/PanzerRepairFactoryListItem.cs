@@ -142,8 +142,12 @@ public class PanzerRepairFactoryListItem : ListItemGeneric<PanzerRepairFactoryLi
             // 空きテキスト
             m_LabelEmpty.SafeText(string.Empty);
 
-            // A null garage shows a blank item; the earlier click callback and timer are left as
-            // they were.
+            // A null garage shows a blank item; the earlier click callback and timer are cleared.
+            m_ClickButtonFunction = null;
+            if (m_Timer != null)
+            {
+                m_Timer.Reset();
+            }
             return;
         }
 

@@ -256,9 +256,12 @@ public class ParticleEffectManager : CMNBehaviour
 
             // Stop and Clear before Play, so particles left from the last use do not show at the
             // new spot.
-            iData.particleSystem.Stop();
-            iData.particleSystem.Clear();
-            iData.particleSystem.Play();
+            if( null != iData.particleSystem )
+            {
+                iData.particleSystem.Stop();
+                iData.particleSystem.Clear();
+                iData.particleSystem.Play();
+            }
         }
 
 
@@ -277,8 +280,7 @@ public class ParticleEffectManager : CMNBehaviour
             int index = m_EffectData.Count - 1;
             EffectData remove = m_EffectData[index];
             m_EffectData.RemoveAt(index);
-            ((IEffectData)remove).particleSystem.Stop();
-            ((IEffectData)remove).particleSystem.Clear();
+            remove.Stop();
 
             // プールへ退避
             SetEffectDataToPool(remove);
@@ -387,6 +389,7 @@ public class ParticleEffectManager : CMNBehaviour
         if( flag )
         {
             // プールへエフェクトを退避する
+            ((IEffectData)a).alive = false;
             SetEffectDataToPool(a);
         }
 

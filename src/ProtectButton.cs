@@ -98,7 +98,7 @@ public class ProtectButton : DrariLia.CMNBehaviour
 		{
 		case LantaTec.ItemCategory.eChara:
 			// The value sent is the state the toggle already shows. If the request fails the
-			// toggle keeps that state, and the callback is not run.
+			// toggle is set back to the previous state, and the callback is not run.
 			RequestProtectChara( m_Id, m_Toggle.value );
 			break;
 		case LantaTec.ItemCategory.eBasePanzer:
@@ -133,8 +133,10 @@ public class ProtectButton : DrariLia.CMNBehaviour
 					// by code in the meantime, the callback gets the newer value.
 					m_ChangeFunction( m_Toggle.value );
 				}
+				return;
 			}
 		}
+		Value = !m_Toggle.value;
 	}
 
 	// ---------------------------------------------------------------------------
@@ -156,8 +158,10 @@ public class ProtectButton : DrariLia.CMNBehaviour
 				{
 					m_ChangeFunction( m_Toggle.value );
 				}
+				return;
 			}
 		}
+		Value = !m_Toggle.value;
 	}
 
 	// ---------------------------------------------------------------------------
@@ -179,8 +183,10 @@ public class ProtectButton : DrariLia.CMNBehaviour
 				{
 					m_ChangeFunction( m_Toggle.value );
 				}
+				return;
 			}
 		}
+		Value = !m_Toggle.value;
 	}
 
 

@@ -32,7 +32,6 @@ public class PvpMenuUserListItem : ListItemGeneric<PvpMenuUserListItem.Data>
 
     int itemId;
     CountDownTimer m_Timer;
-    int m_LeftTime;
     /// <summary>
     /// -1 marks a row that has not been disabled since it was last shown.
     /// </summary>
@@ -120,11 +119,11 @@ public class PvpMenuUserListItem : ListItemGeneric<PvpMenuUserListItem.Data>
         gameObject.SetActive(true);
 
         // Rebuilds the countdown after the row was hidden. The time spent hidden is subtracted
-        // from the original count using real time. Enable assumes Disable was called first,
+        // from the count saved at Disable using real time. Enable assumes Disable was called first,
         // because with m_DesableTime at -1 the elapsed time is wrong.
         int play_time = (int)Time.realtimeSinceStartup - m_DesableTime;
         m_Timer.Reset();
-        m_Timer.SetCount(m_LeftTime - (play_time - m_DesableCount));
+        m_Timer.SetCount(m_DesableCount - play_time);
 
         m_DesableTime = -1;
         m_DesableCount = 0;
@@ -173,8 +172,6 @@ public class PvpMenuUserListItem : ListItemGeneric<PvpMenuUserListItem.Data>
                 {
                     m_uiBattleCondition.gameObject.SetActive(false);
                 }
-                // The row keeps the starting count so Enable can rebuild the timer later.
-                m_LeftTime = item.roomData.left_time;
                 m_Timer.SetCount(item.roomData.left_time);
                 // A negative remaining time is shown as zero. The timer itself still gets the raw
                 // value.

@@ -203,8 +203,8 @@ public class PvpMenuVSController : AppWindowBase, IWindowController
     private bool m_IsDummyUser = false;
     private CountDownTimer m_Timer = null;
     /// <summary>
-    /// Count the timer was last started with; Enable restarts from this value, not from the count
-    /// left at Disable.
+    /// Count the timer was last started with; Enable restarts from the count left at Disable, not
+    /// from this value.
     /// </summary>
     private int m_LeftTime;
     private int m_DesableCount = 0;
@@ -258,12 +258,11 @@ public class PvpMenuVSController : AppWindowBase, IWindowController
     public void Enable()
     {
         gameObject.SetActive(true);
-        // Catches up on time that passed while the window was hidden. Example: m_LeftTime 60, 20
-        // left on the timer when hidden, hidden for 15 seconds: nowCount - m_DesableCount is -5,
-        // so the timer restarts at 65.
+        // Catches up on time that passed while the window was hidden. Example: 20 left on the
+        // timer when hidden, hidden for 15 seconds: the timer restarts at 5.
         int nowCount = (int)CMNUtil.getNowUnixTime() - m_DesableTime;
         m_Timer.Reset();
-        m_Timer.SetCount(m_LeftTime - (nowCount - m_DesableCount), string.Empty);
+        m_Timer.SetCount(m_DesableCount - nowCount, string.Empty);
         m_DesableTime = -1;
         m_DesableCount = 0;
     }

@@ -13,13 +13,13 @@ public class QuestFriendSelectController : AppWindowBase, IWindowController
 	/// </summary>
 	private void	Init()
 	{
-		// Lookups run once; m_Initialized is set afterwards even if both lookups came back null.
+		// Lookups repeat until both the list child and the quest scene have been found.
 		if	( m_Initialized == false )
 		{
 			m_ListItem = gameObject.GetComponentInChildren<ListItemAdapter>();
 			m_Quest	= DrariLia.SceneBase.Instance as QuestScene;
 		}
-		m_Initialized	= true;
+		m_Initialized	= ( m_ListItem != null ) && ( m_Quest != null );
 	}
 		//--------------------------------------------------------------
 	//--------------------------------------------------------------

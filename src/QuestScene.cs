@@ -140,8 +140,8 @@ public class QuestScene : AppScene
 	{
 		get
 		{
-			// A platoon number of zero or below yields an empty platoon object instead of null.
-			if ( m_ServerData.settingData.select_platoon_no <= 0 ) {
+			// Missing settings or a platoon number of zero or below yield an empty platoon object instead of null.
+			if ( ( m_ServerData.settingData == null ) || ( m_ServerData.settingData.select_platoon_no <= 0 ) ) {
 				return new LantaTec.PlatoonData();
 			}
 			return AppUtil.SearchPlatoon( m_ServerData.platoonData, m_ServerData.settingData.select_platoon_no );
@@ -636,7 +636,7 @@ public class QuestScene : AppScene
 			{
 				foreach ( LantaTec.FriendTeamData friend in campanionData )
 				{
-					if ( ( friend == null ) || ( friend.platoon_data == null ) )
+					if ( ( friend == null ) || ( friend.platoon_data == null ) || ( friend.platoon_data.Length == 0 ) )
 					{
 						continue;
 					}

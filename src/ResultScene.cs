@@ -116,6 +116,14 @@ public class ResultScene : AppScene {
         // ロード画面終了
         DrariLia.CMNBehaviour<AppSystem>.Instance.ShowLoading(false);
 
+        if (m_ServerData.commonData == null)
+        {
+            m_PreChangeSceneCheckFunc = null;
+            DrariLia.CMNBehaviour<AppSystem>.Instance.HideLoading(false);
+            ChangeScene("Mypage", null, true, false);
+            yield break;
+        }
+
         // BGMロード
         yield return StartCoroutine(DrariLia.SoundManager.yieldGetSoundData("everyday_theme", DrariLia.SoundType.BGM, FinishLoadBGM ));
 

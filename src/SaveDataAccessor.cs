@@ -279,7 +279,12 @@ public class SaveDataAccessor
 			// absent, so IsLoaded keeps reporting false for them.
 			bool load = savedata.ContainsKey(type);
 			Delete(type);
-			if(load)Load(type);
+			if(load)
+			{
+				savedata[type] = (SaveDataBase)Activator.CreateInstance(type);
+				savedata[type].Initialize();
+				savedata[type].Restoration();
+			}
 		}
 	}
 

@@ -63,13 +63,12 @@ public class SkillDummyData : CMNBehaviour<SkillDummyData> {
 		JsonData data = null;
 		if (Instance.data != null) {
 			string key = "Skill" + skillId;
-			// Indexing a key that is absent from the loaded JSON is not guarded here; only the
-			// param key is checked.
-			if (((IDictionary)Instance.data[key]).Contains(param)) {
+			// Both the skill key and the param key are checked before indexing.
+			if (((IDictionary)Instance.data).Contains(key) && ((IDictionary)Instance.data[key]).Contains(param)) {
 				data = Instance.data[key][param];
 			}
 		}
-		// Null when nothing is loaded or the param key is absent.
+		// Null when nothing is loaded or the skill key or param key is absent.
 		return data;
 	}
 
@@ -79,12 +78,12 @@ public class SkillDummyData : CMNBehaviour<SkillDummyData> {
 	public static int GetCount() {
 		JsonData data = null;
 		if(Instance.data != null) {
-			if (((IDictionary)Instance.data["head"]).Contains("count")) {
+			if (((IDictionary)Instance.data).Contains("head") && ((IDictionary)Instance.data["head"]).Contains("count")) {
 				data = Instance.data["head"]["count"];
 			}
 		}
-		// Calls GetInt on null when the data is unloaded or has no head.count entry.
-		return data.GetInt();
+		// Zero when the data is unloaded or has no head.count entry.
+		return data != null ? data.GetInt() : 0;
 	}
 
 	/// <summary>

@@ -278,7 +278,7 @@ public class SoundPlayer : MonoBehaviour
 		instance.jingleObject.Audio.loop = false;
 		instance.jingleObject.SetVolume(volume);
 		// Target BGM level while the jingle plays; 0 fully ducks the music.
-		float changeVolume = 0.0f;
+		float changeVolume = hideBgm ? 0.0f : instance.bgmObject.BasicVolume;
 		// The jingle starts only after the BGM has faded down to the target level.
 		instance.StartCoroutine("JingleFadeInCoroutine", changeVolume);
 

@@ -21,7 +21,7 @@ public class StageSelectUtil
         
         PlatoonData platoon = _platoon;
         // CostLimit
-        if (_stage.cost_limit > 0 && platoon.Cost > _stage.cost_limit){
+        if (_stage != null && _stage.cost_limit > 0 && platoon.Cost > _stage.cost_limit){
             // Every warning built by CreateText ends in '\n', so message is a list of lines; count
             // tracks how many lines were added.
             message += CreateText(40408, _stage.cost_limit.ToString());

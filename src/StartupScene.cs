@@ -268,6 +268,7 @@ public class StartupScene : AppScene
         else
         {
             // On failure the first-start checks run again from the top.
+            m_Register = false;
             CheckFirstStart ();
         }
         m_requestCheck--;

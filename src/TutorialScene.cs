@@ -353,6 +353,8 @@ public class TutorialScene : AppScene
 
     public void ResponseChangeUserName(HttpMsgPackRequest response)
     {
+        m_SceneParam.m_StartupEnable = false;
+
         AppSystem.Instance.IsErrorResponseDialog = true;
         UnLockInput();
         if (response.isSuccess)
@@ -370,8 +372,7 @@ public class TutorialScene : AppScene
                 }
             }
         }
-        // Unlike ResponseStartup, m_StartupEnable is not cleared here, so a value left over from a
-        // previous success remains on failure.
+        // As in ResponseStartup, m_StartupEnable is cleared first, so a failure leaves it false.
         m_SceneParam.m_Response = response;
         --m_requestCheck;
     }

@@ -336,9 +336,9 @@ public class UserInfoController : WindowBase, IWindowController
 	public void SetUserExp( int _value )
 	{
 		if( m_Param == null ) { return; }
-		// exp_to already holds the +1 from the earlier call, so passing it back raises the target
-		// again on each call.
-		SetUserExp( _value, m_Param.exp_from, m_Param.exp_to );
+		// exp_to already holds the +1 from the earlier call, so it is taken off before passing it
+		// back.
+		SetUserExp( _value, m_Param.exp_from, m_Param.exp_to - 1 );
 	}
 
 	/// <summary>

@@ -95,6 +95,26 @@ namespace Game.Tests
 				Assert.Equal(2, Seat(me, 2, 1).card_id);
 			}
 		}
+		[Fact]
+		public void APlatoonEditIsSavedFromAPageThatHoldsNoPlatoon()
+		{
+			using (GameSession game = ToFormation())
+			{
+				SeedUser me = game.Server.State.users[0];
+				game.Run("call FormationTopController OnClickButtonPlatoon\nwait 30");
+				FormationPlatoonCustomController platoons = Live<FormationPlatoonCustomController>();
+
+				// The first platoon's AI is changed to the second choice, then the list is swiped to the third page (the seed has two platoons).
+				Live<FormationPlatoonCustomListItem>(i => i.ItemData.data != null && i.ItemData.data.No == 1).transform.Find("AI").GetComponent<UIButton>().OnClick();
+				platoons.GetComponentInChildren<ListItemAdapter>().ScrollByPage(2);
+				game.Run("wait 30");
+				platoons.transform.Find("Decide").GetComponent<UIButton>().OnClick();
+				WaitInput(game);
+				Assert.Equal(1, me.platoons.First(p => p.platoon_no == 1).pvp_ai_type);
+				Assert.Equal(1, me.setting.select_platoon_no);
+			}
+		}
+
 		static PanzerData Tank(int id, int attack)
 		{
 			SeatData Crew(int no) => new SeatData { position_no = no, indispensable = true, attack_ratio = 10000, defense_ratio = 10000, hit_ratio = 10000, evade_ratio = 10000, load_speed_ratio = 10000 };

@@ -44,7 +44,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void RequestsReadTheirCodesFromTheHeaders()
+		public void RequestsReadTheirCodesFromTheHeadersAndQueuedOnesAreAllSent()
 		{
 			using (var game = new GameSession())
 			{
@@ -58,6 +58,14 @@ namespace Game.Tests
 				HttpRequestManager.Request(HttpRequestDefine.LOGIN_AUTH, new RequestData_LoginAuth { pass_phrase = "unknown" }, r => refused = r);
 				Assert.True(game.WaitFor(() => refused != null, 300));
 				Assert.NotEqual(HttpResponse.CODE_SUCCESS, refused.ResponseCode);
+
+				// Four at once: two are sent, two wait in the queue and are sent as the first ones end.
+				int answered = 0;
+				for (int i = 0; i < 4; i++)
+				{
+					HttpRequestManager.Request(HttpRequestDefine.TITLE_CHECK_MAINTENANCE, new RequestData_TitleCheckMaintenance(), r => answered++);
+				}
+				Assert.True(game.WaitFor(() => answered == 4, 600));
 			}
 		}
 

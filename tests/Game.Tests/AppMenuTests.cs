@@ -8,7 +8,7 @@ using static Game.Tests.MypageTests;
 
 namespace Game.Tests
 {
-	/// <summary>The app menu (J18: profile, options, transfer code, redeem, logout) and the transfer at the title (J19).</summary>
+	/// <summary>The app menu (profile, options, transfer code, redeem, logout) and the transfer at the title.</summary>
 	[Collection("game")]
 	public class AppMenuTests
 	{

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The quest battle on the hex map against the AI (J7), its continue and retire (J8).</summary>
+	/// <summary>The quest battle on the hex map against the AI, its continue and retire.</summary>
 	[Collection("game")]
 	public class BattleTests
 	{

@@ -6,7 +6,7 @@ using static Game.Tests.MypageTests;
 
 namespace Game.Tests
 {
-	/// <summary>Formation (J10): platoons and teams edited and saved, the recommend's choice, the list sort orders.</summary>
+	/// <summary>Formation: platoons and teams edited and saved, the recommend's choice, the list sort orders.</summary>
 	[Collection("game")]
 	public class FormationTests
 	{

@@ -5,7 +5,7 @@ using static Game.Tests.MypageTests;
 
 namespace Game.Tests
 {
-	/// <summary>Friends (J17): from the app menu, the list, search by code, requests, removal.</summary>
+	/// <summary>Friends: from the app menu, the list, search by code, requests, removal.</summary>
 	[Collection("game")]
 	public class FriendTests
 	{

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The gacha (J13): draw, movie, results; the inventory and currency checks before a draw.</summary>
+	/// <summary>The gacha: draw, movie, results; the inventory and currency checks before a draw.</summary>
 	[Collection("game")]
 	public class GachaTests
 	{

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>My Page (J4) and the present box (J5), reached from the start as the seed's player.</summary>
+	/// <summary>My Page and the present box, reached from the start as the seed's player.</summary>
 	[Collection("game")]
 	public class MypageTests
 	{

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>PvP (J15, J16): password rooms joined by the server's stand-in opponent, the PvP battle's turn polling, the refusals.</summary>
+	/// <summary>PvP: password rooms joined by the server's stand-in opponent, the PvP battle's turn polling, the refusals.</summary>
 	[Collection("game")]
 	public class PvpTests
 	{

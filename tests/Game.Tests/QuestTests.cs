@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The quest (J6): area, stage, stage check, platoon and companion, the checks before a sortie, the sortie.</summary>
+	/// <summary>The quest: area, stage, stage check, platoon and companion, the checks before a sortie, the sortie.</summary>
 	[Collection("game")]
 	public class QuestTests
 	{

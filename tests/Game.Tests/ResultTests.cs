@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The result screen after a won quest battle (J9): its pages from RESULT_INIT, the level-ups, and where it leads.</summary>
+	/// <summary>The result screen after a won quest battle: its pages from RESULT_INIT, the level-ups, and where it leads.</summary>
 	[Collection("game")]
 	public class ResultTests
 	{

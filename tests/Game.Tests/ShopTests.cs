@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The shop (J14): stamina, expansions, item pack, buying soul through the billing stand-in.</summary>
+	/// <summary>The shop: stamina, expansions, item pack, buying soul through the billing stand-in.</summary>
 	[Collection("game")]
 	public class ShopTests
 	{

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The first start (J2): demo battle, name registration, the first tutorial battle; the tutorial flags.</summary>
+	/// <summary>The first start: demo battle, name registration, the first tutorial battle; the tutorial flags.</summary>
 	[Collection("game")]
 	public class TutorialTests
 	{

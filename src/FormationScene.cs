@@ -396,7 +396,7 @@ public class FormationScene : AppScene
 	CmnPanzerAttackRangeController		m_CtrlAttackRange;
 	FormationPlatoonCustomController	m_CtrlPlatoonCustom;
 	FormationTeamCustomController		m_CtrlTeamCustom;
-	FormationPanzerCompositionController m_CtrlPazenrComposition;
+	FormationPanzerCompositionController m_CtrlPanzerComposition;
 	FormationCharaCompositionController m_CtrlCharaComposition;
 	FormationRecommendController		m_CtrlRecommend;
 	PanzerCatalogController				m_CtrlPanzerCatalog;
@@ -776,18 +776,18 @@ public class FormationScene : AppScene
 	/// </summary>
 	private WindowBase OpenPanzerComposition()
 	{
-		if (m_CtrlPazenrComposition == null) {
+		if (m_CtrlPanzerComposition == null) {
 			LinkPrefab prefab = GetLinkPrefab("FormationPanzerComposition");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlPazenrComposition = go.GetComponent<FormationPanzerCompositionController>() as FormationPanzerCompositionController;
+				m_CtrlPanzerComposition = go.GetComponent<FormationPanzerCompositionController>() as FormationPanzerCompositionController;
 			}
 		}
-		if (m_CtrlPazenrComposition != null) {
-			m_CtrlPazenrComposition.Open();
-			m_CtrlPazenrComposition.SetData(m_ServerData, m_CtrlParam);
+		if (m_CtrlPanzerComposition != null) {
+			m_CtrlPanzerComposition.Open();
+			m_CtrlPanzerComposition.SetData(m_ServerData, m_CtrlParam);
 		}
-		return m_CtrlPazenrComposition;
+		return m_CtrlPanzerComposition;
 	}
 
 	//--------------------------------------------------------------------------------------

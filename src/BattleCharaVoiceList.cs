@@ -71,6 +71,6 @@ public class BattleCharaVoiceList : CmnVoiceList
 		m_BattleVoicePriority	=(int)priority;
 		// Index 0 is m_BattleAll; the base priority check is turned off because this method has
 		// already made that decision.
-		return Play((int)0, name, false, volume);
+		return Play((int)EVoiceType.eBattleAll, name, false, volume);
 	}
 }

@@ -684,7 +684,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("FormationTop");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlTop = go.GetComponent<FormationTopController>() as FormationTopController;
+				m_CtrlTop = go.GetComponent<FormationTopController>();
 			}
 		}
 		if (m_CtrlTop != null) {
@@ -705,7 +705,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("CmnPanzerAttackRange");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlAttackRange = go.GetComponent<CmnPanzerAttackRangeController>() as CmnPanzerAttackRangeController;
+				m_CtrlAttackRange = go.GetComponent<CmnPanzerAttackRangeController>();
 			}
 		}
 		if (m_CtrlAttackRange != null) {
@@ -732,7 +732,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("FormationPlatoonCustom");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlPlatoonCustom = go.GetComponent<FormationPlatoonCustomController>() as FormationPlatoonCustomController;
+				m_CtrlPlatoonCustom = go.GetComponent<FormationPlatoonCustomController>();
 			}
 		}
 		if (m_CtrlPlatoonCustom != null) {
@@ -756,7 +756,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("FormationTeamComposition");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlTeamCustom = go.GetComponent<FormationTeamCustomController>() as FormationTeamCustomController;
+				m_CtrlTeamCustom = go.GetComponent<FormationTeamCustomController>();
 			}
 		}
 		if (m_CtrlTeamCustom != null) {
@@ -780,7 +780,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("FormationPanzerComposition");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlPanzerComposition = go.GetComponent<FormationPanzerCompositionController>() as FormationPanzerCompositionController;
+				m_CtrlPanzerComposition = go.GetComponent<FormationPanzerCompositionController>();
 			}
 		}
 		if (m_CtrlPanzerComposition != null) {
@@ -804,7 +804,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("FormationCharaComposition");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlCharaComposition = go.GetComponent<FormationCharaCompositionController>() as FormationCharaCompositionController;
+				m_CtrlCharaComposition = go.GetComponent<FormationCharaCompositionController>();
 			}
 		}
 		if (m_CtrlCharaComposition != null) {
@@ -828,7 +828,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("PanzerCatalog");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlPanzerCatalog = go.GetComponent<PanzerCatalogController>() as PanzerCatalogController;
+				m_CtrlPanzerCatalog = go.GetComponent<PanzerCatalogController>();
 			}
 		}
 		if (m_CtrlPanzerCatalog != null) {
@@ -852,7 +852,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("CmnPanzerDetailInfo");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlPanzerDetail = go.GetComponent<PanzerDetailInfoController>() as PanzerDetailInfoController;
+				m_CtrlPanzerDetail = go.GetComponent<PanzerDetailInfoController>();
 			}
 		}
 		if (m_CtrlPanzerDetail != null) {
@@ -876,7 +876,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("PanzerPartsCatalog");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlPartsCatalog = go.GetComponent<PanzerPartsCatalogController>() as PanzerPartsCatalogController;
+				m_CtrlPartsCatalog = go.GetComponent<PanzerPartsCatalogController>();
 			}
 		}
 		if (m_CtrlPartsCatalog != null) {
@@ -900,7 +900,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("PanzerPartsChangeCustom");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlPartsChange = go.GetComponent<PanzerPartsChangeCustomController>() as PanzerPartsChangeCustomController;
+				m_CtrlPartsChange = go.GetComponent<PanzerPartsChangeCustomController>();
 			}
 		}
 		if (m_CtrlPartsChange != null) {
@@ -932,7 +932,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("PanzerFrameBuy");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlFrameBuy = go.GetComponent<PanzerFrameBuyController>() as PanzerFrameBuyController;
+				m_CtrlFrameBuy = go.GetComponent<PanzerFrameBuyController>();
 			}
 		}
 		if (m_CtrlFrameBuy != null) {
@@ -956,7 +956,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("PanzerRepairFactory");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlRepair = go.GetComponent<PanzerRepairFactoryController>() as PanzerRepairFactoryController;
+				m_CtrlRepair = go.GetComponent<PanzerRepairFactoryController>();
 			}
 		}
 		if (m_CtrlRepair != null) {
@@ -980,7 +980,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("PanzerRepairSelectPanzer");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlRepairSelect = go.GetComponent<PanzerRepairSelectPanzerController>() as PanzerRepairSelectPanzerController;
+				m_CtrlRepairSelect = go.GetComponent<PanzerRepairSelectPanzerController>();
 			}
 		}
 		if (m_CtrlRepairSelect != null) {
@@ -1004,7 +1004,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("CharaCatalog");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlCharaCatalog = go.GetComponent<CharaCatalogController>() as CharaCatalogController;
+				m_CtrlCharaCatalog = go.GetComponent<CharaCatalogController>();
 			}
 		}
 		if (m_CtrlCharaCatalog != null) {
@@ -1028,7 +1028,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("CmnChrDetailInfo");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlCharaDetail = go.GetComponent<CharaDetailInfoController>() as CharaDetailInfoController;
+				m_CtrlCharaDetail = go.GetComponent<CharaDetailInfoController>();
 			}
 		}
 		if (m_CtrlCharaDetail != null) {
@@ -1052,7 +1052,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("CharaMaterialSelect");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlCharaMaterial = go.GetComponent<CharaMaterialSelectController>() as CharaMaterialSelectController;
+				m_CtrlCharaMaterial = go.GetComponent<CharaMaterialSelectController>();
 			}
 		}
 		if (m_CtrlCharaMaterial != null) {
@@ -1070,7 +1070,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("CharaSkillUpResult");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlSkillUpResult = go.GetComponent<CharaSkillUpResultController>() as CharaSkillUpResultController;
+				m_CtrlSkillUpResult = go.GetComponent<CharaSkillUpResultController>();
 			}
 		}
 		if (m_CtrlSkillUpResult != null) {
@@ -1086,7 +1086,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("CharaAwakeResult");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlAwakeResult = go.GetComponent<CharaAwakeResultController>() as CharaAwakeResultController;
+				m_CtrlAwakeResult = go.GetComponent<CharaAwakeResultController>();
 			}
 		}
 		if (m_CtrlAwakeResult != null) {
@@ -1118,7 +1118,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("CharaAlbum");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlCharaAlbum = go.GetComponent<CharaAlbumController>() as CharaAlbumController;
+				m_CtrlCharaAlbum = go.GetComponent<CharaAlbumController>();
 			}
 		}
 		if (m_CtrlCharaAlbum != null) {
@@ -1150,7 +1150,7 @@ public class FormationScene : AppScene
 			LinkPrefab prefab = GetLinkPrefab("CharaRegister");
 			if (prefab != null) {
 				GameObject go = prefab.Create();
-				m_CtrlCharaRegister = go.GetComponent<CharaRegisterController>() as CharaRegisterController;
+				m_CtrlCharaRegister = go.GetComponent<CharaRegisterController>();
 			}
 		}
 		if (m_CtrlCharaRegister != null) {
@@ -1672,7 +1672,7 @@ public class FormationScene : AppScene
             FormationScene scene = SceneBase.Instance as FormationScene;
             prefab = scene.CreateLinkPrefab("FormationRecommend");
 
-            m_CtrlRecommend = prefab.GetComponent<FormationRecommendController>() as FormationRecommendController;
+            m_CtrlRecommend = prefab.GetComponent<FormationRecommendController>();
         }else{
             prefab = m_CtrlRecommend.gameObject;
 		}

@@ -42,7 +42,7 @@ public class HttpRequestManager : CMNBehaviour<HttpRequestManager>
 	// Static MemberProperties:
 	//--------------------------------------------------------------------------
 	public static int RequestQueueCount{ get{ if(Instance.m_RequestQueue != null){ return Instance.m_RequestQueue.Count; } return 0; } }
-	public static uint UserId{ get{ return (Instance != null)? Instance.m_UserId : (uint)0; } set{ if(Instance != null){ Instance.m_UserId = value; } } }
+	public static uint UserId{ get{ return (Instance != null)? Instance.m_UserId : 0; } set{ if(Instance != null){ Instance.m_UserId = value; } } }
 	public static string AuthToken{ get{ return (Instance != null)? Instance.m_AuthToken : string.Empty; } set{ if(Instance != null){ Instance.m_AuthToken = value; } } }
 	public static string DBVersion{ get{ return (Instance != null)? Instance.m_DBVersion : string.Empty; } set{ if(Instance != null){ Instance.m_DBVersion = value; } } }
 	public static Func<HttpMsgPackRequest, System.Action<HttpMsgPackRequest>, bool> ErrorResponse{ set{ m_ErrorResponse = value; } }

@@ -479,17 +479,17 @@ public class AppMenuTopController : AppWindowBase, IWindowController
                 string sResult = json["data"]["result"].ToString();
                 if (!int.TryParse(sResult, out nResult))
                 {
-                    nResult = 991001;
+                    nResult = HttpResponseDefine.SERIAL_CODE_RESULT_INTERNALERROR;
                 }
             }
             catch (System.Exception)
             {
-                nResult = 991001;
+                nResult = HttpResponseDefine.SERIAL_CODE_RESULT_INTERNALERROR;
             }
             // Only 990000 counts as success; every other value shows the failure text.
-            string resultText = nResult == 990000 ? DrariLia.TextData.GetText("Zalvanor", 900075) :
+            string resultText = nResult == HttpResponseDefine.SERIAL_CODE_RESULT_SUCCESS ? DrariLia.TextData.GetText("Zalvanor", 900075) :
                 DrariLia.TextData.GetText("Zalvanor", 900076);
-            bool successed = nResult == 990000;
+            bool successed = nResult == HttpResponseDefine.SERIAL_CODE_RESULT_SUCCESS;
 
             var frontCamera = DrariLia.SceneBase.Instance.FrontCamera();
             // The dialog goes under the front camera's "Panel" child when one exists, otherwise

@@ -130,7 +130,7 @@ namespace GameServer
 		/// </summary>
 		private LoginBonusData LoginStamp(SeedUser u)
 		{
-			int today = Seed.Now() / 86400;
+			int today = Seed.Now() / CMNUtil.SEC_24HOUR;
 			if (State.login_stamps.Length == 0 || u.login_day == today)
 			{
 				return null;

@@ -7,7 +7,6 @@ namespace GameServer
 {
 	public partial class Server
 	{
-		private const int SERIAL_CODE_OK = 990000;
 		private const int SERIAL_CODE_UNKNOWN = 991001;
 		private const int SERIAL_CODE_USED = 991002;
 
@@ -29,7 +28,7 @@ namespace GameServer
 					{
 						u.serial_codes_used = u.serial_codes_used.Append(code).ToArray();
 						AddPresent(u, serial.subject, serial.reward);
-						result = SERIAL_CODE_OK;
+						result = HttpResponseDefine.SERIAL_CODE_RESULT_SUCCESS;
 					}
 				}
 				return "{\"data\":{\"result\":" + result + "}}";

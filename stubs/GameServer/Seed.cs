@@ -63,7 +63,7 @@ namespace GameServer
 		public int quick_repair_price;
 		/// <summary>Team skill levels by experience; the same-character bonus (1/10000); the level cap an awakening adds.</summary>
 		public ExpTableData[] skill_levels = new ExpTableData[0];
-		public int skill_exp_same_chara_ratio = 10000;
+		public int skill_exp_same_chara_ratio = Constant.SKILL_EXP_SAME_CHARA_RATIO;
 		public int awaken_level_up;
 		/// <summary>Tank frames for sale.</summary>
 		public SeedFrameGoods[] frame_shop = new SeedFrameGoods[0];
@@ -347,7 +347,7 @@ namespace GameServer
 		public int pvs_point;
 		public int pvs_battle_count;
 		public int pvs_win_count;
-		/// <summary>The day (Now()/86400) of the last login stamp, and its number (1..).</summary>
+		/// <summary>The day (Now() / CMNUtil.SEC_24HOUR) of the last login stamp, and its number (1..).</summary>
 		public int login_day;
 		public int login_stamp_num;
 

@@ -203,7 +203,7 @@ namespace GameServer
 			return State.item_packs.Where(p => p.valid_to == 0 || p.valid_to > now).Select(p => {
 				ShopItemPackData x = Copy(p);
 				x.buy_count_total = u.packs_bought.Count(b => b.id == p.event_id);
-				x.buy_count_today = u.packs_bought.Count(b => b.id == p.event_id && b.time / 86400 == now / 86400);
+				x.buy_count_today = u.packs_bought.Count(b => b.id == p.event_id && b.time / CMNUtil.SEC_24HOUR == now / CMNUtil.SEC_24HOUR);
 				x.valid_to = p.valid_to == 0 ? 0 : p.valid_to - now;
 				return x;
 			}).ToArray();

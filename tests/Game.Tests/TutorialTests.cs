@@ -35,7 +35,7 @@ namespace Game.Tests
 				else if (Live<CutinBattleFinish>()) game.Run("call CutinBattleFinish SendMessage OnClick");
 				else if (Live<BattleStartMenuController>()) game.Run("call BattleStartMenuController OnClickButtonStart");
 				else if (Live<BattleAutoOrderSelectWindow>()) game.Run("call BattleAutoOrderSelectWindow OnClickOrderListItem BattleAutoOrderSelectListItem#1");
-				else if (BattleData.IsTutorial(2002)) game.Run("call BattleAutoOrderListItem#1 OnClickCharaButton");
+				else if (BattleData.IsTutorial(Battle.TutorialStep.FIRST_OPERATION1_2)) game.Run("call BattleAutoOrderListItem#1 OnClickCharaButton");
 				else if (ReadyEnabled()) game.Run("call BattleOperationMenuController OnClickButtonReady");
 				game.Run("wait 2");
 			}

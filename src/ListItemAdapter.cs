@@ -265,9 +265,9 @@ public class ListItemAdapter : CMNBehaviour
 		IListItem item = null;
 		foreach (var behaviour in row.GetComponents<MonoBehaviour>())
 		{
-			if (behaviour is IListItem)
+			if (behaviour is IListItem listItem)
 			{
-				item = (IListItem)behaviour;
+				item = listItem;
 				break;
 			}
 		}

@@ -19,10 +19,10 @@ namespace MsgPack
 
 		static class Cache<T>
 		{
-			public static readonly IMessagePackFormatter<T> Formatter = NeedsIt(typeof(T)) ? new FieldMapFormatter<T>() : null;
+			public static readonly IMessagePackFormatter<T> Formatter = NeedsFieldMapFormatter(typeof(T)) ? new FieldMapFormatter<T>() : null;
 		}
 
-		static bool NeedsIt(Type t)
+		static bool NeedsFieldMapFormatter(Type t)
 		{
 			return t.IsClass && !t.IsAbstract && !t.IsArray && t != typeof(string)
 				&& !typeof(System.Collections.IEnumerable).IsAssignableFrom(t)

@@ -135,13 +135,7 @@ public class HttpRequestManager : CMNBehaviour<HttpRequestManager>
 			}
 			// The dequeued request takes a free slot directly if one exists; otherwise it goes
 			// back through Request and is queued again.
-			Requester next = null;
-			for (int i = 0; i < maxRequestNum; ++i) {
-				if (!m_Requester [i].used) {
-					next = m_Requester [i];
-					break;
-				}
-			}
+			Requester next = GetFreeRequester();
 			if (next != null) {
 				if (tmp.showConnecting) {
 					ShowConnecting();
@@ -273,6 +267,14 @@ public class HttpRequestManager : CMNBehaviour<HttpRequestManager>
 			return null;
 		}
 
+		return GetFreeRequester();
+	}
+
+	/// <summary>
+	/// Returns the first requester not in use, whether or not requests are queued.
+	/// </summary>
+	private Requester GetFreeRequester()
+	{
 		for (int i = 0; i < maxRequestNum; ++i) {
 			if (!m_Requester [i].used) {
 				return m_Requester [i];

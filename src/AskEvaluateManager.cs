@@ -41,7 +41,7 @@ public class AskEvaluateManager : CMNBehaviour<AskEvaluateManager>
 		{
 			if (result == AppDialog.YES)
 			{
-				Application.OpenURL(STORE_URL);
+				Application.OpenURL(Application.platform == RuntimePlatform.IPhonePlayer ? Constant.IosPageUrl : STORE_URL);
 			}
 			if (onEnd != null) onEnd();
 		};

@@ -87,8 +87,8 @@ public class BuffPopup : CMNBehaviour
 				animationFinishCallback();
 			}
 			
-			gameObject.SetActive(false);
 			m_isPlaying = false;
+			gameObject.SetActive(false);
 		}
 	}
 
@@ -104,7 +104,7 @@ public class BuffPopup : CMNBehaviour
 			animationFinishCallback();
 		}
 
-		gameObject.SetActive(false);
 		m_isPlaying = false;
+		gameObject.SetActive(false);
 	}
 }

@@ -74,8 +74,8 @@ public class CriticalPopup : CMNBehaviour
 				animationFinishCallback();
 			}
 
-			gameObject.SetActive(false);
 			m_isPlaying = false;
+			gameObject.SetActive(false);
 		}
 	}
 
@@ -91,7 +91,7 @@ public class CriticalPopup : CMNBehaviour
 			animationFinishCallback();
 		}
 
-		gameObject.SetActive(false);
 		m_isPlaying = false;
+		gameObject.SetActive(false);
 	}
 }

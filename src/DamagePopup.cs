@@ -96,8 +96,8 @@ public class DamagePopup : CMNBehaviour
 			if (animationFinishCallback != null)
 				animationFinishCallback();
 
-			this.gameObject.SetActive(false);
 			m_isPlaying = false;
+			this.gameObject.SetActive(false);
 		}
 		
 	}
@@ -115,8 +115,8 @@ public class DamagePopup : CMNBehaviour
 		if (animationFinishCallback != null)
 			animationFinishCallback();
 
-		this.gameObject.SetActive(false);
 		m_isPlaying = false;
+		this.gameObject.SetActive(false);
 	}
 	#endregion
 }

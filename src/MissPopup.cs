@@ -75,8 +75,8 @@ public class MissPopup : CMNBehaviour
 			if (animationFinishCallback != null)
 				animationFinishCallback ();
 			
-			this.gameObject.SetActive(false);
 			m_isPlaying = false;
+			this.gameObject.SetActive(false);
 		}
 	}
 
@@ -92,8 +92,8 @@ public class MissPopup : CMNBehaviour
 		if (animationFinishCallback != null)
 			animationFinishCallback ();
 
-		this.gameObject.SetActive(false);
 		m_isPlaying = false;
+		this.gameObject.SetActive(false);
 	}
 	#endregion
 }

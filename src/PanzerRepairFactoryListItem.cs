@@ -165,10 +165,11 @@ public class PanzerRepairFactoryListItem : ListItemGeneric<PanzerRepairFactoryLi
         // タイマーが無ければ取得
         if (m_Timer == null)
         {
-            // The timer is added once per pooled item and reused, so the count handler is
-            // subscribed only once.
+            // The timer is added once per pooled item and reused, so the count and end
+            // handlers are subscribed only once.
             m_Timer = gameObject.AddComponent<CountDownTimer>();
             m_Timer.m_CountEvent += CountEvent;
+            m_Timer.m_EndEvent += OnCountDounEnd;
         }
 
         // 初期化

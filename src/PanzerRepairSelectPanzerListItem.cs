@@ -78,8 +78,8 @@ public class PanzerRepairSelectPanzerListItem : ListItemGeneric<PanzerRepairSele
     }
 
 	/// <summary>
-	/// Items are ordered by remaining hp percentage, and ties are ordered by tank_id, smallest
-	/// first. An item with null data returns -1.
+	/// Items are ordered by remaining hp percentage, highest first, and ties are ordered by tank_id,
+	/// smallest first. An item with null data returns -1.
 	/// </summary>
 	public static int Compare(PanzerRepairSelectPanzerListItem.Data x, PanzerRepairSelectPanzerListItem.Data y)
 	{
@@ -87,7 +87,7 @@ public class PanzerRepairSelectPanzerListItem : ListItemGeneric<PanzerRepairSele
 			return -1;
 		}
 
-		bool isIdCompare = true;
+		bool isIdCompare = false;
 
         // The percentage is floored. For example, 37 of 120 hp gives 30.83, which becomes 30, so
         // near-equal tanks tie and fall back to id order.

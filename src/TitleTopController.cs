@@ -1252,11 +1252,11 @@ public class TitleTopController : AppWindowBase, IWindowController
     }
 
     /// <summary>
-    /// Opens the store listing whatever button index is passed.
+    /// Opens the platform's store listing whatever button index is passed.
     /// </summary>
     protected void OpenStore(int _type)
     {
-        Application.OpenURL("market://details?id=com.example.game");
+        Application.OpenURL(Application.platform == RuntimePlatform.IPhonePlayer ? Constant.IosPageUrl : "market://details?id=com.example.game");
     }
 
     protected void CloseErrorDialog()

@@ -314,15 +314,14 @@ public class TutorialTopController : AppWindowBase, IWindowController
         string strValue = m_uiInputUserName.value;
         foreach (UIButton button in m_buttonConfirms)
         {
-            // Buttons are enabled only for a non-empty name; the policy toggle does not gate them
-            // here.
-            button.isEnabled = !string.IsNullOrEmpty(strValue);
+            // Buttons are enabled only for a non-empty name with the policy toggle on.
+            button.isEnabled = !string.IsNullOrEmpty(strValue) && m_uiPolicy.value;
         }
         if (m_buttonRevise != null)
         {
             foreach (UIButton button in m_buttonRevise)
             {
-                button.isEnabled = !string.IsNullOrEmpty(strValue);
+                button.isEnabled = !string.IsNullOrEmpty(strValue) && m_uiPolicy.value;
             }
         }
     }

@@ -134,16 +134,16 @@ public class SoundObject : MonoBehaviour
 	}
 
 	/// <summary>
-	/// OnStopped runs before the fade coroutine is cancelled, so a handler may start new work.
+	/// The fade coroutine is cancelled before OnStopped runs, so a handler may start a new fade.
 	/// </summary>
 	public void Stop() {
 		playState = PlayState.Stop;
 		myAudio.Stop();
+		// コルーチンを強制停止
+		StopCoroutine("FadeOutController");
 		if(OnStopped != null) {
 			OnStopped();
 		}
-		// コルーチンを強制停止
-		StopCoroutine("FadeOutController");
 	}
 
 	public void FadeOut(float duration) {

@@ -331,6 +331,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheDockShowsARepairsEndAndListsTheMostIntactDamagedTankFirst()
+		{
+			// Tank 2 in slot 2 is done in 2 s; tanks 3 (300 hp) and 1 (100 hp) are damaged and free.
+			using (GameSession game = ToFormation(seed =>
+			{
+				SeedUser me = seed.users[0];
+				me.tanks.First(t => t.tank_id == 1).hp_current = 100;
+				me.repairs = new[] { new Repair { slot_no = 2, tank_id = 2, complete = Seed.Now() + 2 } };
+			}))
+			{
+				game.Run("call FormationTopController OnClickButtonPanzerRepair\nwait 30");
+				Assert.DoesNotContain("PanzerRepairFactoryListItem1/Panzer/FinishText", game.Labels());
+				game.Run("wait 120");
+				Assert.Contains("PanzerRepairFactoryListItem1/Panzer/FinishText: 修理完了", game.Labels());
+
+				// The empty slot's tank choice: 33% hp before 6% hp, though tank 1's id comes first.
+				game.Run("call PanzerRepairFactoryListItem#1 OnClickButton\nwait 60");
+				string labels = game.Labels();
+				Assert.Contains("PanzerRepairSelectPanzerListItem0/Icon/m_EnduranceValueLabel: 300", labels);
+				Assert.Contains("PanzerRepairSelectPanzerListItem1/Icon/m_EnduranceValueLabel: 100", labels);
+			}
+		}
+
+		[Fact]
 		public void SkillExpPriceAndRepairTimeRules()
 		{
 			// The server sends the same-character ratio x 10000; a material gives its skill level (at least 1),

@@ -130,6 +130,9 @@ namespace Game.Tests
 
 				// Spaces and surrogates are dropped while typing; a name over the limit is refused by the server.
 				game.Run("call UIInput set_value \"A😀BC DEFGHIJK\"\nwait 2");
+				// A name alone is not enough: the terms of use toggle must be on.
+				Assert.False(confirm.isEnabled);
+				game.Run("call UIToggle OnClick\nwait 2");
 				Assert.True(confirm.isEnabled);
 				game.Run("call TutorialTopController OnClickButton_Confirm\nwait 5\ncall TutorialTopController OnClickButton_Decide_OK\nwait 30");
 				Assert.Contains("TurorialRegister/Info: 名前が長すぎます。", game.Labels());
